@@ -1,0 +1,43 @@
+using System;
+using System.Net;
+using System.Net.Http;
+
+namespace DrugInteractionApp
+{
+	public class HttpValidator
+	{
+		/// <summary>
+		/// Only these five codes count as server errors; a 4xx such as 404 falls through to the
+		/// connection message.
+		/// </summary>
+		public bool IsServerError(HttpStatusCode statusCode)
+		{
+			if (statusCode == HttpStatusCode.InternalServerError ||
+				statusCode == HttpStatusCode.NotImplemented ||
+				statusCode == HttpStatusCode.ServiceUnavailable ||
+				statusCode == HttpStatusCode.HttpVersionNotSupported ||
+				statusCode == HttpStatusCode.MethodNotAllowed)
+			{
+				return true;
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Only the server-error message includes the "Details" text; the connection message never
+		/// uses msg.
+		/// </summary>
+		public string GetError(string message, bool isServerError = false)
+		{
+			string msg = string.IsNullOrEmpty(message)? "": string.Format ("{0}Details:{0}{1}", Environment.NewLine, message);
+
+			if (isServerError)
+			{
+				return string.Format ("Request can't be processed at the moment.{0}Please Try Later.{1}",Environment.NewLine, msg);
+			}
+
+			return string.Format ("Internet connection failed.{0}Make sure you are connected to Internet.",Environment.NewLine, msg);
+		}
+	}
+}

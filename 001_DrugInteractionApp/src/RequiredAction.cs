@@ -1,0 +1,17 @@
+namespace DrugInteractionApp
+{
+    /// <summary>
+    /// What the app must do at startup before normal use; None means nothing further is needed.
+    /// </summary>
+    public enum RequiredAction
+    {
+        None,
+        Relaunch,
+        LogIn,
+        CreateAccount,
+        EnterScratchCard,
+        CynoTo,
+        DownloadData,
+        ResetApplication
+    }
+}

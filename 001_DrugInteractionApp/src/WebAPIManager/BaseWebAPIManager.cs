@@ -1,0 +1,32 @@
+using System;
+using System.Net;
+using System.Net.Http;
+
+namespace DrugInteractionApp.WebAPIManager
+{
+    public class BaseWebAPIManager
+    {
+        /// <summary>
+        /// All managers resolve relative request paths against this root; the trailing slash keeps
+        /// the "api/" segment in the combined URI.
+        /// </summary>
+        public static Uri serverRootURL = new Uri("https://drugdata.example/api/");
+
+        public static HttpClientHandler WebHandler
+        {
+            get
+            {
+                // Returns a new handler on every read, with a proxy assigned but turned off by
+                // UseProxy = false.
+                HttpClientHandler handler = new HttpClientHandler()
+                {
+                    Proxy = WebRequest.DefaultWebProxy,
+                    UseProxy = false
+                };
+                return handler;
+            }
+        }
+
+        public static INetworkCredentialsProvider NetCredentialProvider { get; set; }
+    }
+}

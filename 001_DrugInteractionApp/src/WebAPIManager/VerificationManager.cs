@@ -1,0 +1,71 @@
+using System.Threading.Tasks;
+using System.Net.Http;
+using Newtonsoft.Json;
+
+using DrugInteractionApp.WebAPIModel;
+using System.Net;
+using System;
+
+namespace DrugInteractionApp.WebAPIManager
+{
+    /// <summary>
+    /// Reports to the server whether the phone number was verified.
+    /// </summary>
+    public class VerificationManager : BaseWebAPIManager
+    {
+        protected const string VERIFICATION_ERROR = "PH_NUM_VER_ERROR";
+        protected const string SUBMIT_ERROR = "PH_NUM_VER_SUBMIT_ERROR";
+        protected const string VERIFICATION_FAILED = "\nPhone number verification failed.";
+
+        public async Task<ActionToPerform> SubmitVerification(bool isPhNumVerified)
+        {
+            ActionToPerform action = new ActionToPerform();
+            SubmitVerificationResponseModel response = new SubmitVerificationResponseModel();
+            HttpClient httpClient = new HttpClient();
+            HttpValidator errorGen = new HttpValidator();
+
+            httpClient.BaseAddress = serverRootURL;
+            // bool.ToString gives "True" or "False", so the path ends in
+            // verification/isVerified/True or verification/isVerified/False.
+            string url = string.Format("verification/isVerified/{0}", isPhNumVerified.ToString());
+            try
+            {
+                HttpResponseMessage httpResponse = await httpClient.GetAsync(url);
+                // Only 200 counts as success here; other 2xx codes take the error path and use the
+                // reason phrase.
+                if (httpResponse.StatusCode == HttpStatusCode.OK)
+                {
+                    string result = await httpResponse.Content.ReadAsStringAsync();
+                    try
+                    {
+                        response = JsonConvert.DeserializeObject<SubmitVerificationResponseModel>(result);
+                        // A valid reply leaves the action at its default, which the caller treats
+                        // as the outcome.
+                        if (!response.IsValid)
+                        {
+                            action.SetAction(false, response.Error, RequiredAction.None, false);
+                        }
+                    }
+                    catch (Exception)
+                    {
+                        HttpValidator valGen = new HttpValidator();
+                        // An unreadable reply body sends the user to card entry, unlike the other
+                        // failures here, which ask for no action.
+                        action.SetAction(false, valGen.GetError(SUBMIT_ERROR, true), RequiredAction.EnterScratchCard, false);
+                    }
+
+                }
+                else
+                {
+                    bool isServerError = errorGen.IsServerError(httpResponse.StatusCode);
+                    action.SetAction(false, errorGen.GetError(httpResponse.ReasonPhrase, isServerError), RequiredAction.None, false);
+                }
+            }
+            catch (Exception ex)
+            {
+                action.SetAction(false, errorGen.GetError(ex.Message, false), RequiredAction.None, false);
+            }
+            return action;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace DrugInteractionApp.WebAPIModel
+{
+    /// <summary>
+    /// Carries no fields beyond the base IsValid and Error.
+    /// </summary>
+    public class ChangeNumberResponseModel:BaseResponseModel
+    {
+    }
+}

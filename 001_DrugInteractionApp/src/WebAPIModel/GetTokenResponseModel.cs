@@ -1,0 +1,13 @@
+using System;
+namespace DrugInteractionApp.WebAPIModel
+{
+    class GetTokenResponseModel:BaseResponseModel
+    {
+        public string TokenId { get; set; }
+
+        /// <summary>
+        /// Nullable, so a JSON null expiry deserializes without an error.
+        /// </summary>
+        public DateTime? ExpiryDate { get; set; }
+    }
+}

@@ -1,0 +1,447 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Graphics;
+using Android.Util;
+using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
+using DrugInteractionApp.Views;
+using static Android.Views.View;
+using Android;
+using Android.Runtime;
+using Android.Text.Style;
+using Android.Nfc;
+using Android.Text;
+
+namespace DrugInteractionApp.Droid
+{
+    /// <summary>
+    /// Adapter for the interaction results list. Each group is one entry of
+    /// InteractionViewModel.FilteredInteractions, and each group has a single detail child.
+    /// </summary>
+    public class ExpandableDataAdapter : BaseExpandableListAdapter
+    {
+        private readonly Activity Context;
+        Button btnHeaderFirst;
+        public static TextView headerfirst;
+        TextView headersecond;
+        TextView headerfirstgeneric;
+        TextView headersecondgeneric;
+
+        protected List<DrugInteractHeaderList> OldDataList;
+        public static TextView txtSeverity;
+        public static TextView txtEffect;
+        public static TextView txtManagemnt;
+        public static TextView txtMechanism;
+
+        ViewHolder vh;
+        View row;
+        public ExpandableDataAdapter(Activity newContext)
+        {
+            Context = newContext;
+        }
+
+        public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
+        {
+          
+            View row = convertView;
+            try
+            {
+
+                if (row == null)
+                {
+                 row = Context.LayoutInflater.Inflate(Resource.Layout.InteractionResultFirstHeading, null);
+
+                }
+                headerfirst = row.FindViewById<TextView>(Resource.Id.txtdrugInteractions1);
+                headersecond = row.FindViewById<TextView>(Resource.Id.txtdrugInteractions2);
+                headerfirstgeneric = row.FindViewById<TextView>(Resource.Id.txtgenericInteractions1);
+                headersecondgeneric = row.FindViewById<TextView>(Resource.Id.txtgenericInteractions2);
+                // Appending starts from empty text here. A recycled convertView still holds the
+                // previous group's text, and Append would otherwise add to it.
+                string s = string.Empty;
+                headerfirst.SetText(s, TextView.BufferType.Normal);
+                headersecond.SetText(s, TextView.BufferType.Normal);
+                headerfirstgeneric.SetText(s, TextView.BufferType.Normal);
+                headersecondgeneric.SetText(s, TextView.BufferType.Normal);
+
+                List<DrugViewModel> gg1 = (InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands);
+                // This is the last index that still gets a trailing line break, so the brands are
+                // separated without a blank line after the last one. With 3 brands it is 1, so
+                // items 0 and 1 end with "\n" and item 2 does not. With 1 brand it is -1 and no
+                // break is added. With 0 brands the loop does not run.
+                int gg1cnt = gg1.Count - 2;
+                for (int gg11count = 0; gg11count < gg1.Count; gg11count++)
+                {
+                    SpannableString content1 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].ExtractBrandName());
+                    // Relative sizes rank the parts of each entry: the brand name at 1.0, the
+                    // company at 0.8 and the generic names at 0.6.
+                    content1.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+                    content1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+                    content1.SetSpan(new RelativeSizeSpan(1.0f), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+
+                    SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].CompanyName);
+                    content2.SetSpan(new ForegroundColorSpan(Color.Black), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                    content2.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                    content2.SetSpan(new RelativeSizeSpan(0.8f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+
+                    SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].GenericNames);
+                    content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                    content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                    content.SetSpan(new RelativeSizeSpan(0.6f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+
+                    headerfirst.Append(content1);
+                    headerfirst.Append(" ");
+                    headerfirst.Append(content2);
+                    headerfirst.Append("\n");
+                    // Each brand takes two lines: "brand company" on the first line and the
+                    // generic names below it.
+                    headerfirst.Append(content);                 
+                    if(gg11count <= gg1cnt && gg1cnt != -1)
+                    {
+                        headerfirst.Append("\n");
+                    }
+                  
+                }
+                // When the group has no first brands, the text view is hidden so it takes up no
+                // space.
+                headerfirst.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
+                if (InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands != null)
+                {
+
+                    // Drug names are appended one after another with no separator.
+                    for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count; DrugInteractCount1++)
+                    {
+                        SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[DrugInteractCount1].DrugName);
+                        content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                        content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                        content.SetSpan(new RelativeSizeSpan(1.0f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+
+                        headerfirstgeneric.Append(content);
+
+                    }
+                }
+
+                // Visibility follows the FirstBrands count, not the text that was just built.
+                headerfirstgeneric.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
+
+                // Unlike the first list, nothing is appended between entries here. Each next brand
+                // name follows the previous entry's generic names directly.
+                for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count; DrugInteractCount1++)
+                {
+                    SpannableString content1 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].ExtractBrandName());
+                    content1.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+                    content1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+                    content1.SetSpan(new RelativeSizeSpan(1.0f), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
+
+                    SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].CompanyName);
+                    content2.SetSpan(new ForegroundColorSpan(Color.Black), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                    content2.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                    content2.SetSpan(new RelativeSizeSpan(0.8f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+
+                    SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].GenericNames);
+                    content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                    content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+                    content.SetSpan(new RelativeSizeSpan(0.6f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
+
+                    headersecond.Append(content1);
+                    headersecond.Append(" ");
+                    headersecond.Append(content2);
+                    headersecond.Append("\n");
+                    headersecond.Append(content);
+
+
+                }
+                headersecond.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
+
+                if (InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands != null)
+                {
+                    for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count; DrugInteractCount1++)
+                    {
+                        SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].DrugName);
+                        content2.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                        content2.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+                        content2.SetSpan(new RelativeSizeSpan(1.0f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
+
+                        headersecondgeneric.Append(content2);
+                    }
+                }
+                headersecondgeneric.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
+
+                // Header text is 2sp larger than the detail text, which uses MainActivity.fontsiz
+                // unchanged. With a font size of 14, headers are 16sp.
+                int size = MainActivity.fontsiz + 2;
+                headerfirst.SetTextSize(ComplexUnitType.Sp, size);
+                headersecond.SetTextSize(ComplexUnitType.Sp, size);
+                headerfirstgeneric.SetTextSize(ComplexUnitType.Sp, size);
+                headersecondgeneric.SetTextSize(ComplexUnitType.Sp, size);
+            }
+            catch (Exception)
+            {
+              
+
+                 // The exception is rethrown with its original stack trace.
+                 throw;
+               
+              
+
+            }
+       
+
+
+            return row;
+        }
+        public override void NotifyDataSetChanged()
+        {
+            base.NotifyDataSetChanged();
+        }
+
+        void Btn_Click1(object sender, EventArgs e)
+        {
+          
+          
+            Button btn = sender as Button;
+            try
+            {
+
+                // The tag is keyed by the button's own Id and holds the group position set in
+                // ViewHolder.Bind.
+                var tag = (int)btn.GetTag(btn.Id);
+
+            }
+            catch (Exception ex)
+            {
+                throw ex;
+            }
+        }
+
+        public override View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent)
+        {
+            // The child row goes through the same inflate-or-reuse path as the group row. The
+            // ViewHolder is created only when a new row is inflated.
+            row = convertView;
+            string s = "Severity: ";
+            string e = "Effect: ";
+            string m = "Management: ";
+            string me = "Mechanism: ";
+            SpannableString str;
+            SpannableString str1;
+            SpannableString str2;
+            SpannableString str3;
+            str = new SpannableString(s);
+            str1 = new SpannableString(e);
+            str2 = new SpannableString(m);
+            str3 = new SpannableString(me);
+            string severity, effect, management, mech, references;
+         
+            
+
+            if (row == null)
+            {
+                // Layout that must contain txtContSeverity, txtContEffect, txtContManagemnt,
+                // txtContMechanism, btnReferences and txtReference.
+                row = Context.LayoutInflater.Inflate(Resource.Layout.ChildInteractionResult, null);
+                vh = new ViewHolder();
+                vh.Initialize(row);
+                // The holder is stored in the row's Tag so that a reused row can get it back
+                // further down without another lookup.
+                row.Tag = vh;
+            }            
+
+            // Only groupPosition selects the data. Each group has exactly one child.
+            GetChildViewHelper(groupPosition, childPosition, out severity, out effect, out management, out mech, out references);
+
+            // Spans cover only the label prefix. The value appended after it keeps the text view's
+            // default style.
+            str.SetSpan(new ForegroundColorSpan(Color.Black), 0, s.Length, SpanTypes.ExclusiveExclusive);
+            str.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, s.Length, SpanTypes.ExclusiveExclusive);
+            str.SetSpan(new RelativeSizeSpan(1.0f), 0, s.Length, SpanTypes.ExclusiveExclusive);
+
+            str1.SetSpan(new ForegroundColorSpan(Color.Black), 0, e.Length, SpanTypes.ExclusiveExclusive);
+            str1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, e.Length, SpanTypes.ExclusiveExclusive);
+            str1.SetSpan(new RelativeSizeSpan(1.0f), 0, e.Length, SpanTypes.ExclusiveExclusive);
+
+            str2.SetSpan(new ForegroundColorSpan(Color.Black), 0, m.Length, SpanTypes.ExclusiveExclusive);
+            str2.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, m.Length, SpanTypes.ExclusiveExclusive);
+            str2.SetSpan(new RelativeSizeSpan(1.0f), 0, m.Length, SpanTypes.ExclusiveExclusive);
+
+            str3.SetSpan(new ForegroundColorSpan(Color.Black), 0, me.Length, SpanTypes.ExclusiveExclusive);
+            str3.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, me.Length, SpanTypes.ExclusiveExclusive);
+            str3.SetSpan(new RelativeSizeSpan(1.0f), 0, me.Length, SpanTypes.ExclusiveExclusive);
+            
+            txtSeverity = row.FindViewById<TextView>(Resource.Id.txtContSeverity);
+            txtEffect = row.FindViewById<TextView>(Resource.Id.txtContEffect);
+            txtManagemnt = row.FindViewById<TextView>(Resource.Id.txtContManagemnt);
+            txtMechanism = row.FindViewById<TextView>(Resource.Id.txtContMechanism);
+            // A label and its value are written only when the value is not null.
+            if (severity != null)
+            {
+
+                txtSeverity.SetText(str, TextView.BufferType.Normal);
+                txtSeverity.Append(severity);
+            }
+            if (effect != null)
+            {
+                txtEffect.SetText(str1, TextView.BufferType.Normal);
+                txtEffect.Append(effect);
+            }
+            if (management != null)
+            {
+                txtManagemnt.SetText(str2, TextView.BufferType.Normal);
+                txtManagemnt.Append(management);
+            }
+            if (mech != null)
+            {
+                txtMechanism.SetText(str3, TextView.BufferType.Normal);
+                txtMechanism.Append(mech);
+            }
+            txtSeverity.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+            txtEffect.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+            txtManagemnt.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+            txtMechanism.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+            // For both fresh and recycled rows, this holder is the one stored at inflate time.
+            vh = (ViewHolder)row.Tag;
+            vh.Bind(Context, groupPosition, references);
+            return row;
+        }
+
+
+        /// <summary>
+        /// Holds the reference button and the reference text for one child row. The click handler
+        /// is attached once, in Initialize, so reused rows do not get it again.
+        /// </summary>
+        public class ViewHolder : Java.Lang.Object
+        {
+
+            public void Initialize(View view)
+            {
+              
+                   References = References = view.FindViewById<Button>(Resource.Id.btnReferences);
+                   txtReference = view.FindViewById<TextView>(Resource.Id.txtReference);
+                    References.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+                    // The reference starts hidden and is shown only after a tap on the button.
+                    txtReference.Visibility = ViewStates.Gone;
+                    References.Click += Button_click;
+
+            }
+
+            TextView txtReference;
+            Button References;
+
+            public void Bind(Activity context, int position, string refrences)
+            {
+                
+                // Null and empty references both show a fixed message instead of a blank line.
+                if (refrences == null || refrences == string.Empty)
+                {
+                    refrences = "No reference is available";
+                }
+                // The group position is stored under the button's Id so the click handler can find
+                // the group.
+                References.SetTag(References.Id, position);
+                SpannableString references = new SpannableString((string)refrences);
+                references.SetSpan(new ForegroundColorSpan(Color.Black), 0, references.Length(), SpanTypes.ExclusiveExclusive);
+                references.SetSpan(new StyleSpan(TypefaceStyle.Italic), 0, references.Length(), SpanTypes.ExclusiveExclusive);
+                // At 0.5 relative size, the reference is the smallest text in the row.
+                references.SetSpan(new RelativeSizeSpan(0.5f), 0, references.Length(), SpanTypes.ExclusiveExclusive);
+
+                txtReference.SetText( references, TextView.BufferType.Normal);
+                txtReference.SetTag(txtReference.Id, position);
+
+            }
+            /// <summary>
+            /// Toggles the reference between shown and gone. Gone removes it from the layout, so
+            /// the row shrinks when it is hidden.
+            /// </summary>
+            void Button_click(object sender, EventArgs e)
+            {
+
+                if (txtReference.Visibility == ViewStates.Visible)
+                    txtReference.Visibility = ViewStates.Gone;
+                else
+                    txtReference.Visibility = ViewStates.Visible;
+            }
+        }
+
+        /// <summary>
+        /// Does nothing when no view in the window has focus. Otherwise it hides the soft keyboard
+        /// for the focused view's window.
+        /// </summary>
+        public void hideKeyboard(Activity activity)
+        {
+            View view = activity.Window.CurrentFocus;
+            if (view != null)
+            {
+                InputMethodManager imm = (InputMethodManager)activity.GetSystemService(Android.Content.Context.InputMethodService);
+                imm.HideSoftInputFromWindow(view.WindowToken, 0);
+            }
+        }
+
+        public override int GetChildrenCount(int groupPosition)
+        {
+            // Every group expands to exactly one detail row, so childPosition is always 0.
+            return 1;
+        }
+
+        public override int GroupCount
+        {
+            get
+            {
+                      return InteractionViewModel.FilteredInteractions.Count;  // returns the number of interactions
+            }
+        }
+
+        /// <summary>
+        /// Reads the detail fields for one group. childPosition is not used, because each group has
+        /// only one child.
+        /// </summary>
+        private void GetChildViewHelper(int groupPosition, int childPosition, out string severity, out string effect, out string management, out string mechanism, out string references)
+        {
+            severity =  InteractionViewModel.FilteredInteractions[groupPosition].Severity;
+            effect = InteractionViewModel.FilteredInteractions[groupPosition].Effects;
+            management = InteractionViewModel.FilteredInteractions[groupPosition].Management;
+            mechanism = InteractionViewModel.FilteredInteractions[groupPosition].Mechanism;
+            references =  InteractionViewModel.FilteredInteractions[groupPosition].BookReference;
+           
+        }
+
+        public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
+        {
+            // Child data is read directly from InteractionViewModel, so no child object is handed
+            // back to the list.
+            return null;
+        }
+
+        public override long GetChildId(int groupPosition, int childPosition)
+        {
+            return childPosition;
+        }
+
+        public override Java.Lang.Object GetGroup(int groupPosition)
+        {
+            // The group position is returned as a Java object, and it stands in for the group
+            // itself.
+            return groupPosition;
+        }
+
+        public override long GetGroupId(int groupPosition)
+        {
+            // Ids are positions. They stay stable only while FilteredInteractions keeps the same
+            // order and count for as long as the list shows it.
+            return groupPosition;
+        }
+
+        public override bool IsChildSelectable(int groupPosition, int childPosition)
+        {
+            return true;
+        }
+
+        public override bool HasStableIds
+        {
+            get { return true; }
+        }
+    }
+}
