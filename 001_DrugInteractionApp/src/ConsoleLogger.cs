@@ -12,5 +12,10 @@ namespace DrugInteractionApp
 
 		public abstract void Info(string message, string tag = "CynoTo");
 		public abstract void Error (string message, string tag = "CynoTo");
+
+		public void Info(string message, SubsystemEnum subsystem)
+		{
+			Info(message, subsystem.ToString());
+		}
 	}
 }

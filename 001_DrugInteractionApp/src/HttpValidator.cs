@@ -25,19 +25,19 @@ namespace DrugInteractionApp
 		}
 
 		/// <summary>
-		/// Only the server-error message includes the "Details" text; the connection message never
-		/// uses msg.
+		/// The main message is the server-error text; otherwise the connection text. Both end with
+		/// the "Details" text when an error is given.
 		/// </summary>
-		public string GetError(string message, bool isServerError = false)
+		public string GetError(string error, bool isMainMessage = false)
 		{
-			string msg = string.IsNullOrEmpty(message)? "": string.Format ("{0}Details:{0}{1}", Environment.NewLine, message);
+			string msg = string.IsNullOrEmpty(error)? "": string.Format ("{0}Details:{0}{1}", Environment.NewLine, error);
 
-			if (isServerError)
+			if (isMainMessage)
 			{
 				return string.Format ("Request can't be processed at the moment.{0}Please Try Later.{1}",Environment.NewLine, msg);
 			}
 
-			return string.Format ("Internet connection failed.{0}Make sure you are connected to Internet.",Environment.NewLine, msg);
+			return string.Format ("Internet connection failed.{0}Make sure you are connected to Internet.{1}",Environment.NewLine, msg);
 		}
 	}
 }

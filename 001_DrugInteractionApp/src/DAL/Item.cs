@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using DrugInteractionApp.ViewModel;
 using SQLite.Net;
 using SQLite.Net.Attributes;
-using ViewModel.APIClient;
 
 namespace DrugInteractionApp.DAL
 {

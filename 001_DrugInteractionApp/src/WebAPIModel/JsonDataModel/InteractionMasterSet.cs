@@ -6,6 +6,15 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class InteractionMasterSet
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // InteractionMasterId
+        public string b { get; set; } // Severity
+        public string c { get; set; } // Effect
+        public string d { get; set; } // Mechanism
+        public string e { get; set; } // Management
+        public string f { get; set; } // BookReference
+        public string g { get; set; } // AdditionalInfo
+
         public int InteractionMasterId
         {
             get;

@@ -6,6 +6,13 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class ItemCategorySet
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // ItemCategoryId
+        public int b { get; set; } // TherapeuticId
+        public int? c { get; set; } // ContentId
+        public int? d { get; set; } // DrugCategoryId
+        public bool e { get; set; } // IsBrandwise
+
         public int ItemId
         {
             get;

@@ -6,6 +6,15 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class ItemPriceSet
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // ItemPriceId
+        public int b { get; set; } // ItemId
+        public decimal? c { get; set; } // TradePrice
+        public decimal? d { get; set; } // RetailPrice
+        public decimal? e { get; set; } // InPatientPrice
+        public bool f { get; set; } // AutoUpdatePrice
+        public int g { get; set; } // DataSubsetId
+
         public int ItemId
         {
             get;

@@ -6,6 +6,18 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class ItemSet
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // ItemId
+        public int b { get; set; } // CompanyId
+        public int c { get; set; } // BrandId
+        public string d { get; set; } // BrandExtension
+        public string e { get; set; } // RegistrationNumber
+        public string f { get; set; } // DosageForm
+        public string g { get; set; } // DosageFormExtension
+        public string h { get; set; } // Strength
+        public string i { get; set; } // PackSize
+        public int j { get; set; } // ItemCategoryId
+
         public int ItemId
         {
             get;

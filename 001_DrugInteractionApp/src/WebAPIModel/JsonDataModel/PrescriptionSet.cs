@@ -5,6 +5,12 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class PrescriptionSet
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // PrescriptionId
+        public int b { get; set; } // ItemCategoryId
+        public int c { get; set; } // PrescriptionTypeId
+        public string d { get; set; } // PrescriptionText
+
         public int PrescriptionId
         {
             get;

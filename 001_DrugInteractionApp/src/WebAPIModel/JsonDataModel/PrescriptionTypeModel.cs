@@ -6,6 +6,12 @@ namespace DrugInteractionApp.WebAPIModel.JsonDataModel
     /// </summary>
     public class PrescriptionTypeModel
     {
+        // The dataset's short keys, as DataUpdateManager reads them.
+        public int a { get; set; } // PrescriptionTypeId
+        public string b { get; set; } // TypeName
+        public int c { get; set; } // TypeSequence
+        public int d { get; set; } // TypeColour
+
         public int Id
         {
             get;

@@ -1,0 +1,29 @@
+using DrugInteractionApp;
+using DrugInteractionApp.DAL;
+using SQLite.Net.Platform.XamarinAndroid;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DrugInteractionApp.Tests
+{
+    /// <summary>Writes the core's log to the test output.</summary>
+    public class TestLogger : ConsoleLogger
+    {
+        public override void Info(string message, string tag = "CynoTo") { }
+        public override void Error(string message, string tag = "CynoTo") => Console.Error.WriteLine(tag + ": " + message);
+    }
+
+    /// <summary>A fresh SQLite file with the core's tables and views, as the app's start makes it.</summary>
+    public static class CoreFixture
+    {
+        public static string NewDatabase()
+        {
+            ConsoleLogger.Output ??= new TestLogger();
+            Database.DBPlatform ??= new SQLitePlatformAndroid();
+            Database.FilePath = Path.Combine(Path.GetTempPath(), "dia-" + Guid.NewGuid().ToString("N") + ".db");
+            Database.DataSubsetId = 0;
+            Database.CreateDatabaseSync();
+            return Database.FilePath;
+        }
+    }
+}
