@@ -579,7 +579,7 @@ namespace DrugInteractionApp
             AllDrugs = new List<DrugViewModel>();
             try
             {
-                listToSet = await Category.GetAllNamesAsync();
+                listToSet.AddRange(await Category.GetAllNamesAsync());
                 result.Success();
             }
             catch (Exception)

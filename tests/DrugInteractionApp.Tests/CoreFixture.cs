@@ -1,5 +1,8 @@
 using DrugInteractionApp;
 using DrugInteractionApp.DAL;
+using DrugInteractionApp.WebAPIModel.JsonDataModel;
+using System.Runtime.CompilerServices;
+using Newtonsoft.Json;
 using SQLite.Net.Platform.XamarinAndroid;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,6 +27,14 @@ namespace DrugInteractionApp.Tests
             Database.DataSubsetId = 0;
             Database.CreateDatabaseSync();
             return Database.FilePath;
+        }
+
+        /// <summary>The server's sample dataset (stubs/DrugDataServer/data/dataset-1.json), read as the app reads it.</summary>
+        public static JsonDataModel SampleDataset([CallerFilePath] string thisFile = "")
+        {
+            var root = Path.Combine(Path.GetDirectoryName(thisFile), "..", "..");
+            var json = File.ReadAllText(Path.Combine(root, "stubs", "DrugDataServer", "data", "dataset-1.json"));
+            return JsonConvert.DeserializeObject<JsonDataModel>(json);
         }
     }
 }
