@@ -32,7 +32,10 @@ namespace DrugInteractionApp.Tests
         /// <summary>The server's sample dataset (stubs/DrugDataServer/data/dataset-1.json), read as the app reads it.</summary>
         public static JsonDataModel SampleDataset([CallerFilePath] string thisFile = "")
         {
-            var root = Path.Combine(Path.GetDirectoryName(thisFile), "..", "..");
+            // The source folder, or the build output where source paths are mapped away; the clone's root is above it.
+            var root = Directory.Exists(Path.GetDirectoryName(thisFile)) ? Path.GetDirectoryName(thisFile) : AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "DrugInteractionApp.sln")))
+                root = Path.GetDirectoryName(root);
             var json = File.ReadAllText(Path.Combine(root, "stubs", "DrugDataServer", "data", "dataset-1.json"));
             return JsonConvert.DeserializeObject<JsonDataModel>(json);
         }
