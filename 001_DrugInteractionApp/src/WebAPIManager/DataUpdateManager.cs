@@ -155,7 +155,7 @@ namespace DrugInteractionApp.WebAPIManager
                     ConsoleLogger.Output.Error("Database error occured while updating Last Update Date:\n"+e.Message);
                     action.SetAction(false, "Update date change failed.", RequiredAction.None);
                 }
-                else if (e is System.Net.WebException || e is TimeoutException)
+                else if (e is System.Net.WebException || e is TimeoutException || e is HttpRequestException || e is TaskCanceledException)
                 {
                     #region RESET CHECK
                     // Only network failures and timeouts reach the reset check. Other exception

@@ -50,8 +50,6 @@ namespace DrugInteractionApp.WebAPIManager
                     httpResponse = await httpClient.PostAsync("scratchcard/validatescratchcard", content);
                 }
 
-                // A non-success status leaves the action as created, with no error set, so the
-                // caller gets the default ActionToPerform.
                 if (httpResponse.IsSuccessStatusCode)
                 {
                     string result = await httpResponse.Content.ReadAsStringAsync();
@@ -84,6 +82,11 @@ namespace DrugInteractionApp.WebAPIManager
                     {
                         action.SetAction(false, response.Error, RequiredAction.EnterScratchCard, false);
                     }
+                }
+                else
+                {
+                    HttpValidator errorGen = new HttpValidator();
+                    action.SetAction(false, errorGen.GetError(httpResponse.ReasonPhrase, errorGen.IsServerError(httpResponse.StatusCode)), RequiredAction.EnterScratchCard, false);
                 }
             }
             catch (Exception ex)

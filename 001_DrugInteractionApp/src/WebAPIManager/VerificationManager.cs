@@ -39,11 +39,13 @@ namespace DrugInteractionApp.WebAPIManager
                     try
                     {
                         response = JsonConvert.DeserializeObject<SubmitVerificationResponseModel>(result);
-                        // A valid reply leaves the action at its default, which the caller treats
-                        // as the outcome.
                         if (!response.IsValid)
                         {
                             action.SetAction(false, response.Error, RequiredAction.None, false);
+                        }
+                        else
+                        {
+                            action.SetAction(true, "", RequiredAction.None, false);
                         }
                     }
                     catch (Exception)

@@ -1,7 +1,7 @@
 using System;
 namespace DrugInteractionApp.WebAPIModel
 {
-    class GetTokenResponseModel:BaseResponseModel
+    public class GetTokenResponseModel:BaseResponseModel
     {
         public string TokenId { get; set; }
 

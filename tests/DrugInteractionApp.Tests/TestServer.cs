@@ -1,0 +1,45 @@
+using DrugInteractionApp.WebAPIManager;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace DrugInteractionApp.Tests
+{
+    /// <summary>
+    /// The server replacement (stubs/DrugDataServer) on a free loopback port, with its sample data, a fresh state and
+    /// SMS outbox in a temporary folder; the core's managers are pointed at it until it is disposed.
+    /// </summary>
+    public sealed class TestServer : IAsyncDisposable
+    {
+        private readonly WebApplication app;
+        private readonly Uri previousRoot = BaseWebAPIManager.serverRootURL;
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "dds-" + Guid.NewGuid().ToString("N"));
+
+        public string SmsOutbox => Path.Combine(folder, "outbox");
+
+        private TestServer()
+        {
+            app = DrugDataServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning",
+                "--state", Path.Combine(folder, "state.json"), "--sms-outbox", SmsOutbox });
+        }
+
+        public static async Task<TestServer> StartAsync()
+        {
+            var server = new TestServer();
+            await server.app.StartAsync();
+            var address = server.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
+            BaseWebAPIManager.serverRootURL = new Uri(address + "/api/");
+            return server;
+        }
+
+        public async ValueTask DisposeAsync()
+        {
+            BaseWebAPIManager.serverRootURL = previousRoot;
+            await app.StopAsync();
+            await app.DisposeAsync();
+            if (Directory.Exists(folder))
+                Directory.Delete(folder, true);
+        }
+    }
+}
