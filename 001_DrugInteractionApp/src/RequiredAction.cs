@@ -12,6 +12,16 @@ namespace DrugInteractionApp
         EnterScratchCard,
         CynoTo,
         DownloadData,
-        ResetApplication
+        ResetApplication,
+        // The app's screens also name these; no call of the core answers with them yet.
+        Verification,
+        AlreadyDownloaded,
+        NoDataAvailable,
+        AlreadyRegistered,
+        NoSubscription,
+        ReplaceData,
+        ShowMessage,
+        DismissDialog,
+        DataUpdated
     }
 }

@@ -5,6 +5,7 @@ using Newtonsoft.Json;
 using DrugInteractionApp.WebAPIModel;
 using System.Net;
 using System;
+using System.Text;
 
 namespace DrugInteractionApp.WebAPIManager
 {
@@ -16,6 +17,47 @@ namespace DrugInteractionApp.WebAPIManager
         protected const string VERIFICATION_ERROR = "PH_NUM_VER_ERROR";
         protected const string SUBMIT_ERROR = "PH_NUM_VER_SUBMIT_ERROR";
         protected const string VERIFICATION_FAILED = "\nPhone number verification failed.";
+        protected const string REQUEST_CODE_PATH = "verification/requestcode";
+
+        /// <summary>
+        /// Asks the server to send a verification code by SMS to the phone; the reply names the code, the numbers
+        /// the SMS comes from and how many seconds it may take. A failed request comes back not valid, with the
+        /// error to show.
+        /// </summary>
+        public async Task<PhoneNumVerResponseModel> RequestVerificationCode(string phoneNumber, string countryCode)
+        {
+            PhoneNumVerResponseModel response = new PhoneNumVerResponseModel();
+            HttpValidator errorGen = new HttpValidator();
+            PhoneNumVerRequestModel model = new PhoneNumVerRequestModel { PhoneNumber = phoneNumber, CountryCode = countryCode };
+            try
+            {
+                using (HttpClient httpClient = new HttpClient { BaseAddress = serverRootURL })
+                {
+                    StringContent content = new StringContent(JsonConvert.SerializeObject(model), Encoding.UTF8, "application/json");
+                    HttpResponseMessage httpResponse = await httpClient.PostAsync(REQUEST_CODE_PATH, content);
+                    if (httpResponse.IsSuccessStatusCode)
+                    {
+                        try
+                        {
+                            response = JsonConvert.DeserializeObject<PhoneNumVerResponseModel>(await httpResponse.Content.ReadAsStringAsync());
+                        }
+                        catch (Exception)
+                        {
+                            response.Error = errorGen.GetError(VERIFICATION_ERROR, true);
+                        }
+                    }
+                    else
+                    {
+                        response.Error = errorGen.GetError(httpResponse.ReasonPhrase, errorGen.IsServerError(httpResponse.StatusCode));
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                response.Error = errorGen.GetError(ex.Message);
+            }
+            return response;
+        }
 
         public async Task<ActionToPerform> SubmitVerification(bool isPhNumVerified)
         {
