@@ -1,0 +1,41 @@
+// Stand-in for Mono.Android's Android.Util: Log (written to the device's logcat), IAttributeSet, DisplayMetrics of a
+// plain phone screen, and ComplexUnitType.
+using AndroidDevice;
+
+namespace Android.Util
+{
+	public static class Log
+	{
+		public static int Info(string tag, string msg) => Write("I", tag, msg);
+		public static int Error(string tag, string msg) => Write("E", tag, msg);
+		public static int Debug(string tag, string msg) => Write("D", tag, msg);
+		public static int Warn(string tag, string msg) => Write("W", tag, msg);
+
+		static int Write(string level, string tag, string msg)
+		{
+			Device.Log(level, tag, msg);
+			return msg?.Length ?? 0;
+		}
+	}
+
+	public interface IAttributeSet
+	{
+		int AttributeCount { get; }
+		string GetAttributeValue(string namespaceUri, string name);
+	}
+
+	public class DisplayMetrics : Java.Lang.Object
+	{
+		public int WidthPixels { get; set; } = 720;
+		public int HeightPixels { get; set; } = 1280;
+		public float Density { get; set; } = 2f;
+		public float ScaledDensity { get; set; } = 2f;
+	}
+
+	public enum ComplexUnitType
+	{
+		Px = 0,
+		Dip = 1,
+		Sp = 2
+	}
+}

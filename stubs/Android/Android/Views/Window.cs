@@ -1,0 +1,51 @@
+// Stand-in for Mono.Android's Android.Views.Window, IWindowManager and Display: the activity's window (its focused
+// view and soft-input mode) and a plain phone display.
+using Android.App;
+using Android.Util;
+
+namespace Android.Views
+{
+	public class Window : Java.Lang.Object
+	{
+		readonly Activity activity;
+
+		internal Window(Activity activity) { this.activity = activity; }
+
+		public View CurrentFocus => activity.Focused;
+
+		internal SoftInput SoftInputMode { get; private set; }
+
+		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+	}
+
+	public interface IWindowManager
+	{
+		Display DefaultDisplay { get; }
+	}
+
+	sealed class WindowManager : Java.Lang.Object, IWindowManager
+	{
+		public Display DefaultDisplay { get; } = new Display();
+	}
+
+	public class Display : Java.Lang.Object
+	{
+		public void GetMetrics(DisplayMetrics outMetrics) { }
+	}
+
+	public enum SoftInput
+	{
+		StateVisible = 4,
+		AdjustResize = 16,
+		AdjustNothing = 48
+	}
+
+	[System.Flags]
+	public enum GravityFlags
+	{
+		Left = 3,
+		Right = 5,
+		CenterVertical = 16,
+		Start = 8388611
+	}
+}

@@ -1,0 +1,277 @@
+// Part of the Android stand-in's device runtime: what aapt and Android's resource system do for the app. Ids come
+// from the app's generated Resource class (names by reflection); strings, string arrays, layouts and menus come from
+// the app's Resources folder (values/*.xml, layout/NAME.xml, menu/NAME.xml); layouts become views, including the
+// app's own view classes named in the XML.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Views;
+using Android.Widget;
+
+namespace AndroidDevice
+{
+	sealed class ResourceTable
+	{
+		internal static readonly XNamespace AndroidNs = "http://schemas.android.com/apk/res/android";
+
+		readonly Dictionary<int, string> names = new Dictionary<int, string>();
+		readonly Dictionary<string, int> ids = new Dictionary<string, int>();
+		readonly Dictionary<string, string> strings = new Dictionary<string, string>();
+		readonly Dictionary<string, string[]> arrays = new Dictionary<string, string[]>();
+		readonly Dictionary<string, XElement> files = new Dictionary<string, XElement>();
+		readonly string folder;
+		int nextId = 0x7f7f0000;
+
+		internal ResourceTable(Assembly app, string folder)
+		{
+			this.folder = folder;
+			var resource = app.GetTypes().FirstOrDefault(t => t.Name == "Resource" && t.GetNestedType("Layout") != null);
+			PackageName = (resource?.Namespace ?? app.GetName().Name).ToLowerInvariant();
+			foreach (var type in new[] { resource, typeof(Android.Resource) }.Where(t => t != null))
+				foreach (var kind in type.GetNestedTypes().Where(k => k.Name != "Styleable"))
+					foreach (var field in kind.GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.FieldType == typeof(int)))
+					{
+						var key = kind.Name.ToLowerInvariant() + "/" + field.Name;
+						var id = (int)field.GetValue(null);
+						names.TryAdd(id, key);
+						ids.TryAdd(key, id);
+					}
+			var values = Path.Combine(folder, "values");
+			if (!Directory.Exists(values))
+				return;
+			foreach (var file in Directory.GetFiles(values, "*.xml"))
+				foreach (var element in XDocument.Load(file).Root.Elements())
+				{
+					var name = ((string)element.Attribute("name"))?.Replace('.', '_');
+					if (element.Name.LocalName == "string")
+						strings[name] = Unescape(element.Value);
+					else if (element.Name.LocalName == "string-array" || element.Name.LocalName == "array")
+						arrays[name] = element.Elements("item").Select(item => Resolve(Unescape(item.Value))).ToArray();
+				}
+		}
+
+		internal string PackageName { get; }
+
+		/// <summary>The resource's name (phoneNumber for Resource.Id.phoneNumber), or its number in hex.</summary>
+		internal string Name(int id) => names.TryGetValue(id, out var key) ? key.Substring(key.IndexOf('/') + 1) : "0x" + id.ToString("x");
+
+		/// <summary>The id of "@+id/name" (a new number when the Resource class has none).</summary>
+		internal int Id(string reference)
+		{
+			var name = reference.Substring(reference.IndexOf('/') + 1);
+			var key = (reference.StartsWith("@android:", StringComparison.Ordinal) ? "android:" : "") + "id/" + name;
+			if (!ids.TryGetValue(key, out var id))
+			{
+				ids[key] = id = nextId++;
+				names[id] = key;
+			}
+			return id;
+		}
+
+		internal int IdOfName(string name) => ids.TryGetValue("id/" + name, out var id) ? id : 0;
+
+		string Named(int id, string kind)
+		{
+			if (names.TryGetValue(id, out var key) && key.StartsWith(kind + "/", StringComparison.Ordinal))
+				return key.Substring(kind.Length + 1);
+			throw new Android.Content.Res.Resources.NotFoundException(kind + " resource ID #0x" + id.ToString("x"));
+		}
+
+		internal string GetString(int id) => strings.TryGetValue(Named(id, "string"), out var text) ? text
+			: throw new Android.Content.Res.Resources.NotFoundException("String resource ID #0x" + id.ToString("x"));
+
+		internal string[] GetStringArray(int id) => arrays.TryGetValue(Named(id, "array"), out var items) ? items
+			: throw new Android.Content.Res.Resources.NotFoundException("String array resource ID #0x" + id.ToString("x"));
+
+		internal XElement Layout(int id) => File("layout", Named(id, "layout"));
+
+		internal XElement Layout(string reference) => File("layout", reference.Substring(reference.IndexOf('/') + 1));
+
+		internal XElement Menu(int id) => File("menu", Named(id, "menu"));
+
+		XElement File(string kind, string name)
+		{
+			var key = kind + "/" + name;
+			if (!files.TryGetValue(key, out var root))
+			{
+				var dir = Path.Combine(folder, kind);
+				var path = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.xml").FirstOrDefault(f => string.Equals(Path.GetFileNameWithoutExtension(f), name, StringComparison.OrdinalIgnoreCase)) : null;
+				if (path == null)
+					throw new Android.Content.Res.Resources.NotFoundException("File res/" + kind + "/" + name + ".xml not found in " + folder);
+				files[key] = root = XDocument.Load(path).Root;
+			}
+			return root;
+		}
+
+		/// <summary>An attribute value: @string/name gives the string, anything else stays as written.</summary>
+		internal string Resolve(string value)
+		{
+			if (value != null && value.StartsWith("@string/", StringComparison.Ordinal))
+				return strings.TryGetValue(value.Substring(8).Replace('.', '_'), out var text) ? text : value;
+			return value;
+		}
+
+		/// <summary>Android's string rules: quotes keep spaces, else runs of space collapse; backslash escapes.</summary>
+		static string Unescape(string raw)
+		{
+			var text = new StringBuilder();
+			bool quoted = false;
+			for (int i = 0; i < raw.Length; i++)
+			{
+				var c = raw[i];
+				if (c == '"')
+					quoted = !quoted;
+				else if (c == '\\' && i + 1 < raw.Length)
+				{
+					var next = raw[++i];
+					text.Append(next == 'n' ? '\n' : next == 't' ? '\t' : next);
+				}
+				else if (char.IsWhiteSpace(c) && !quoted)
+				{
+					if (text.Length == 0 || text[text.Length - 1] != ' ')
+						text.Append(' ');
+				}
+				else
+					text.Append(c);
+			}
+			return quoted ? text.ToString() : text.ToString().Trim(' ');
+		}
+	}
+
+	/// <summary>What LayoutInflater does: one view per element, attributes applied, children added in order.</summary>
+	static class LayoutBuilder
+	{
+		static Dictionary<string, Type> viewTypes;
+
+		internal static View Build(Context context, int layoutId, ViewGroup mergeParent)
+		{
+			var root = Device.Resources.Layout(layoutId);
+			if (root.Name.LocalName != "merge")
+				return Create(context, root);
+			if (mergeParent == null)
+				throw new InflateException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
+			AddChildren(context, root, mergeParent);
+			return mergeParent;
+		}
+
+		static View Create(Context context, XElement element)
+		{
+			string Attribute(string name) => (string)element.Attribute(ResourceTable.AndroidNs + name);
+			View view;
+			if (element.Name.LocalName == "include")
+			{
+				var layout = (string)element.Attribute("layout");
+				view = Build(context, Device.Resources.Layout(layout), null);
+			}
+			else
+			{
+				var type = ViewType(element.Name.LocalName) ?? throw new InflateException("Error inflating class " + element.Name.LocalName);
+				var attributes = new XmlAttributeSet(element);
+				try
+				{
+					view = (View)(type.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) }) != null
+						? Activator.CreateInstance(type, context, attributes)
+						: Activator.CreateInstance(type, context));
+				}
+				catch (TargetInvocationException e)
+				{
+					throw new InflateException("Error inflating class " + element.Name.LocalName + ": " + e.InnerException?.Message);
+				}
+				Apply(view, Attribute);
+				if (view is ViewGroup group)
+					AddChildren(context, element, group);
+			}
+			if (Attribute("id") != null)
+				view.Id = Device.Resources.Id(Attribute("id"));
+			var visibility = Attribute("visibility");
+			if (visibility != null)
+				view.Visibility = visibility == "gone" ? ViewStates.Gone : visibility == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
+			return view;
+		}
+
+		static View Build(Context context, XElement root, ViewGroup mergeParent) =>
+			root.Name.LocalName == "merge" ? throw new InflateException("<merge /> in an include is not supported here") : Create(context, root);
+
+		static void Apply(View view, Func<string, string> attribute)
+		{
+			var resources = Device.Resources;
+			if (attribute("enabled") == "false")
+				view.Enabled = false;
+			if (attribute("clickable") == "true")
+				view.Clickable = true;
+			if (view is TextView text)
+			{
+				if (attribute("text") != null)
+					text.Text = resources.Resolve(attribute("text"));
+				if (attribute("hint") != null)
+					text.Hint = resources.Resolve(attribute("hint"));
+				if (attribute("imeOptions") is string ime && Enum.TryParse(ime.Replace("action", ""), true, out Android.Views.InputMethods.ImeAction action))
+					text.ImeOptions = action;
+			}
+			if (view is CompoundButton button && attribute("checked") == "true")
+				button.Checked = true;
+			if (view is LinearLayout linear && attribute("orientation") == "vertical")
+				linear.Orientation = Orientation.Vertical;
+			if (view is ImageView image && attribute("src") is string source)
+				image.ImageName = source.Substring(source.IndexOf('/') + 1);
+			if (view is SeekBar seek)
+			{
+				if (attribute("max") != null)
+					seek.Max = int.Parse(attribute("max"));
+				if (attribute("progress") != null)
+					seek.Progress = int.Parse(attribute("progress"));
+			}
+		}
+
+		static void AddChildren(Context context, XElement element, ViewGroup parent)
+		{
+			foreach (var child in element.Elements().Where(e => e.Name.LocalName != "requestFocus"))
+				parent.AddView(Create(context, child));
+		}
+
+		/// <summary>The view class an element names: a plain name is Android's widget, a dotted one a full class name.</summary>
+		static Type ViewType(string tag)
+		{
+			if (viewTypes == null)
+			{
+				viewTypes = new Dictionary<string, Type>();
+				foreach (var type in typeof(View).Assembly.GetTypes().Concat(Device.App.GetTypes()).Where(t => typeof(View).IsAssignableFrom(t) && t.IsPublic))
+					viewTypes[type.FullName.ToLowerInvariant()] = type;
+			}
+			var key = tag.ToLowerInvariant();
+			foreach (var candidate in tag.Contains('.') ? new[] { key } : new[] { "android.widget." + key, "android.views." + key })
+				if (viewTypes.TryGetValue(candidate, out var type))
+					return type;
+			var simple = "." + key.Substring(key.LastIndexOf('.') + 1);
+			var matches = viewTypes.Where(pair => pair.Key.EndsWith(simple, StringComparison.Ordinal)).ToList();
+			return matches.Count == 1 ? matches[0].Value : null;
+		}
+
+		internal static void Reset() => viewTypes = null;
+	}
+
+	/// <summary>The attributes of a layout element, as a view's (Context, IAttributeSet) constructor gets them.</summary>
+	sealed class XmlAttributeSet : Java.Lang.Object, Android.Util.IAttributeSet
+	{
+		readonly XElement element;
+
+		internal XmlAttributeSet(XElement element) { this.element = element; }
+
+		public int AttributeCount => element.Attributes().Count();
+
+		public string GetAttributeValue(string namespaceUri, string name) => (string)element.Attribute(XNamespace.Get(namespaceUri ?? "") + name);
+	}
+}
+
+namespace Android.Views
+{
+	public class InflateException : Java.Lang.RuntimeException
+	{
+		public InflateException(string message) : base(message) { }
+	}
+}
