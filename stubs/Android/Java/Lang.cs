@@ -135,10 +135,3 @@ namespace Java.Lang
 			name == "http.agent" ? "Dalvik/2.1.0 (Linux; U; Android 10; " + Android.OS.Build.Model + " Build/QP1A)" : null;
 	}
 }
-
-namespace Java.Interop
-{
-	/// <summary>Java.Interop's marker for exported members; here only so the namespace the app imports exists.</summary>
-	[AttributeUsage(AttributeTargets.Method)]
-	public sealed class ExportAttribute : Attribute { }
-}

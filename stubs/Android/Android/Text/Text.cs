@@ -106,13 +106,3 @@ namespace Android.Text.Method
 		public static IMovementMethod Instance { get; } = new LinkMovementMethod();
 	}
 }
-
-namespace Android.Text.Util
-{
-	/// <summary>android.text.util.Linkify's link kinds; the app only imports this namespace.</summary>
-	[Flags]
-	public enum MatchOptions
-	{
-		WebUrls = 1
-	}
-}

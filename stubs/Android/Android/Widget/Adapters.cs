@@ -93,12 +93,39 @@ namespace Android.Widget
 		public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.From(this[position]);
 	}
 
+	/// <summary>Rows of a layout whose text view shows each item's ToString().</summary>
 	public class ArrayAdapter : BaseAdapter
 	{
-		public override int Count => 0;
-		public override Java.Lang.Object GetItem(int position) => null;
+		readonly Android.Content.Context context;
+		readonly int resource;
+		readonly int textViewResourceId;
+		readonly System.Collections.IList items;
+
+		protected ArrayAdapter(Android.Content.Context context, int resource, int textViewResourceId, System.Collections.IList items)
+		{
+			this.context = context;
+			this.resource = resource;
+			this.textViewResourceId = textViewResourceId;
+			this.items = items;
+		}
+
+		public override int Count => items.Count;
+		public override Java.Lang.Object GetItem(int position) => Java.Lang.Object.From(items[position]);
 		public override long GetItemId(int position) => position;
-		public override View GetView(int position, View convertView, ViewGroup parent) => null;
+
+		public override View GetView(int position, View convertView, ViewGroup parent)
+		{
+			var view = convertView ?? new LayoutInflater(context).Inflate(resource, parent, false);
+			var text = textViewResourceId == 0 ? (TextView)view : view.FindViewById<TextView>(textViewResourceId);
+			text.Text = items[position]?.ToString() ?? "";
+			return view;
+		}
+	}
+
+	public class ArrayAdapter<T> : ArrayAdapter
+	{
+		public ArrayAdapter(Android.Content.Context context, int resource, int textViewResourceId, IList<T> objects)
+			: base(context, resource, textViewResourceId, (System.Collections.IList)objects) { }
 	}
 
 	public abstract class BaseExpandableListAdapter : Java.Lang.Object, IExpandableListAdapter

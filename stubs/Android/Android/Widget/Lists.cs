@@ -78,7 +78,10 @@ namespace Android.Widget
 					AddView(view);
 				}
 			}
+			AddFooters();
 		}
+
+		internal virtual void AddFooters() { }
 
 		internal override void PerformLayout()
 		{
@@ -86,8 +89,11 @@ namespace Android.Widget
 			base.PerformLayout();
 		}
 
-		internal virtual void PerformItemClick(int row) =>
-			ItemClick?.Invoke(this, new ItemClickEventArgs(this, GetChildAt(row), row, RawAdapter?.GetItemId(row) ?? row));
+		internal virtual void PerformItemClick(int row)
+		{
+			if (row < RowCount)
+				ItemClick?.Invoke(this, new ItemClickEventArgs(this, GetChildAt(row), row, RawAdapter?.GetItemId(row) ?? row));
+		}
 
 		internal void PerformItemLongClick(int row) =>
 			ItemLongClick?.Invoke(this, new ItemLongClickEventArgs(true, this, GetChildAt(row), row, row));
@@ -142,6 +148,8 @@ namespace Android.Widget
 
 	public class ListView : AdapterView
 	{
+		readonly List<View> footers = new List<View>();
+
 		public ListView(Context context) : base(context) { }
 
 		public ListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -159,6 +167,22 @@ namespace Android.Widget
 		public void SetSelector(int resID) { }
 
 		public void SetSelection(int position) => SelectedItemPosition = position;
+
+		/// <summary>A view shown after the rows.</summary>
+		public void AddFooterView(View v)
+		{
+			footers.Add(v);
+			DataChanged();
+		}
+
+		internal override void AddFooters()
+		{
+			foreach (var footer in footers)
+			{
+				(footer.Parent as ViewGroup)?.RemoveView(footer);
+				AddView(footer);
+			}
+		}
 	}
 
 	public enum ChoiceMode
