@@ -49,7 +49,7 @@ namespace DrugInteractionApp.Droid
                 textView.SetText(item.ExtractBrandName(), TextView.BufferType.Normal);
                 textView.SetTextSize(Android.Util.ComplexUnitType.Sp, MainActivity.fontsiz);
 
-                 if (_currentitem.Type != CategoryType.Manufacturer)
+                 if (_currentitem.Type != CategoryType.Company)
                 {
                     SpannableString companyname = new SpannableString(item.CompanyName);
                     companyname.SetSpan(new ForegroundColorSpan(Color.Black), 0, companyname.Length(), SpanTypes.ExclusiveExclusive);

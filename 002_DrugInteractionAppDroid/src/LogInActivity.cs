@@ -14,7 +14,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using static DrugInteractionApp.AppProfileViewModel;
 using static DrugInteractionApp.BaseController;
-using static DrugInteractionApp.WebAPIManager.AuthenManager;
+using static DrugInteractionApp.AuthenManager;
 using AppResource = DrugInteractionApp.Droid.Resource;
 
 namespace DrugInteractionApp.Droid
@@ -341,7 +341,7 @@ namespace DrugInteractionApp.Droid
                 Dictionary<string, string> values = new Dictionary<string, string>(); // To pass key-value pair during switching to another activity
                 // Verification is skipped when the next step is registration; registration then
                 // decides itself whether to verify.
-                if (action.IsVerificationRequired && action.ActionDetail != RequiredAction.Register)
+                if (action.IsVerificationRequired && action.ActionDetail != RequiredAction.CreateAccount)
                 {
                     values.Add("IsForcedLogin", true.ToString());
                     values.Add("PhoneNumber", PhoneNumber);
@@ -389,18 +389,18 @@ namespace DrugInteractionApp.Droid
                          break;
                      case RequiredAction.Verification:
                          break;
-                     case RequiredAction.Login:
+                     case RequiredAction.LogIn:
                          keyValuePairs.Add("IsForcedLogin", true.ToString());
                          LaunchActivity(typeof(LogInActivity), keyValuePairs);
                          break;
-                     case RequiredAction.Register:
+                     case RequiredAction.CreateAccount:
                          LaunchActivity(typeof(RegisterActivity), null);
                          break;
-                     case RequiredAction.Feedback:
+                     case RequiredAction.EnterScratchCard:
                          keyValuePairs.Add("PhoneNumber", PhoneNumber);
                          LaunchActivity(typeof(ScratchCardActivity), keyValuePairs);
                          break;
-                     case RequiredAction.SwitchAccount:
+                     case RequiredAction.CynoTo:
                          DownloadDataNative(DataDownloadManager.DownloadToken, 0, 0, true);
                          break;
                      default:
@@ -482,14 +482,14 @@ namespace DrugInteractionApp.Droid
                 Dictionary<string, string> values = new Dictionary<string, string>(); // To pass key-value pair during switching to another activity
                 switch (action.ActionDetail)
                 {
-                    case RequiredAction.Download:
+                    case RequiredAction.DownloadData:
                         FuncResult dataDownloadResult = await DownloadData();
                         if (!dataDownloadResult.IsSuccessful)
                         {
                             PopUp("Error", dataDownloadResult.Reason, "Ok");
                         }
                         break;
-                    case RequiredAction.Login:
+                    case RequiredAction.LogIn:
                         // Login and unknown actions reopen this screen with the number and a false
                         // IsForcedLogin, so the terms box starts unticked.
                         values.Add("IsForcedLogin", false.ToString());
@@ -497,13 +497,13 @@ namespace DrugInteractionApp.Droid
                         IsLoginClicked = false;
                         LaunchActivity(typeof(LogInActivity), values);
                         break;
-                    case RequiredAction.Register:
+                    case RequiredAction.CreateAccount:
                         values.Add(GetString(Resource.String.phone_value), PhoneNumber);
                         values.Add(GetString(Resource.String.device_info_value), deviceInfo);
                         values.Add(GetString(Resource.String.isVarificationPending_value), isVerificationPending.ToString());
                         LaunchActivity(typeof(RegisterActivity), values);
                         break;
-                    case RequiredAction.Feedback:
+                    case RequiredAction.EnterScratchCard:
                         values.Add("PhoneNumber", PhoneNumber);
                         LaunchActivity(typeof(ScratchCardActivity), values);
                         break;

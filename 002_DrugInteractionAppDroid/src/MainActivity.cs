@@ -202,7 +202,7 @@ namespace DrugInteractionApp.Droid
                 // exception is rethrown after it.
                 var msg = "";
              
-                PopUp("Error", string.Format("Error: {0}{1}Application has to exit.", msg, Environment.NewLine));
+                PopUp("Error", string.Format("Error: {0}{1}Application has to exit.", msg, System.Environment.NewLine));
                 throw ex;
             }
 
@@ -1101,7 +1101,7 @@ namespace DrugInteractionApp.Droid
 
                 // A DrugAsBrand item is shown through its synonym category when it has one;
                 // without one the item itself is shown.
-                if (currentItem.Type == CategoryType.DrugAsBrand)
+                if (currentItem.Type == CategoryType.ContentTitleSynonym)
                 {
                     var drugAsGenericBrand = currentItem.SynonymCategory;
                     if (drugAsGenericBrand != null) //Search might be selected as DrugAsBrand
@@ -1277,14 +1277,14 @@ namespace DrugInteractionApp.Droid
 
             ft = FragmentManager.BeginTransaction();
 
-            if (currentItem.Type == CategoryType.Ingredient)
+            if (currentItem.Type == CategoryType.Brand)
             {
                 _lineatLayoutPrescribingInformation.Visibility = ViewStates.Visible;
                 ft.Add(Resource.Id.fragmnetprescribinginfo, fragmetOfPrescribingInformation);
                 _fragmentListBrand.Visibility = ViewStates.Gone;
                 IsCheckLayout = true;
             }
-            else if (currentItem.Type == CategoryType.GenericProductName)
+            else if (currentItem.Type == CategoryType.ContentTitle)
             {
                 if (currentItem.IsBrandwise().IsBrandwise)
                 {
@@ -1669,16 +1669,16 @@ namespace DrugInteractionApp.Droid
             // Expiry is shown only for a real date; MinValue and MaxValue mean there is no date to
             // show.
             var expiryText = expiryDate != DateTime.MinValue && expiryDate != DateTime.MaxValue ?
-                string.Format("{1}Subscription Expiry: {0}", monthName, Environment.NewLine) : "";
+                string.Format("{1}Subscription Expiry: {0}", monthName, System.Environment.NewLine) : "";
 
             var registeredPhone = string.Format("You are registered with: {0}{2}", AppProfileViewModel.PhoneNumber
-                , Environment.NewLine, expiryText);
+                , System.Environment.NewLine, expiryText);
 
             // Without an expiry line, a line break is put before the phone number instead. Format
             // argument {1} is not used in the template, so the only break is this one.
             if (string.IsNullOrEmpty(expiryText))
             {
-                registeredPhone = registeredPhone.Insert(registeredPhone.IndexOf(AppProfileViewModel.PhoneNumber), Environment.NewLine);
+                registeredPhone = registeredPhone.Insert(registeredPhone.IndexOf(AppProfileViewModel.PhoneNumber), System.Environment.NewLine);
             }
 
             _ListDrawer.Add(registeredPhone);
@@ -1732,14 +1732,14 @@ namespace DrugInteractionApp.Droid
                  .IsUpdateAvailable(BaseActivity.IsSIMChanged, isMultiThreadedPossible);
 
 
-            if (updateAvailableResult.ActionDetail != RequiredAction.Unauthorized)
+            if (updateAvailableResult.ActionDetail != RequiredAction.ResetApplication)
             {
                 checkUpdateProgress.Hide();
                 checkUpdateProgress.Dismiss();
                 if (updateAvailableResult.IsSuccessful)
                 {
                     var verifyAction = new ActionToPerform();
-                    verifyAction.SetAction(true, "", RequiredAction.Download, false);
+                    verifyAction.SetAction(true, "", RequiredAction.DownloadData, false);
                     var check = false;
                     if (updateAvailableResult.IsVerificationRequired)
                     {
@@ -3026,10 +3026,10 @@ namespace DrugInteractionApp.Droid
         {
             switch (type)
             {
-                case CategoryType.Ingredient:
+                case CategoryType.Brand:
                     return 0;
-                case CategoryType.GenericProductName:
-                case CategoryType.DrugAsBrand:
+                case CategoryType.ContentTitle:
+                case CategoryType.ContentTitleSynonym:
                     return 1;
                 default:
                     return 2;
@@ -3091,7 +3091,7 @@ namespace DrugInteractionApp.Droid
                     catch (Exception ex)
                     {
                         var error = ex.Message;
-                        var httpValidator = new DrugInteractionApp.WebAPIManager.HttpValidator();
+                        var httpValidator = new DrugInteractionApp.HttpValidator();
                         var helpLine = httpValidator.GetError(error);
                         PopUp("Error", helpLine);
                     }
@@ -3344,12 +3344,12 @@ namespace DrugInteractionApp.Droid
             var updateAvailableResult = await DataUpdateManager
                 .IsUpdateAvailable(BaseActivity.IsSIMChanged, isMultiThreadedPossible);
 
-            if (updateAvailableResult.ActionDetail != RequiredAction.Unauthorized)
+            if (updateAvailableResult.ActionDetail != RequiredAction.ResetApplication)
             {
                 if (updateAvailableResult.IsSuccessful)
                 {
                     var verifyAction = new ActionToPerform();
-                    verifyAction.SetAction(true, "", RequiredAction.Download, false);
+                    verifyAction.SetAction(true, "", RequiredAction.DownloadData, false);
                     var check = false;
                     if (updateAvailableResult.IsVerificationRequired)
                     {

@@ -442,7 +442,7 @@ namespace DrugInteractionApp.Droid
                 _btnPriceInfoAndBrandInfo.Visibility = ViewStates.Visible;
                 switch (currentItem.Type)
                 {
-                case CategoryType.Content:
+                case CategoryType.Brand:
                         _companyBrands.Visibility = ViewStates.Gone;
                         _fragmentDetails.Visibility = ViewStates.Visible;
                         _btnDrugInteraction.Visibility = ViewStates.Visible;
@@ -474,7 +474,7 @@ namespace DrugInteractionApp.Droid
                         }
                     break;
 
-                case CategoryType.Brand:
+                case CategoryType.TherapeuticCategory:
                         _companyBrands.Visibility = ViewStates.Visible;
                         _fragmentDetails.Visibility = ViewStates.Gone;
                         _txtComanyNameForBrand.Text = currentItem.Name;
@@ -485,14 +485,14 @@ namespace DrugInteractionApp.Droid
                         _btnDrugInteraction.Visibility = ViewStates.Gone;
                        
                         break;
-                case CategoryType.Manufacture:
+                case CategoryType.Company:
                         _companyBrands.Visibility = ViewStates.Visible;
                         _fragmentDetails.Visibility = ViewStates.Gone;
                         selectionOfContentTiteOrThrepaticCategory(currentItem);
                         _btnDrugInteraction.Visibility = ViewStates.Gone;
 
                         break;
-                case CategoryType.ThreapticCategory:
+                case CategoryType.ContentTitle:
                         // A brandwise category lists its brands. Otherwise its prescription
                         // details are shown like a brand's.
                         DrugInteractionApp.DAL.ItemCategory item = currentItem.IsBrandwise();
@@ -517,7 +517,7 @@ namespace DrugInteractionApp.Droid
                         break;
                 // A synonym is resolved to the category it points to, and the screen is filled
                 // from that category instead. A null target leaves the screen unchanged.
-                case CategoryType.Synonym:
+                case CategoryType.ContentTitleSynonym:
                         var synonym = currentItem = currentItem.SynonymCategory;
                         if (synonym != null)
                         {
@@ -590,7 +590,7 @@ namespace DrugInteractionApp.Droid
 
             switch (detailInfo.Type)
             {
-                case DetailType.Brand:
+                case DetailType.BrandInfo:
                 {
                         var brandDetail = detailInfo as BrandInfoViewModel;
                         if (brandDetail == null) break;
@@ -626,7 +626,7 @@ namespace DrugInteractionApp.Droid
                     }
                 break;
 
-                case DetailType.Content:
+                case DetailType.PrescribedInfo:
 
                     if (detailInfo is PrescribedInfoViewModel)
                     {
@@ -715,7 +715,7 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         void _btnPriceInfoAndBrandInfo_Click(object sender, EventArgs e)
         {
-            if (detailInfo != null && detailInfo.Type == DetailType.Content)
+            if (detailInfo != null && detailInfo.Type == DetailType.PrescribedInfo)
             {
                 _btnPriceInfoAndBrandInfo.SetBackgroundResource(Resource.Drawable.BtnInfo_Pressed);
                 _linearLayoutTextView.Visibility = _linearLayoutTextView.Visibility == ViewStates.Gone ? ViewStates.Visible : ViewStates.Gone;
@@ -884,16 +884,16 @@ namespace DrugInteractionApp.Droid
             // type-specific styles below replace the bold black defaults.
             _ss.SetSpan(new RelativeSizeSpan(0.8f), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
 
-            if (currentItem.Type == CategoryType.Brand)
+            if (currentItem.Type == CategoryType.TherapeuticCategory)
             {
                 _ss.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
             }
-            else if(currentItem.Type == CategoryType.ThreapticCategory && isCheckBrandwiseOrNot)
+            else if(currentItem.Type == CategoryType.ContentTitle && isCheckBrandwiseOrNot)
             {
                 _ss.SetSpan(new ForegroundColorSpan(Color.Purple), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
                 _ss.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
             }
-            else if(currentItem.Type == CategoryType.ThreapticCategory && !isCheckBrandwiseOrNot)
+            else if(currentItem.Type == CategoryType.ContentTitle && !isCheckBrandwiseOrNot)
             {
                 _ss.SetSpan(new ForegroundColorSpan(Color.Black), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
             }

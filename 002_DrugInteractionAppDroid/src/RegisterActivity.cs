@@ -396,19 +396,19 @@ namespace DrugInteractionApp.Droid
             {
                 switch (action.ActionDetail)
                 {
-                    case RequiredAction.Download:
+                    case RequiredAction.DownloadData:
                         registerProgress.Dismiss();
                         registerProgress.Dispose();
                         break;
-                    case RequiredAction.Login:
+                    case RequiredAction.LogIn:
                         nextActivity = typeof(LogInActivity);
                         break;
-                    case RequiredAction.Register:
+                    case RequiredAction.CreateAccount:
                         values.Add(GetString(Resource.String.phone_value), phoneNumber);
                         values.Add(GetString(Resource.String.isVarificationPending_value), isVerificationPending.ToString());
                         nextActivity = typeof(RegisterActivity);
                         break;
-                    case RequiredAction.Feedback:
+                    case RequiredAction.EnterScratchCard:
                         values.Add(GetString(Resource.String.phone_value), phoneNumber);
                         nextActivity = typeof(ScratchCardActivity);
                         break;

@@ -3,6 +3,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
@@ -56,7 +57,7 @@ namespace DrugInteractionApp.Droid
             {
                 // Placeholder {1} puts the line break before the number, giving the number on its
                 // own line.
-                textView.SetText(String.Format("You are registered with: {1}{0}", PhoneNumber, Environment.NewLine), TextView.BufferType.Normal);
+                textView.SetText(String.Format("You are registered with: {1}{0}", PhoneNumber, System.Environment.NewLine), TextView.BufferType.Normal);
             }
             else
             {
@@ -369,7 +370,7 @@ namespace DrugInteractionApp.Droid
                     case RequiredAction.NoSubscription:
                         LaunchActivity(typeof(ScratchCardActivity));
                         break;
-                    case RequiredAction.DownloadNativelly:
+                    case RequiredAction.CynoTo:
                         DownloadDataNative(DataDownloadManager.DownloadToken, selectedDatasetId, selectedDataSubsetId, true);
                         break;
                 }

@@ -88,7 +88,7 @@ namespace DrugInteractionApp.Droid
 
             _etxtSearch.TextChanged += _etxtSearch_TextChanged;
 
-            if (PrescribingInfomation.detailInfo.Type == DetailType.Prescribed)
+            if (PrescribingInfomation.detailInfo.Type == DetailType.PrescribedInfo)
             {
 
                 var drugPrescribedInfo = PrescribingInfomation.detailInfo as PrescribedInfoViewModel;

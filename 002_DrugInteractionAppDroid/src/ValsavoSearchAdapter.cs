@@ -131,7 +131,7 @@ namespace DrugInteractionApp.Droid
             SpannableString styledtext = new SpannableString(text);
             // The span ends at text.Length - 1, so the last character is left unstyled.
             styledtext.SetSpan(GetColorSpanForType(typeId), 0, text.Length - 1, SpanTypes.ExclusiveExclusive);
-            if (typeId == (int)CategoryType.Medication && strCompany != null)
+            if (typeId == (int)CategoryType.Brand && strCompany != null)
             {
                 styledtext.SetSpan(BoldItalicStyle, text.IndexOf(strCompany), text.Length - 1, SpanTypes.ExclusiveExclusive);
             }
