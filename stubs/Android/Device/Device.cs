@@ -112,7 +112,7 @@ namespace AndroidDevice
 				{
 					foreach (var activity in Stack.AsEnumerable().Reverse().ToList())
 						Destroy(activity);
-				});
+				}, TimeSpan.FromSeconds(5));
 			}
 			catch (Exception e)
 			{

@@ -101,7 +101,8 @@ namespace AndroidDevice
 		{
 			try
 			{
-				Ui.Invoke(action);
+				if (!Ui.Invoke(action, Settings.IdleTimeout))
+					throw new InputException("the main thread is busy: the input waits in its queue");
 			}
 			catch (InputException)
 			{
@@ -129,7 +130,7 @@ namespace AndroidDevice
 			var dialog = VisibleDialogs.LastOrDefault();
 			if (dialog != null)
 			{
-				var views = Walk(dialog.Root, 0).ToList();
+				var views = Walk(dialog.Root, -1).ToList();
 				if ((dialog as AlertDialog)?.CustomTitle != null)
 					views.InsertRange(0, Walk(((AlertDialog)dialog).CustomTitle, 0));
 				return views;

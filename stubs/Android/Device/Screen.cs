@@ -2,6 +2,7 @@
 // view indented by depth (type, id name, text and state), list rows, the open drawer and view-pager page, then open
 // dialogs with their buttons, a popup menu, and the toasts, opened addresses, analytics events and crashes since
 // the last screen.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -34,8 +35,10 @@ namespace AndroidDevice
 		public static string Screen()
 		{
 			string text = null;
-			Ui.Invoke(() => text = Render());
-			return text;
+			if (Ui.Invoke(() => text = Render(), TimeSpan.FromSeconds(5)))
+				return text;
+			// Android would show "isn't responding" here; the screen cannot be read while the main thread is held.
+			return "== " + (Top?.GetType().Name ?? "(no activity)") + " (not responding: the main thread is busy)\n" + string.Concat(TakeNotes().Select(n => n + "\n"));
 		}
 
 		static string Render()
@@ -70,11 +73,11 @@ namespace AndroidDevice
 				screen.AppendLine();
 				if (alert?.CustomTitle != null)
 					foreach (var shown in Walk(alert.CustomTitle, 0))
-						screen.AppendLine(Line(shown));
+						screen.Append("   ").AppendLine(Line(shown));
 				if (!string.IsNullOrEmpty(alert?.MessageText))
 					screen.Append("   \"").Append(Escape(alert.MessageText)).AppendLine("\"");
-				foreach (var shown in Walk(dialog.Root, 0))
-					screen.AppendLine(Line(shown));
+				foreach (var shown in Walk(dialog.Root, -1))
+					screen.Append("   ").AppendLine(Line(shown));
 				if (alert != null && alert.Buttons.Count > 0)
 					screen.Append("   buttons:").AppendLine(string.Concat(alert.Buttons.Values.Select(b => " [" + b.Label + "]")));
 			}

@@ -66,26 +66,29 @@ namespace AndroidDevice
 		}
 
 		/// <summary>Runs work on the main thread and waits for it; its exception is thrown here.</summary>
-		public void Invoke(Action action)
+		public void Invoke(Action action) => Invoke(action, Timeout.InfiniteTimeSpan);
+
+		/// <summary>As Invoke, but false when the main thread did not get to it in time (it stays queued).</summary>
+		public bool Invoke(Action action, TimeSpan timeout)
 		{
 			if (IsCurrent)
 			{
 				action();
-				return;
+				return true;
 			}
 			Exception error = null;
-			using (var done = new ManualResetEventSlim())
+			var done = new ManualResetEventSlim();
+			Enqueue(() =>
 			{
-				Enqueue(() =>
-				{
-					try { action(); }
-					catch (Exception e) { error = e; }
-					finally { done.Set(); }
-				});
-				done.Wait();
-			}
+				try { action(); }
+				catch (Exception e) { error = e; }
+				finally { done.Set(); }
+			});
+			if (!done.Wait(timeout))
+				return false;
 			if (error != null)
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+			return true;
 		}
 
 		public override void Post(SendOrPostCallback d, object state) => Enqueue(() => d(state));
