@@ -2,6 +2,7 @@
 // number, device id, SIM), starts the app's launcher activity, tells when the app is idle and keeps what the screen
 // reports besides views (toasts, opened addresses, analytics events, crashes).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -49,7 +50,7 @@ namespace AndroidDevice
 		static readonly object notesLock = new object();
 		static readonly List<string> notes = new List<string>();
 		static string savedHome;
-		static int httpInFlight;
+		static readonly ConcurrentDictionary<object, bool> httpInFlight = new ConcurrentDictionary<object, bool>();
 		static int runningDownloads;
 		static volatile bool layoutRequested;
 
@@ -85,6 +86,8 @@ namespace AndroidDevice
 			Crashes.Clear();
 			lock (notesLock)
 				notes.Clear();
+			httpInFlight.Clear();
+			runningDownloads = 0;
 			HttpWatch.Start();
 			Ui = new UiThread();
 			Ui.Invoke(() =>
@@ -130,7 +133,7 @@ namespace AndroidDevice
 		}
 
 		/// <summary>True when no handler runs, nothing is queued, no download, request or SMS delivery is under way.</summary>
-		static bool Busy => !Ui.Quiet || Volatile.Read(ref runningDownloads) > 0 || Volatile.Read(ref httpInFlight) > 0 || SmsPending();
+		static bool Busy => !Ui.Quiet || Volatile.Read(ref runningDownloads) > 0 || !httpInFlight.IsEmpty || SmsPending();
 
 		/// <summary>Waits until the app has been idle for a moment; false when the timeout came first.</summary>
 		public static bool WaitIdle(TimeSpan? timeout = null)
@@ -227,10 +230,13 @@ namespace AndroidDevice
 
 			public void OnNext(KeyValuePair<string, object> e)
 			{
+				var id = e.Value?.GetType().GetProperty("LoggingRequestId")?.GetValue(e.Value);
+				if (id == null)
+					return;
 				if (e.Key == "System.Net.Http.Request")
-					Interlocked.Increment(ref httpInFlight);
-				else if (e.Key == "System.Net.Http.Response")
-					Interlocked.Decrement(ref httpInFlight);
+					httpInFlight[id] = true;
+				else
+					httpInFlight.TryRemove(id, out _);
 			}
 
 			public void OnCompleted() { }

@@ -156,6 +156,8 @@ namespace AndroidDevice
 				else if (text.Hint != null)
 					line.Append(" hint=\"").Append(Escape(text.Hint)).Append('"');
 			}
+			if (view is TextView sized && sized.TextSize != 28f)
+				line.Append(" size=").Append((sized.TextSize / 2f).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)).Append("sp");
 			if (view is CompoundButton button)
 				line.Append(button.Checked ? " [x]" : " [ ]");
 			if (view is ImageView image && image.ImageName != null)

@@ -51,11 +51,12 @@ namespace Android.App
 			lock (downloads)
 				downloads[download.Id] = download;
 			Device.DownloadStarted();
-			Task.Run(() => Run(download));
+			var session = Device.Ui;
+			Task.Run(() => Run(download, session));
 			return download.Id;
 		}
 
-		static async Task Run(Download download)
+		static async Task Run(Download download, AndroidDevice.UiThread session)
 		{
 			try
 			{
@@ -99,10 +100,14 @@ namespace Android.App
 			}
 			finally
 			{
-				var complete = new Intent(ActionDownloadComplete);
-				complete.PutExtra(ExtraDownloadId, download.Id);
-				Device.Broadcast(complete, false);
-				Device.Ui.Enqueue(Device.DownloadEnded);
+				// A download of an app that has since stopped is not reported to the next one.
+				if (session == Device.Ui)
+				{
+					var complete = new Intent(ActionDownloadComplete);
+					complete.PutExtra(ExtraDownloadId, download.Id);
+					Device.Broadcast(complete, false);
+					session.Enqueue(Device.DownloadEnded);
+				}
 			}
 		}
 
