@@ -154,9 +154,14 @@ namespace AndroidDevice
 				box.DismissDropDown();
 				return;
 			}
+			// Each key event goes to the focused view's OnKeyPreIme first, which may consume it.
+			var down = new KeyEvent(KeyEventActions.Down, Keycode.Back);
+			var up = new KeyEvent(KeyEventActions.Up, Keycode.Back);
 			activity.BackTracked = false;
-			activity.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
-			activity.OnKeyUp(Keycode.Back, new KeyEvent(KeyEventActions.Up, Keycode.Back));
+			if (activity.CurrentFocus?.OnKeyPreIme(Keycode.Back, down) != true)
+				activity.OnKeyDown(Keycode.Back, down);
+			if (activity.CurrentFocus?.OnKeyPreIme(Keycode.Back, up) != true)
+				activity.OnKeyUp(Keycode.Back, up);
 		}
 
 		/// <summary>Android lets an activity's views, receivers and dialogs go when it is destroyed.</summary>

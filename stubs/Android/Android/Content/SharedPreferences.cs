@@ -99,7 +99,7 @@ namespace Android.Content
 						new XAttribute("value", Convert.ToString(pair.Value, CultureInfo.InvariantCulture).ToLowerInvariant()))
 				}));
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
-				new XDocument(new XDeclaration("1.0", "utf-8", "yes"), map).Save(path);
+				File.WriteAllText(path, "<?xml version='1.0' encoding='utf-8' standalone='yes' ?>\n" + map + "\n");
 			}
 		}
 
