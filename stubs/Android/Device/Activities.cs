@@ -134,12 +134,12 @@ namespace AndroidDevice
 		/// <summary>The Back key: closes what is on top (popup, dialog, drop-down), else goes to the activity's key handling.</summary>
 		public static void Back()
 		{
-			if (OpenPopup != null)
+			if (OpenPopup != null && OpenPopup.Context == Top)
 			{
 				OpenPopup.Dismiss();
 				return;
 			}
-			var dialog = Dialogs.LastOrDefault(d => d.IsVisible);
+			var dialog = VisibleDialogs.LastOrDefault();
 			if (dialog != null)
 			{
 				if (dialog.IsCancelable)

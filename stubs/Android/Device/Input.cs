@@ -183,7 +183,7 @@ namespace AndroidDevice
 		static void Click(string target)
 		{
 			var (text, _, index) = ParseTarget(target);
-			if (OpenPopup != null)
+			if (OpenPopup != null && OpenPopup.Context == Top)
 			{
 				var item = Array.FindIndex(OpenPopup.Titles, title => title == text);
 				if (item < 0)

@@ -81,19 +81,21 @@ namespace AndroidDevice
 				if (alert != null && alert.Buttons.Count > 0)
 					screen.Append("   buttons:").AppendLine(string.Concat(alert.Buttons.Values.Select(b => " [" + b.Label + "]")));
 			}
-			if (OpenPopup != null)
+			if (OpenPopup != null && OpenPopup.Context == top)
 				screen.Append("-- PopupMenu:").AppendLine(string.Concat(OpenPopup.Titles.Select(t => " [" + t + "]")));
 			foreach (var note in TakeNotes())
 				screen.AppendLine(note);
 			return screen.ToString();
 		}
 
+		/// <summary>The shown dialogs of the activity in front (those of activities behind it are hidden with them).</summary>
 		internal static IEnumerable<Dialog> VisibleDialogs
 		{
 			get
 			{
+				var top = Top;
 				lock (Dialogs)
-					return Dialogs.Where(d => d.IsVisible).ToList();
+					return Dialogs.Where(d => d.IsVisible && d.Context == top).ToList();
 			}
 		}
 
