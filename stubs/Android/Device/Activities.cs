@@ -98,7 +98,7 @@ namespace AndroidDevice
 		{
 			var top = Stack.Last();
 			if (top.State == Activity.LifeState.Stopped)
-				top.PerformRestart();
+				top.PerformStart();
 			if (top.State == Activity.LifeState.Created)
 				top.PerformStart();
 			foreach (var result in top.PendingResults.ToList())
@@ -161,7 +161,7 @@ namespace AndroidDevice
 			if (activity.CurrentFocus?.OnKeyPreIme(Keycode.Back, down) != true)
 				activity.OnKeyDown(Keycode.Back, down);
 			if (activity.CurrentFocus?.OnKeyPreIme(Keycode.Back, up) != true)
-				activity.OnKeyUp(Keycode.Back, up);
+				activity.KeyUp(Keycode.Back);
 		}
 
 		/// <summary>Android lets an activity's views, receivers and dialogs go when it is destroyed.</summary>

@@ -36,12 +36,9 @@ namespace Java.Lang
 		internal static Object From(object value) => value == null ? null : value as Object ?? new Boxed(value);
 
 		public static implicit operator Object(int value) => new Boxed(value);
-		public static implicit operator Object(long value) => new Boxed(value);
-		public static implicit operator Object(bool value) => new Boxed(value);
 		public static implicit operator Object(string value) => value == null ? null : new Boxed(value);
 		public static implicit operator Object(string[] value) => value == null ? null : new Boxed(value);
 		public static explicit operator int(Object value) => Convert.ToInt32(value.Value, CultureInfo.InvariantCulture);
-		public static explicit operator long(Object value) => Convert.ToInt64(value.Value, CultureInfo.InvariantCulture);
 		public static explicit operator string(Object value) => value?.ToString();
 		public static explicit operator string[](Object value) => (string[])value?.Value;
 		public static explicit operator byte[](Object value) => (byte[])value?.Value;

@@ -18,17 +18,9 @@ namespace Android.App
 
 		public ActionBarNavigationMode NavigationMode { get; set; }
 
-		public int SelectedNavigationIndex => selected?.Position ?? -1;
-
-		public int TabCount => tabs.Count;
-
-		internal IReadOnlyList<Tab> Tabs => tabs;
-
 		public void Hide() => IsShowing = false;
 
-		public void Show() => IsShowing = true;
-
-		public Tab NewTab() => new Tab(this);
+		public Tab NewTab() => new Tab();
 
 		/// <summary>Adds a tab; the first tab added is selected, as on Android.</summary>
 		public void AddTab(Tab tab)
@@ -39,40 +31,25 @@ namespace Android.App
 				SelectTab(tab);
 		}
 
-		public Tab GetTabAt(int index) => tabs[index];
-
 		public void SetSelectedNavigationItem(int position) => SelectTab(tabs[position]);
 
-		public void SelectTab(Tab tab)
+		void SelectTab(Tab tab)
 		{
-			var transaction = new FragmentTransaction(null);
 			if (tab == selected)
-			{
-				tab.Raise(2, transaction);
 				return;
-			}
-			var old = selected;
 			selected = tab;
-			if (old != null)
-				old.Raise(1, transaction);
-			tab.Raise(0, transaction);
+			tab.Raise(new FragmentTransaction(null));
 		}
 
 		public class Tab : Java.Lang.Object
 		{
-			readonly ActionBar bar;
-
-			internal Tab(ActionBar bar) { this.bar = bar; }
+			internal Tab() { }
 
 			public int Position { get; internal set; } = -1;
 
 			public string Text { get; set; }
 
-			public Java.Lang.Object Tag { get; set; }
-
 			public event EventHandler<TabEventArgs> TabSelected;
-			public event EventHandler<TabEventArgs> TabUnselected;
-			public event EventHandler<TabEventArgs> TabReselected;
 
 			public Tab SetText(string text)
 			{
@@ -80,13 +57,7 @@ namespace Android.App
 				return this;
 			}
 
-			public void Select() => bar.SelectTab(this);
-
-			internal void Raise(int which, FragmentTransaction transaction)
-			{
-				var handler = which == 0 ? TabSelected : which == 1 ? TabUnselected : TabReselected;
-				handler?.Invoke(this, new TabEventArgs(transaction));
-			}
+			internal void Raise(FragmentTransaction transaction) => TabSelected?.Invoke(this, new TabEventArgs(transaction));
 		}
 
 		public class TabEventArgs : EventArgs

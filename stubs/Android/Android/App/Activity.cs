@@ -103,10 +103,8 @@ namespace Android.App
 
 		protected virtual void OnCreate(Bundle savedInstanceState) { }
 		protected virtual void OnStart() { }
-		protected virtual void OnRestart() { }
 		protected virtual void OnResume() { }
 		protected virtual void OnPause() { }
-		protected virtual void OnStop() { }
 		protected virtual void OnDestroy() { }
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 		public virtual void OnConfigurationChanged(Configuration newConfig) { }
@@ -123,7 +121,8 @@ namespace Android.App
 			return true;
 		}
 
-		public virtual bool OnKeyUp(Keycode keyCode, KeyEvent e)
+		/// <summary>The key coming up: a tracked Back becomes OnBackPressed.</summary>
+		internal bool KeyUp(Keycode keyCode)
 		{
 			if (keyCode != Keycode.Back || !BackTracked)
 				return false;
@@ -144,12 +143,6 @@ namespace Android.App
 			OnStart();
 			foreach (var fragment in Fragments.ToArray())
 				fragment.MoveTo(LifeState.Started);
-		}
-
-		internal void PerformRestart()
-		{
-			OnRestart();
-			PerformStart();
 		}
 
 		internal void PerformResume()
@@ -176,7 +169,6 @@ namespace Android.App
 			foreach (var fragment in Fragments.ToArray())
 				fragment.MoveTo(LifeState.Stopped);
 			State = LifeState.Stopped;
-			OnStop();
 		}
 
 		internal void PerformDestroy()

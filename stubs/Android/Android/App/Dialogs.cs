@@ -30,12 +30,11 @@ namespace Android.App
 
 		internal bool IsCancelable { get; private set; } = true;
 
-		public bool IsShowing { get; private set; }
+		internal bool IsShowing { get; private set; }
 
 		internal bool IsVisible => IsShowing && !hidden;
 
 		public event EventHandler DismissEvent;
-		public event EventHandler CancelEvent;
 
 		public void SetTitle(string title) => TitleText = title;
 
@@ -45,16 +44,10 @@ namespace Android.App
 
 		public void SetOnCancelListener(IDialogInterfaceOnCancelListener listener) => cancelListener = listener;
 
-		public void SetContentView(View view)
+		internal void SetContentView(View view)
 		{
 			Root.RemoveAllViews();
 			Root.AddView(view);
-		}
-
-		public void SetContentView(int layoutResID)
-		{
-			Root.RemoveAllViews();
-			new LayoutInflater(Context).Inflate(layoutResID, Root);
 		}
 
 		public View FindViewById(int id) => Root.FindViewById(id);
@@ -93,7 +86,6 @@ namespace Android.App
 		{
 			Device.Ui.Enqueue(() =>
 			{
-				CancelEvent?.Invoke(this, EventArgs.Empty);
 				cancelListener?.OnCancel(this);
 			});
 			Dismiss();
@@ -138,39 +130,9 @@ namespace Android.App
 
 			public Builder(Context context) { dialog = new AlertDialog(context); }
 
-			public Builder SetTitle(string title)
-			{
-				dialog.SetTitle(title);
-				return this;
-			}
-
-			public Builder SetMessage(string message)
-			{
-				dialog.SetMessage(message);
-				return this;
-			}
-
 			public Builder SetView(View view)
 			{
 				dialog.SetView(view);
-				return this;
-			}
-
-			public Builder SetCancelable(bool cancelable)
-			{
-				dialog.SetCancelable(cancelable);
-				return this;
-			}
-
-			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.Buttons[-1] = (text, handler);
-				return this;
-			}
-
-			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler)
-			{
-				dialog.Buttons[-2] = (text, handler);
 				return this;
 			}
 
@@ -189,13 +151,6 @@ namespace Android.App
 				}
 				foreach (var button in dialog.Buttons)
 					created.Buttons[button.Key] = button.Value;
-				return created;
-			}
-
-			public AlertDialog Show()
-			{
-				var created = Create();
-				created.Show();
 				return created;
 			}
 		}

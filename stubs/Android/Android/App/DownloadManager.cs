@@ -17,16 +17,7 @@ namespace Android.App
 	{
 		public const string ActionDownloadComplete = "android.intent.action.DOWNLOAD_COMPLETE";
 		public const string ExtraDownloadId = "extra_download_id";
-		public const string ColumnId = "_id";
-		public const string ColumnStatus = "status";
-		public const string ColumnReason = "reason";
-		public const string ColumnTotalSizeBytes = "total_size";
-		public const string ColumnBytesDownloadedSoFar = "bytes_so_far";
-		public const string ColumnLocalUri = "local_uri";
-		public const string ColumnUri = "uri";
-		public const string ColumnTitle = "title";
-
-		static readonly string[] columns = { ColumnId, ColumnStatus, ColumnReason, ColumnTotalSizeBytes, ColumnBytesDownloadedSoFar, ColumnLocalUri, ColumnUri, ColumnTitle };
+		static readonly string[] columns = { "_id", "status", "reason", "total_size", "bytes_so_far", "local_uri", "uri", "title" };
 		static readonly HttpClient http = new HttpClient();
 		static readonly Dictionary<long, Download> downloads = new Dictionary<long, Download>();
 		static long lastId;
@@ -104,7 +95,7 @@ namespace Android.App
 				if (session == Device.Ui)
 				{
 					var complete = new Intent(ActionDownloadComplete);
-					complete.PutExtra(ExtraDownloadId, download.Id);
+					complete.Put(ExtraDownloadId, download.Id);
 					Device.Broadcast(complete, false);
 					session.Enqueue(Device.DownloadEnded);
 				}
@@ -192,12 +183,9 @@ namespace Android.Database
 	/// <summary>android.database.Cursor over query rows.</summary>
 	public interface ICursor : IDisposable
 	{
-		int Count { get; }
 		bool MoveToFirst();
-		bool MoveToNext();
 		int GetColumnIndex(string columnName);
 		int GetInt(int columnIndex);
-		long GetLong(int columnIndex);
 		string GetString(int columnIndex);
 		void Close();
 	}
@@ -215,12 +203,9 @@ namespace Android.Database
 			this.rows = rows;
 		}
 
-		public int Count => rows.Count;
 		public bool MoveToFirst() => (position = 0) < rows.Count;
-		public bool MoveToNext() => ++position < rows.Count;
 		public int GetColumnIndex(string columnName) => Array.IndexOf(columns, columnName);
 		public int GetInt(int columnIndex) => Convert.ToInt32(rows[position][columnIndex]);
-		public long GetLong(int columnIndex) => Convert.ToInt64(rows[position][columnIndex]);
 		public string GetString(int columnIndex) => rows[position][columnIndex]?.ToString();
 		public void Close() { }
 	}

@@ -1,7 +1,6 @@
 // Stand-in for Mono.Android's Android.App.Fragment, FragmentManager and FragmentTransaction: a committed
 // transaction adds the fragment on the main thread's next turn, creating its view into the container of that id.
 using System.Collections.Generic;
-using Android.Content;
 using Android.Content.Res;
 using Android.OS;
 using Android.Views;
@@ -15,24 +14,13 @@ namespace Android.App
 
 		public FragmentManager FragmentManager => Activity?.FragmentManager;
 
-		public Context Context => Activity;
-
 		public Resources Resources => Activity != null ? Activity.Resources : throw new Java.Lang.IllegalStateException("Fragment " + GetType().Name + " not attached to Activity");
 
 		public View View { get; private set; }
 
-		public bool IsAdded => Activity != null && FragmentState != Activity.LifeState.Destroyed;
-
-		public virtual void OnAttach(Activity activity) { }
 		public virtual void OnCreate(Bundle savedInstanceState) { }
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-		public virtual void OnActivityCreated(Bundle savedInstanceState) { }
-		public virtual void OnStart() { }
 		public virtual void OnResume() { }
-		public virtual void OnPause() { }
-		public virtual void OnStop() { }
-		public virtual void OnDestroyView() { }
-		public virtual void OnDestroy() { }
 
 		internal Activity.LifeState FragmentState;
 		Activity.LifeState IHostedFragment.FragmentState { get => FragmentState; set => FragmentState = value; }
@@ -42,26 +30,19 @@ namespace Android.App
 		void IHostedFragment.Attach(Activity activity)
 		{
 			Activity = activity;
-			OnAttach(activity);
 		}
 
 		void IHostedFragment.Create(LayoutInflater inflater, ViewGroup container)
 		{
 			OnCreate(null);
 			View = OnCreateView(inflater, container, null);
-			OnActivityCreated(null);
 		}
 
-		void IHostedFragment.Start() => OnStart();
+		void IHostedFragment.Start() { }
 		void IHostedFragment.Resume() => OnResume();
-		void IHostedFragment.Pause() => OnPause();
-		void IHostedFragment.Stop() => OnStop();
-
-		void IHostedFragment.Destroy()
-		{
-			OnDestroyView();
-			OnDestroy();
-		}
+		void IHostedFragment.Pause() { }
+		void IHostedFragment.Stop() { }
+		void IHostedFragment.Destroy() { }
 	}
 
 	public class FragmentManager : Java.Lang.Object

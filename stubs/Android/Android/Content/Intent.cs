@@ -55,16 +55,7 @@ namespace Android.Content
 			return this;
 		}
 
-		public Intent AddFlags(ActivityFlags flags)
-		{
-			Flags |= flags;
-			return this;
-		}
-
 		public Intent PutExtra(string name, string value) => Put(name, value);
-		public Intent PutExtra(string name, int value) => Put(name, value);
-		public Intent PutExtra(string name, long value) => Put(name, value);
-		public Intent PutExtra(string name, bool value) => Put(name, value);
 
 		internal Intent Put(string name, object value)
 		{
@@ -73,9 +64,7 @@ namespace Android.Content
 		}
 
 		public string GetStringExtra(string name) => extras?.GetString(name);
-		public int GetIntExtra(string name, int defaultValue) => extras?.GetValue(name) is int value ? value : defaultValue;
 		public long GetLongExtra(string name, long defaultValue) => extras?.GetValue(name) is long value ? value : defaultValue;
-		public bool GetBooleanExtra(string name, bool defaultValue) => extras?.GetValue(name) is bool value ? value : defaultValue;
 
 		public override string ToString() => "Intent { " + (Action != null ? "act=" + Action + " " : "") + (Component != null ? "cmp=" + Component.Name + " " : "") + "}";
 	}

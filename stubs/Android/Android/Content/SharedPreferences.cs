@@ -13,7 +13,6 @@ namespace Android.Content
 	{
 		bool Contains(string key);
 		int GetInt(string key, int defValue);
-		long GetLong(string key, long defValue);
 		bool GetBoolean(string key, bool defValue);
 		string GetString(string key, string defValue);
 		ICollection<string> GetStringSet(string key, ICollection<string> defValues);
@@ -23,10 +22,8 @@ namespace Android.Content
 	public interface ISharedPreferencesEditor : IDisposable
 	{
 		ISharedPreferencesEditor PutInt(string key, int value);
-		ISharedPreferencesEditor PutLong(string key, long value);
 		ISharedPreferencesEditor PutBoolean(string key, bool value);
 		ISharedPreferencesEditor PutString(string key, string value);
-		ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values);
 		ISharedPreferencesEditor Remove(string key);
 		ISharedPreferencesEditor Clear();
 		bool Commit();
@@ -72,7 +69,6 @@ namespace Android.Content
 		}
 
 		public int GetInt(string key, int defValue) => Get(key, defValue);
-		public long GetLong(string key, long defValue) => Get(key, defValue);
 		public bool GetBoolean(string key, bool defValue) => Get(key, defValue);
 		public string GetString(string key, string defValue) => Get(key, defValue);
 		public ICollection<string> GetStringSet(string key, ICollection<string> defValues) => Get<List<string>>(key, null) ?? defValues;
@@ -119,10 +115,8 @@ namespace Android.Content
 			}
 
 			public ISharedPreferencesEditor PutInt(string key, int value) => Put(key, value);
-			public ISharedPreferencesEditor PutLong(string key, long value) => Put(key, value);
 			public ISharedPreferencesEditor PutBoolean(string key, bool value) => Put(key, value);
 			public ISharedPreferencesEditor PutString(string key, string value) => Put(key, value);
-			public ISharedPreferencesEditor PutStringSet(string key, ICollection<string> values) => Put(key, values?.ToList());
 			public ISharedPreferencesEditor Remove(string key) => Put(key, null);
 
 			public ISharedPreferencesEditor Clear()

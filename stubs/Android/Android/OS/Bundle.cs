@@ -14,7 +14,7 @@ namespace Android.OS
 		/// <summary>The value under key as a Java object (a boxed value, or the peer itself).</summary>
 		public Java.Lang.Object Get(string key) => values.TryGetValue(key, out var value) ? Java.Lang.Object.From(value) : null;
 
-		public ICollection<string> KeySet() => values.Keys;
+		internal ICollection<string> KeySet() => values.Keys;
 
 		internal void Put(string key, object value) => values[key] = value;
 

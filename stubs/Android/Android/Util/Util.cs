@@ -8,8 +8,6 @@ namespace Android.Util
 	{
 		public static int Info(string tag, string msg) => Write("I", tag, msg);
 		public static int Error(string tag, string msg) => Write("E", tag, msg);
-		public static int Debug(string tag, string msg) => Write("D", tag, msg);
-		public static int Warn(string tag, string msg) => Write("W", tag, msg);
 
 		static int Write(string level, string tag, string msg)
 		{
@@ -29,7 +27,6 @@ namespace Android.Util
 		public int WidthPixels { get; set; } = 720;
 		public int HeightPixels { get; set; } = 1280;
 		public float Density { get; set; } = 2f;
-		public float ScaledDensity { get; set; } = 2f;
 	}
 
 	public enum ComplexUnitType

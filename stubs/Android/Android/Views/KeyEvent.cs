@@ -26,8 +26,7 @@ namespace Android.Views
 	public enum Keycode
 	{
 		Unknown = 0,
-		Back = 4,
-		Enter = 66
+		Back = 4
 	}
 
 	public enum KeyEventActions

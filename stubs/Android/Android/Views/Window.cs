@@ -1,7 +1,6 @@
 // Stand-in for Mono.Android's Android.Views.Window, IWindowManager and Display: the activity's window (its focused
 // view and soft-input mode) and a plain phone display.
 using Android.App;
-using Android.Util;
 
 namespace Android.Views
 {
@@ -30,7 +29,6 @@ namespace Android.Views
 
 	public class Display : Java.Lang.Object
 	{
-		public void GetMetrics(DisplayMetrics outMetrics) { }
 	}
 
 	public enum SoftInput

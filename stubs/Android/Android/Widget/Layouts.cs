@@ -46,13 +46,6 @@ namespace Android.Widget
 		public FrameLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public class RelativeLayout : ViewGroup
-	{
-		public RelativeLayout(Context context) : base(context) { }
-
-		public RelativeLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
 	/// <summary>Scrolls by moving its offset; each change reaches OnScrollChanged as Android reports it.</summary>
 	public class ScrollView : FrameLayout
 	{
@@ -62,7 +55,7 @@ namespace Android.Widget
 
 		public ScrollView(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs) { }
 
-		public int ScrollY { get; private set; }
+		internal int ScrollY { get; private set; }
 
 		public void ScrollTo(int x, int y)
 		{
@@ -102,13 +95,6 @@ namespace Android.Widget
 		{
 			FitXy = 1
 		}
-	}
-
-	public class ImageButton : ImageView
-	{
-		public ImageButton(Context context) : base(context) { }
-
-		public ImageButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public class SeekBar : View

@@ -213,8 +213,6 @@ namespace Android.Widget
 
 		public int SelectedItemPosition { get; private set; } = -1;
 
-		public Java.Lang.Object SelectedItem => SelectedItemPosition >= 0 ? RawAdapter.GetItem(SelectedItemPosition) : null;
-
 		internal override int RowCount => SelectedItemPosition >= 0 ? 1 : 0;
 
 		internal override View BuildRow(int row) => RawAdapter.GetView(SelectedItemPosition, null, this);

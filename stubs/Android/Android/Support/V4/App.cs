@@ -22,22 +22,11 @@ namespace Android.Support.V4.App
 
 	public class Fragment : Java.Lang.Object, IHostedFragment
 	{
-		public FragmentActivity Activity { get; private set; }
-
-		public Context Context => Activity;
-
-		public Resources Resources => Activity != null ? Activity.Resources : throw new Java.Lang.IllegalStateException("Fragment " + GetType().Name + " not attached to Activity");
+		internal FragmentActivity Activity { get; private set; }
 
 		public Android.Views.View View { get; private set; }
 
-		public virtual void OnCreate(Bundle savedInstanceState) { }
 		public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
-		public virtual void OnStart() { }
-		public virtual void OnResume() { }
-		public virtual void OnPause() { }
-		public virtual void OnStop() { }
-		public virtual void OnDestroyView() { }
-		public virtual void OnDestroy() { }
 
 		Android.App.Activity.LifeState IHostedFragment.FragmentState { get; set; }
 		Android.Views.View IHostedFragment.FragmentView => View;
@@ -47,20 +36,14 @@ namespace Android.Support.V4.App
 
 		void IHostedFragment.Create(LayoutInflater inflater, ViewGroup container)
 		{
-			OnCreate(null);
 			View = OnCreateView(inflater, container, null);
 		}
 
-		void IHostedFragment.Start() => OnStart();
-		void IHostedFragment.Resume() => OnResume();
-		void IHostedFragment.Pause() => OnPause();
-		void IHostedFragment.Stop() => OnStop();
-
-		void IHostedFragment.Destroy()
-		{
-			OnDestroyView();
-			OnDestroy();
-		}
+		void IHostedFragment.Start() { }
+		void IHostedFragment.Resume() { }
+		void IHostedFragment.Pause() { }
+		void IHostedFragment.Stop() { }
+		void IHostedFragment.Destroy() { }
 	}
 
 	public class FragmentManager : Java.Lang.Object

@@ -13,7 +13,6 @@ namespace Android.Support.V4.View
 	public class ViewPager : ViewGroup
 	{
 		readonly Dictionary<int, Android.Views.View> pages = new Dictionary<int, Android.Views.View>();
-		readonly List<IOnPageChangeListener> listeners = new List<IOnPageChangeListener>();
 		IOnPageChangeListener listener;
 		PagerAdapter adapter;
 		int currentItem;
@@ -38,22 +37,16 @@ namespace Android.Support.V4.View
 			}
 		}
 
-		public int OffscreenPageLimit { get; set; } = 1;
-
 		public int CurrentItem
 		{
 			get => currentItem;
 			set => SetCurrentItem(value, true);
 		}
 
-		public event EventHandler<PageSelectedEventArgs> PageSelected;
-
 		/// <summary>The view of the page shown, for the screen.</summary>
 		internal Android.Views.View CurrentPage => pages.TryGetValue(currentItem, out var page) ? page : null;
 
 		public void SetOnPageChangeListener(IOnPageChangeListener listener) => this.listener = listener;
-
-		public void AddOnPageChangeListener(IOnPageChangeListener listener) => listeners.Add(listener);
 
 		/// <summary>Shows a page: before the first layout it is only remembered; after, neighbours fill and listeners hear.</summary>
 		public void SetCurrentItem(int item, bool smoothScroll)
@@ -71,9 +64,6 @@ namespace Android.Support.V4.View
 			currentItem = item;
 			Populate();
 			listener?.OnPageSelected(item);
-			foreach (var added in listeners.ToArray())
-				added.OnPageSelected(item);
-			PageSelected?.Invoke(this, new PageSelectedEventArgs(item));
 		}
 
 		internal override void PerformLayout()
@@ -86,13 +76,13 @@ namespace Android.Support.V4.View
 			base.PerformLayout();
 		}
 
-		/// <summary>The current page first, then those to its left, then to its right, within the offscreen limit.</summary>
+		/// <summary>The current page first, then the one to its left, then to its right (Android's offscreen limit of 1).</summary>
 		void Populate()
 		{
 			var wanted = new List<int> { currentItem };
-			for (int i = currentItem - 1; i >= Math.Max(0, currentItem - OffscreenPageLimit); i--)
+			for (int i = currentItem - 1; i >= Math.Max(0, currentItem - 1); i--)
 				wanted.Add(i);
-			for (int i = currentItem + 1; i <= Math.Min(adapter.Count - 1, currentItem + OffscreenPageLimit); i++)
+			for (int i = currentItem + 1; i <= Math.Min(adapter.Count - 1, currentItem + 1); i++)
 				wanted.Add(i);
 			foreach (var position in wanted.Where(p => !pages.ContainsKey(p)))
 			{
@@ -113,13 +103,6 @@ namespace Android.Support.V4.View
 			public virtual void OnPageScrollStateChanged(int state) { }
 			public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
 			public virtual void OnPageSelected(int position) { }
-		}
-
-		public class PageSelectedEventArgs : EventArgs
-		{
-			public PageSelectedEventArgs(int position) { Position = position; }
-
-			public int Position { get; }
 		}
 	}
 

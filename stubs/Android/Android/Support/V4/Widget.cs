@@ -19,7 +19,6 @@ namespace Android.Support.V4.Widget
 		public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<DrawerOpenedEventArgs> DrawerOpened;
-		public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
 		public event EventHandler<DrawerSlideEventArgs> DrawerSlide;
 
 		/// <summary>The drawer child that is open, or null.</summary>
@@ -48,7 +47,6 @@ namespace Android.Support.V4.Widget
 			OpenDrawerView = null;
 			DrawerSlide?.Invoke(this, new DrawerSlideEventArgs(drawer, 0f));
 			listener?.OnDrawerSlide(drawer, 0f);
-			DrawerClosed?.Invoke(this, new DrawerClosedEventArgs(drawer));
 			listener?.OnDrawerClosed(drawer);
 			RequestLayout();
 		}
@@ -71,13 +69,6 @@ namespace Android.Support.V4.Widget
 		public class DrawerOpenedEventArgs : EventArgs
 		{
 			public DrawerOpenedEventArgs(View drawerView) { DrawerView = drawerView; }
-
-			public View DrawerView { get; }
-		}
-
-		public class DrawerClosedEventArgs : EventArgs
-		{
-			public DrawerClosedEventArgs(View drawerView) { DrawerView = drawerView; }
 
 			public View DrawerView { get; }
 		}
