@@ -57,9 +57,13 @@ namespace AndroidDevice
 					OnMain(Back);
 					return;
 				case "wait":
-					Thread.Sleep(TimeSpan.FromSeconds(double.Parse(target, CultureInfo.InvariantCulture)));
+					if (!double.TryParse(target, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds))
+						throw new InputException("wait: how many seconds?");
+					Thread.Sleep(TimeSpan.FromSeconds(seconds));
 					return;
 				case "sms":
+					if (target == "")
+						throw new InputException("sms: from which number?");
 					ReceiveSms(target, Unquote(rest));
 					return;
 			}
@@ -260,7 +264,9 @@ namespace AndroidDevice
 			var view = shown.View;
 			if (view is SeekBar seek)
 			{
-				seek.SetProgress(int.Parse(choice), true);
+				if (!int.TryParse(choice, out var progress))
+					throw new InputException("pick: a seek bar takes a number");
+				seek.SetProgress(progress, true);
 				return;
 			}
 			AdapterView list = view as AdapterView;
