@@ -127,8 +127,10 @@ namespace AndroidDevice
 			Dialogs.Clear();
 			Receivers.Clear();
 			AtHome = false;
+			var log = LogWriter;
+			LogWriter = null;
 			if (Settings.Log == null)
-				LogWriter.Dispose();
+				log.Dispose();
 			System.Environment.SetEnvironmentVariable("HOME", savedHome);
 		}
 
@@ -185,9 +187,16 @@ namespace AndroidDevice
 			Log("E", "AndroidRuntime", "FATAL EXCEPTION: main\n" + e);
 		}
 
+		/// <summary>A line of Android's log; with the device stopped, the line goes nowhere.</summary>
 		internal static void Log(string level, string tag, string message)
 		{
-			LogWriter?.WriteLine(DateTime.Now.ToString("MM-dd HH:mm:ss.fff") + " " + level + "/" + tag + ": " + message);
+			try
+			{
+				LogWriter?.WriteLine(DateTime.Now.ToString("MM-dd HH:mm:ss.fff") + " " + level + "/" + tag + ": " + message);
+			}
+			catch (ObjectDisposedException)
+			{
+			}
 		}
 
 		internal static void RequestLayout() => layoutRequested = true;
