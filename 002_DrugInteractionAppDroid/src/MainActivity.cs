@@ -362,7 +362,7 @@ namespace DrugInteractionApp.Droid
                 }
                 else
                 {
-                    DataSubsetViewModel_Droid.AllSubsets.FirstOrDefault().SetAsDefaultDataSubset();
+                    DataSubsetViewModel_Droid.AllSubsets.FirstOrDefault().SetAsDefaultDataSubset(false);
                     RelaunchActivity();
                 }
             }

@@ -343,6 +343,8 @@ namespace DrugInteractionApp.WebAPIManager
                     // An unparsable stored GUID falls back to Guid.Empty, which is then saved as
                     // the profile GUID.
                     Guid.TryParse(AppProfileViewModel.GetProfile().GUID, out guid);
+                    // The app loads the names only once data exists, so the first import has no load
+                    // to wait for.
                     AppProfileViewModel.SetProfile(new AppProfileViewModel()
                     {
                         IsDataExist = true,
@@ -351,7 +353,7 @@ namespace DrugInteractionApp.WebAPIManager
                         SelectedDatasetId = datasetId,
                         DataDownloadDate = DateTime.Now,
                         DataUpdateCheck = DateTime.Now
-                    });
+                    }, AppProfileViewModel.GetProfile().IsDataExist);
                     action.SetAction(true, "", RequiredAction.CynoTo);
                     // The token is disabled only after a successful import, so a failed import
                     // leaves it usable for another attempt.
