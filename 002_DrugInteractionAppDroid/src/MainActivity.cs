@@ -1092,7 +1092,7 @@ namespace DrugInteractionApp.Droid
 
 
             bundles.PutString("Recent_Count", recentItemsName.Count.ToString());
-            bundles.PutString("Item_type", currentItem.Type.ToString());
+            bundles.PutString("Item_type", currentItem?.Type.ToString());
             firebaseAnalytics.LogEvent("drug_searched", bundles);
 
             SaveRecent(cvm);

@@ -15,7 +15,8 @@ namespace DrugInteractionApp.Droid.ViewModel
         /// <summary>
         /// Fills CategoryViewModel_Droid.AllSearchables, AllDrugs (brands, generics and miscellaneous drugs) and
         /// InteractionSearchSource (the drugs whose interactions can be checked: brands with generics, generics and
-        /// miscellaneous drugs) from the CategoryInfo rows; a brand is named "brand||company". Does nothing once
+        /// miscellaneous drugs) from the CategoryInfo rows; a brand is named "brand||company", and each drug carries its
+        /// company's name (empty for generics and miscellaneous drugs, which the checker shows with it). Does nothing once
         /// the data is loaded.
         /// </summary>
         public static async Task<FuncResult> GetDrugNamesAsync()
@@ -51,6 +52,7 @@ namespace DrugInteractionApp.Droid.ViewModel
                         DrugId = x.CategoryId,
                         DrugName = name(x),
                         CompanyId = x.CompanyId,
+                        CompanyName = companies.ContainsKey(x.CompanyId) ? companies[x.CompanyId] : "",
                         ItemCategoryId = x.ItemCategoryId,
                         ContentTitleId = x.ContentId,
                         DrugCatId = x.DrugCategoryId,

@@ -437,14 +437,14 @@ namespace Android.Widget
 			}
 		}
 
-		/// <summary>A drop-down row picked: its item becomes the text, the drop-down closes, ItemClick follows.</summary>
+		/// <summary>A drop-down row picked: its item becomes the text, ItemClick follows, then the drop-down closes.</summary>
 		internal void PerformCompletion(int row)
 		{
 			DropDown.EnsureRows();
 			var item = Adapter.GetItem(row);
 			SetText(item?.ToString() ?? "", false);
-			DismissDropDown();
 			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(DropDown, DropDown.GetChildAt(row), row, Adapter.GetItemId(row)));
+			DismissDropDown();
 		}
 	}
 }
