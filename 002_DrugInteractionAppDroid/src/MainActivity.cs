@@ -1427,7 +1427,7 @@ namespace DrugInteractionApp.Droid
         /// position, then appends. Example: 5 entries with index 2 removes entries 3 and 4, adds
         /// the item at position 3, and sets the index to 3.
         /// </summary>
-        private void AddNewSelectionToHistory(CategoryViewModel brand)
+        internal void AddNewSelectionToHistory(CategoryViewModel brand)
         {
             currentItem = brand;
             _btnForward.Visibility = ViewStates.Visible;

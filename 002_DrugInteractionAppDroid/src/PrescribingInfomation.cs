@@ -932,10 +932,8 @@ namespace DrugInteractionApp.Droid
                 if (mainActivity != null)
                 {
                     mainActivity.fragmentOfPrescribingInformaiton(curr_searchable);
-                    mainActivity.cvmHistory.Add(curr_searchable);
-                    // The history index is moved forward after the new entry is added, so it
-                    // points at the screen being opened.
-                    mainActivity.cvmCurrentIndex = mainActivity.cvmCurrentIndex + 1;
+                    // Any entries after the current one give way to the screen being opened.
+                    mainActivity.AddNewSelectionToHistory(curr_searchable);
                 }
             }
         }

@@ -599,10 +599,9 @@ namespace DrugInteractionApp.Droid
                         if(mainActivity._scrollView is object) {
                             mainActivity._scrollView.FullScroll(FocusSearchDirection.Up);
                         }
-                        // The history entry and the index move together so that back navigation
-                        // can step through the medicines the user has viewed.
-                        mainActivity.cvmHistory.Add(cvm);
-                        mainActivity.cvmCurrentIndex = mainActivity.cvmCurrentIndex + 1;
+                        // Any entries after the current one give way to the medicine opened, so
+                        // back navigation steps through the medicines the user has viewed.
+                        mainActivity.AddNewSelectionToHistory(cvm);
                         mainActivity.HideKeyBoard();
 
                     }
