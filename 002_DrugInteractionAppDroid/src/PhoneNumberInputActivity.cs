@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Widget;
+using PhoneNumbers;
 using PhoneNumberUtility;
 using PhoneNumberUtility.Helpers;
 
@@ -31,10 +32,12 @@ namespace DrugInteractionApp.Droid
             countrySpinner = FindViewById<Spinner>(Resource.Id.countrySpinner);
             countries = CountryList.GetCountries();
             countrySpinner.Adapter = new ArrayAdapter<CountryModel>(this, Resource.Layout.CustomSpinner, Resource.Id.lblListItem, countries);
+            string phoneNumber = Intent.GetStringExtra("PhoneNumber");
             string simCountry = null;
             try
             {
-                simCountry = GetCountryCode();
+                // A number handed on in international form keeps its own country.
+                simCountry = phoneNumber != null && phoneNumber.StartsWith("+") ? PhoneNumberUtil.GetInstance().GetRegionCodeForNumber(PhoneNumberUtil.GetInstance().Parse(phoneNumber, null)) : GetCountryCode();
             }
             catch (Exception)
             {
@@ -45,7 +48,6 @@ namespace DrugInteractionApp.Droid
             {
                 countrySpinner.SetSelection(simCountryPosition);
             }
-            string phoneNumber = Intent.GetStringExtra("PhoneNumber");
             if (!string.IsNullOrEmpty(phoneNumber))
             {
                 PhNumEditText.Text = phoneNumber;

@@ -278,6 +278,17 @@ namespace AndroidDevice
 			}
 			if (list == null)
 				throw new InputException(Describe(view) + " has no rows to pick");
+			if (view is Spinner spinner)
+			{
+				// The spinner shows its selected row; its drop-down offers every row of the adapter.
+				int count = spinner.Adapter?.Count ?? 0;
+				if (!int.TryParse(choice, out var position))
+					position = Enumerable.Range(0, count).FirstOrDefault(i => Walk(spinner.Adapter.GetView(i, null, spinner), 0).Any(s => TextOf(s.View)?.IndexOf(choice, StringComparison.OrdinalIgnoreCase) >= 0), -1);
+				if (position < 0 || position >= count)
+					throw new InputException("no row " + choice + " in " + Describe(view) + " (" + count + " rows)");
+				spinner.SetSelection(position);
+				return;
+			}
 			list.EnsureRows();
 			int row;
 			if (!int.TryParse(choice, out row))

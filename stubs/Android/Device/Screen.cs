@@ -153,7 +153,7 @@ namespace AndroidDevice
 				line.Append(' ').Append(name);
 			if (view is TextView text)
 			{
-				if (text.Text.Length > 0 || !(view is EditText))
+				if (text.Text.Length > 0 || text.Hint == null)
 					line.Append(" \"").Append(Escape(text.Text)).Append('"');
 				else if (text.Hint != null)
 					line.Append(" hint=\"").Append(Escape(text.Hint)).Append('"');
