@@ -166,6 +166,12 @@ namespace DrugInteractionApp.Droid
             DeviceManager deviceManager = new DeviceManager();
             deviceId = deviceManager.GetDeviceId();
             deviceInfo = deviceManager.DeviceInfo;
+            // The SIM seen first is kept; another one on a later start marks the SIM as changed until a
+            // verification succeeds.
+            if (LastSIMSerialNumber == "")
+                LastSIMSerialNumber = deviceManager.SimSerialNumber;
+            if (LastSIMSerialNumber != deviceManager.SimSerialNumber)
+                IsSIMChanged = true;
         }
 
         /// <summary>

@@ -1705,7 +1705,7 @@ namespace DrugInteractionApp.Droid
             _popUpCountriesAdapter = new PopUpCountriesAdapter(this, this.listOfCountries);
             listOfCountries.Adapter = _popUpCountriesAdapter;
             listOfCountries.ChoiceMode = ChoiceMode.Single;
-            var selectedCountry = this.listOfCountries.FindIndex(x => x.DataSetId == Database.DataSubsetId);
+            var selectedCountry = this.listOfCountries.FindIndex(x => x.DataSubsetId == Database.DataSubsetId);
             if (selectedCountry != -1)
             {
                 listOfCountries.SetSelector(Resource.Drawable.SelectionBgPatternForCountryBorder);
@@ -1846,7 +1846,7 @@ namespace DrugInteractionApp.Droid
             downloadDataProgress?.Dismiss();
             if (tokenActionResult.IsSuccessful)
             {
-                DownloadDataNative(DataDownloadManager.DownloadToken, prof.SelectedDatasetId, isShowProgressDialog: isShowProgressDialog);
+                DownloadDataNative(DataDownloadManager.DownloadToken, prof.SelectedDatasetId, prof.SelectedDataSubsetId, isShowProgressDialog: isShowProgressDialog);
             }
             else
             {

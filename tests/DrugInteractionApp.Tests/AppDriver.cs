@@ -13,13 +13,21 @@ namespace DrugInteractionApp.Tests
         private readonly Uri previousRoot = BaseWebAPIManager.serverRootURL;
 
         /// <param name="dataFolder">The device's storage; pass the folder of an earlier driver for a second start.</param>
+        /// <param name="simSerial">The SIM's serial number; by default the stand-in's.</param>
         public AppDriver(string phoneNumber = "+254712345678", string deviceId = "device-1", string simCountry = "ke",
-            string smsInbox = null, string dataFolder = null)
+            string smsInbox = null, string dataFolder = null, string simSerial = null)
         {
             DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "dia-phone-" + Guid.NewGuid().ToString("N"));
             if (BaseWebAPIManager.serverRootURL.Host == "drugdata.example")
                 BaseWebAPIManager.serverRootURL = new Uri("http://127.0.0.1:9/api/");
-            Device.Start(new DeviceSettings
+            // A new app process: the core's caches hold nothing of an earlier start in this test run.
+            DAL.AppProfile.ResetProfile();
+            DAL.Database.DataSubsetId = 0;
+            Droid.DataSubsetViewModel_Droid.AllSubsets = null;
+            DrugViewModel.Reset();
+            ViewModel.CategoryViewModel.Reset();
+            InteractionViewModel.Reset();
+            var settings = new DeviceSettings
             {
                 DataFolder = DataFolder,
                 PhoneNumber = phoneNumber,
@@ -27,7 +35,9 @@ namespace DrugInteractionApp.Tests
                 SimCountryIso = simCountry,
                 SmsInbox = smsInbox,
                 IdleTimeout = TimeSpan.FromSeconds(30)
-            }, typeof(Droid.SplashActivity).Assembly);
+            };
+            settings.SimSerialNumber = simSerial ?? settings.SimSerialNumber;
+            Device.Start(settings, typeof(Droid.SplashActivity).Assembly);
             Screen = Device.Command("screen");
         }
 

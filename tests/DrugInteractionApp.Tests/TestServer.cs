@@ -18,15 +18,16 @@ namespace DrugInteractionApp.Tests
 
         public string SmsOutbox => Path.Combine(folder, "outbox");
 
-        private TestServer()
+        private TestServer(string dataFolder)
         {
             app = DrugDataServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning",
-                "--state", Path.Combine(folder, "state.json"), "--sms-outbox", SmsOutbox });
+                "--state", Path.Combine(folder, "state.json"), "--sms-outbox", SmsOutbox, "--data", dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data") });
         }
 
-        public static async Task<TestServer> StartAsync()
+        /// <param name="dataFolder">The server's --data folder; by default its sample data beside the build.</param>
+        public static async Task<TestServer> StartAsync(string dataFolder = null)
         {
-            var server = new TestServer();
+            var server = new TestServer(dataFolder);
             await server.app.StartAsync();
             var address = server.app.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First();
             BaseWebAPIManager.serverRootURL = new Uri(address + "/api/");

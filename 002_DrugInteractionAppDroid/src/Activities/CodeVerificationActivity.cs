@@ -24,6 +24,9 @@ namespace DrugInteractionApp.Droid.Activities
             ActionToPerform result = await new VerifyPhoneNumManager_Droid().VerifyAsync(phoneNumber);
             if (result.IsSuccessful)
             {
+                // The number is verified on the SIM in the phone now, which becomes the stored one.
+                LastSIMSerialNumber = new DeviceManager().SimSerialNumber;
+                IsSIMChanged = false;
                 ReturnResult(result);
             }
             else

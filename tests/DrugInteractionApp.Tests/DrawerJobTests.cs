@@ -1,0 +1,240 @@
+using AndroidDevice;
+using DrugInteractionApp.DAL;
+using Newtonsoft.Json.Linq;
+using SQLite.Net.Platform.XamarinAndroid;
+
+namespace DrugInteractionApp.Tests
+{
+    /// <summary>
+    /// The navigation drawer's jobs and the start-up checks, on the device stand-in against the server replacement.
+    /// </summary>
+    public class DrawerJobTests
+    {
+        private const string SubscribeRow = "\"Subscribe to Data\\nYou are using the free sample data. Subscribe to get the full data.\"";
+
+        /// <summary>
+        /// A new number logs in, registers, skips the scratch card and picks Kenya: the app's own download leads to
+        /// the main screen, whose start-up message and free-data notice are closed.
+        /// </summary>
+        private static AppDriver Install(TestServer server)
+        {
+            var app = new AppDriver(smsInbox: server.SmsOutbox);
+            foreach (var command in new[] { "type phoneNumber 0712345678", "check termsCheck", "click loginBtn",
+                "type firstNameInput Ann", "type lastNameInput Otieno", "type emailInput ann@example.org", "click txtProfession",
+                "pick ProfessionList 1", "click btnRegister", "click skipBtn", "pick expandedListView 0", "pick expandedListView 1" })
+                app.Do(command);
+            Assert.Contains("\"Info\"", app.Screen);
+            return OnMainScreen(app);
+        }
+
+        /// <summary>Closes the start-up message and the free-data notice of a (re)started main screen.</summary>
+        private static AppDriver OnMainScreen(AppDriver app)
+        {
+            app.Do("click \"OK\"");
+            app.Do("click \"OK\"");
+            Assert.Contains("TextView pictxtheading", app.Screen);
+            return app;
+        }
+
+        /// <summary>Starts the app again on the data folder of one that is stopped.</summary>
+        private static AppDriver Restart(AppDriver app, TestServer server, string simSerial = null)
+        {
+            app.Dispose();
+            return new AppDriver(smsInbox: server.SmsOutbox, dataFolder: app.DataFolder, simSerial: simSerial);
+        }
+
+        /// <summary>Runs core calls on the phone's database from outside the app, as another program would.</summary>
+        private static void OnPhoneDatabase(AppDriver app, Action job)
+        {
+            ConsoleLogger.Output ??= new TestLogger();
+            Database.DBPlatform ??= new SQLitePlatformAndroid();
+            Database.FilePath = Path.Combine(app.DataFolder, "Documents", "DrugInteraction.db");
+            Database.DataSubsetId = 0;
+            AppProfile.ResetProfile();
+            job();
+        }
+
+        private static string PriceOfDolvenna(AppDriver app)
+        {
+            app.Do("type actvSearchBar Dol");
+            app.Do("pick actvSearchBar 0");
+            return app.Do("click btnPriceInfoAndBrandInfo");
+        }
+
+        /// <summary>A copy of the server's sample data, to be changed while the server runs on it.</summary>
+        private static string CopyOfSampleData()
+        {
+            var sample = Path.Combine(AppContext.BaseDirectory, "data");
+            var folder = Path.Combine(Path.GetTempPath(), "dds-data-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
+            {
+                var copy = Path.Combine(folder, Path.GetRelativePath(sample, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy);
+            }
+            return folder;
+        }
+
+        /// <summary>
+        /// Makes the dataset of a copied data folder newer than anything downloaded so far (its subsets dated a
+        /// second ahead) with another Kenyan retail price of Dolvenna 500 mg.
+        /// </summary>
+        private static void PublishNewer(string folder, decimal dolvennaRetailPrice)
+        {
+            var path = Path.Combine(folder, "dataset-1.json");
+            var dataset = JObject.Parse(File.ReadAllText(path));
+            foreach (var subset in dataset["DataSubsets"])
+                subset["e"] = subset["j"] = DateTime.UtcNow.AddSeconds(1);
+            dataset["ItemPrices"].First(x => (int)x["b"] == 1 && (int)x["g"] == 1)["d"] = dolvennaRetailPrice;
+            File.WriteAllText(path, dataset.ToString());
+        }
+
+        [Fact]
+        public async Task SelectCountryRestartsTheMainScreenOnTheOtherSubset()
+        {
+            await using var server = await TestServer.StartAsync();
+            using var app = Install(server);
+            app.Do("click btnDrawer");
+            app.Do("click \"Select Country\"");
+            Assert.Contains("TextView lblListItem \"Kenya\"", app.Screen);
+            Assert.Contains("TextView lblListItem \"Ghana\"", app.Screen);
+            // The current country only closes the list.
+            Assert.DoesNotContain("-- AlertDialog", app.Do("pick lvCountries 0"));
+            Assert.Contains("Prescribing Info - Kenya\"", app.Screen);
+
+            app.Do("click btnDrawer");
+            app.Do("click \"Select Country\"");
+            Assert.Contains("\"Info\"", app.Do("pick lvCountries 1"));
+            OnMainScreen(app);
+            Assert.Contains("Prescribing Info - Ghana\"", app.Screen);
+            Assert.Contains("Tablet 500 mg: 20 tablets: GHS 12\"", PriceOfDolvenna(app));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task FontSizeResizesTheTextsAndOkKeepsItForTheNextStart()
+        {
+            await using var server = await TestServer.StartAsync();
+            var app = Install(server);
+            PriceOfDolvenna(app);
+            app.Do("click btnDrawer");
+            Assert.Contains("SeekBar sbSizeSlider progress=40/100", app.Do("click \"Font Size\""));
+            app.Do("pick sbSizeSlider 80");
+            Assert.Contains("TextView textfontsize \"Sample text\" size=18sp", app.Screen);
+            Assert.Contains("TextView txtBrandName \"Dolvenna Norvale Pharma\" size=18sp", app.Screen);
+            Assert.Contains("TextView txtContents \"Paracetamol tablets and syrup\" size=18sp", app.Screen);
+            app.Do("click \"ok\"");
+
+            using var second = OnMainScreen(Restart(app, server));
+            Assert.Contains("TextView txtBrandName \"Dolvenna Norvale Pharma\" size=18sp", PriceOfDolvenna(second));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task UpdateAsksTheServerAndDownloadsANewerDataset()
+        {
+            string data = CopyOfSampleData();
+            await using var server = await TestServer.StartAsync(data);
+            var app = Install(server);
+            app.Do("click btnDrawer");
+            string lastChecked = string.Format("\"Update Last Checked {0:dd/MM/yyyy}\"", DateTime.Now);
+            Assert.Contains("\"Data is already updated.\"", app.Do("click " + lastChecked));
+            app.Do("click \"Ok\"");
+
+            PublishNewer(data, 130m);
+            app.Do("click btnDrawer");
+            Assert.Contains("toast: Updated data is being downloaded in the background.", app.Do("click " + lastChecked));
+            OnMainScreen(app);
+            Assert.Contains("Prescribing Info - Kenya\"", app.Screen);
+            Assert.Contains("Tablet 500 mg: 20 tablets: KES 130\"", PriceOfDolvenna(app));
+
+            // A week later the start checks in the background, after its delay.
+            PublishNewer(data, 140m);
+            app.Dispose();
+            OnPhoneDatabase(app, () => AppProfileViewModel.LastUpdateCheckDate = DateTime.Now.AddDays(-8));
+            using var second = OnMainScreen(Restart(app, server));
+            Assert.Contains("-- AlertDialog \"Data Update is available\"", second.Do("wait 16"));
+            second.Do("click \"Yes\"");
+            OnMainScreen(second);
+            Assert.Contains("Tablet 500 mg: 20 tablets: KES 140\"", PriceOfDolvenna(second));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task ResetApplicationDeletesDataAndProfileAndShowsTheLogin()
+        {
+            await using var server = await TestServer.StartAsync();
+            using var app = Install(server);
+            app.Do("click btnDrawer");
+            Assert.Contains("-- AlertDialog \"Are you sure?\"", app.Do("click \"Reset Application\""));
+            Assert.StartsWith("== LogInActivity", app.Do("click \"Yes\""));
+
+            OnPhoneDatabase(app, () =>
+            {
+                Assert.True(AppProfileViewModel.IsLoginRequired);
+                Assert.False(AppProfileViewModel.GetProfile().IsDataExist);
+                Assert.Empty(DataSubset.GetAll());
+            });
+            Assert.Empty(Directory.GetDirectories(Path.Combine(app.DataFolder, "Documents")));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task ChangeCellNumberMovesTheInstallationAndAsksToLogInAgain()
+        {
+            await using var server = await TestServer.StartAsync();
+            var app = Install(server);
+            // The entry is there with subscribed data only, which no scratch card here gives: the phone has
+            // kept a subscription's expiry from before.
+            app.Dispose();
+            OnPhoneDatabase(app, () => AppProfileViewModel.ExpiryDate = DateTime.Today.AddYears(1));
+            using var second = Restart(app, server);
+            second.Do("click \"OK\"");
+            second.Do("click btnDrawer");
+            Assert.StartsWith("== ChangePhoneNumberActivity", second.Do("click \"Change Cell Number\""));
+            second.Do("type phoneNumber 0722334455");
+            Assert.Contains("-- AlertDialog \"Resetting Application\"", second.Do("click btnChangeNumber"));
+            Assert.StartsWith("== LogInActivity", second.Do("click \"Ok\""));
+
+            second.Do("type phoneNumber 0722334455");
+            second.Do("check termsCheck");
+            Assert.Contains("\"You are registered with: \\n+254722334455\"", second.Do("click loginBtn"));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task SubscribeHelpAndExitOpenWhatTheyName()
+        {
+            await using var server = await TestServer.StartAsync();
+            using var app = Install(server);
+            app.Do("click btnDrawer");
+            Assert.Contains("opened: http://faq.example/Product/FAQMobile", app.Do("click \"Help & Usage\""));
+            Assert.Contains("Button skipBtn \"Cancel\"", app.Do("click " + SubscribeRow));
+            Assert.Contains("opened: https://www.drugapp-vendor.example/app/", app.Do("click btnSubscribe_ScratchCard"));
+            Assert.StartsWith("== MainActivity", app.Do("click skipBtn"));
+
+            app.Do("click btnDrawer");
+            Assert.Contains("-- AlertDialog \"Application Exit\"", app.Do("click \"Exit\""));
+            Assert.StartsWith("== (home screen)", app.Do("click \"OK\""));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
+        public async Task AnotherSimOnTheNextStartHasTheNumberVerifiedBeforeTheUpdate()
+        {
+            string data = CopyOfSampleData();
+            await using var server = await TestServer.StartAsync(data);
+            var app = Install(server);
+            PublishNewer(data, 130m);
+            using var second = OnMainScreen(Restart(app, server, "89000000000000000002"));
+            second.Do("click btnDrawer");
+            second.Do(string.Format("click \"Update Last Checked {0:dd/MM/yyyy}\"", DateTime.Now));
+
+            var preferences = File.ReadAllText(Path.Combine(second.DataFolder, "shared_prefs", "ApplicationPrefs.xml"));
+            Assert.Contains("<string name=\"SimSerialNumber\">89000000000000000002</string>", preferences);
+            Assert.Contains("<boolean name=\"IsSimChanged\" value=\"false\" />", preferences);
+            Assert.Contains("Tablet 500 mg: 20 tablets: KES 130\"", PriceOfDolvenna(OnMainScreen(second)));
+            Assert.Empty(Device.Crashes);
+        }
+    }
+}
