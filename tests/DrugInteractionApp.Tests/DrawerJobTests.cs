@@ -154,7 +154,9 @@ namespace DrugInteractionApp.Tests
             OnPhoneDatabase(app, () => AppProfileViewModel.LastUpdateCheckDate = DateTime.Now.AddDays(-8));
             using var second = OnMainScreen(Restart(app, server));
             Assert.Contains("-- AlertDialog \"Data Update is available\"", second.Do("wait 16"));
-            second.Do("click \"Yes\"");
+            Assert.Contains("ImageView btnDrawer image=bell_N", second.Do("click \"Cancel\""));
+            second.Do("click btnDrawer");
+            second.Do("click \"Update Pending\"");
             OnMainScreen(second);
             Assert.Contains("Tablet 500 mg: 20 tablets: KES 140\"", PriceOfDolvenna(second));
             Assert.Empty(Device.Crashes);
