@@ -37,10 +37,10 @@ namespace DrugInteractionApp.Tests
         }
 
         /// <summary>Starts the app again on the data folder of one that is stopped.</summary>
-        private static AppDriver Restart(AppDriver app, TestServer server, string simSerial = null)
+        private static AppDriver Restart(AppDriver app, TestServer server = null, string simSerial = null)
         {
             app.Dispose();
-            return new AppDriver(smsInbox: server.SmsOutbox, dataFolder: app.DataFolder, simSerial: simSerial);
+            return new AppDriver(smsInbox: server?.SmsOutbox, dataFolder: app.DataFolder, simSerial: simSerial);
         }
 
         /// <summary>Runs core calls on the phone's database from outside the app, as another program would.</summary>
@@ -92,8 +92,7 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task SelectCountryRestartsTheMainScreenOnTheOtherSubset()
         {
-            await using var server = await TestServer.StartAsync();
-            using var app = Install(server);
+            using var app = await MainScreen.StartAsync();
             app.Do("click btnDrawer");
             app.Do("click \"Select Country\"");
             Assert.Contains("TextView lblListItem \"Kenya\"", app.Screen);
@@ -114,8 +113,7 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task FontSizeResizesTheTextsAndOkKeepsItForTheNextStart()
         {
-            await using var server = await TestServer.StartAsync();
-            var app = Install(server);
+            var app = await MainScreen.StartAsync();
             PriceOfDolvenna(app);
             app.Do("click btnDrawer");
             Assert.Contains("SeekBar sbSizeSlider progress=40/100", app.Do("click \"Font Size\""));
@@ -125,7 +123,7 @@ namespace DrugInteractionApp.Tests
             Assert.Contains("TextView txtContents \"Paracetamol tablets and syrup\" size=18sp", app.Screen);
             app.Do("click \"ok\"");
 
-            using var second = OnMainScreen(Restart(app, server));
+            using var second = OnMainScreen(Restart(app));
             Assert.Contains("TextView txtBrandName \"Dolvenna Norvale Pharma\" size=18sp", PriceOfDolvenna(second));
             Assert.Empty(Device.Crashes);
         }
@@ -163,10 +161,25 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
+        public async Task AFailedUpdateCheckShowsItsErrorAndAnInstallationTheServerLacksResetsTheApp()
+        {
+            using var app = await MainScreen.StartAsync();
+            string lastChecked = string.Format("click \"Update Last Checked {0:dd/MM/yyyy}\"", AppProfileViewModel.LastUpdateCheckDate);
+            app.Do("click btnDrawer");
+            Assert.Contains("-- AlertDialog \"Error\"\n   \"Internet connection failed.", app.Do(lastChecked));
+            app.Do("click \"Ok\"");
+
+            await using var server = await TestServer.StartAsync();
+            app.Do("click btnDrawer");
+            Assert.Contains("-- AlertDialog \"Resetting Application\"", app.Do(lastChecked));
+            Assert.StartsWith("== LogInActivity", app.Do("click \"Ok\""));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
         public async Task ResetApplicationDeletesDataAndProfileAndShowsTheLogin()
         {
-            await using var server = await TestServer.StartAsync();
-            using var app = Install(server);
+            using var app = await MainScreen.StartAsync();
             app.Do("click btnDrawer");
             Assert.Contains("-- AlertDialog \"Are you sure?\"", app.Do("click \"Reset Application\""));
             Assert.StartsWith("== LogInActivity", app.Do("click \"Yes\""));
@@ -207,8 +220,7 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task SubscribeHelpAndExitOpenWhatTheyName()
         {
-            await using var server = await TestServer.StartAsync();
-            using var app = Install(server);
+            using var app = await MainScreen.StartAsync();
             app.Do("click btnDrawer");
             Assert.Contains("opened: http://faq.example/Product/FAQMobile", app.Do("click \"Help & Usage\""));
             Assert.Contains("Button skipBtn \"Cancel\"", app.Do("click " + SubscribeRow));
