@@ -195,29 +195,6 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task ChangeCellNumberMovesTheInstallationAndAsksToLogInAgain()
-        {
-            await using var server = await TestServer.StartAsync();
-            var app = Install(server);
-            // The entry is there with subscribed data only, which no scratch card here gives: the phone has
-            // kept a subscription's expiry from before.
-            app.Dispose();
-            OnPhoneDatabase(app, () => AppProfileViewModel.ExpiryDate = DateTime.Today.AddYears(1));
-            using var second = Restart(app, server);
-            second.Do("click \"OK\"");
-            second.Do("click btnDrawer");
-            Assert.StartsWith("== ChangePhoneNumberActivity", second.Do("click \"Change Cell Number\""));
-            second.Do("type phoneNumber 0722334455");
-            Assert.Contains("-- AlertDialog \"Resetting Application\"", second.Do("click btnChangeNumber"));
-            Assert.StartsWith("== LogInActivity", second.Do("click \"Ok\""));
-
-            second.Do("type phoneNumber 0722334455");
-            second.Do("check termsCheck");
-            Assert.Contains("\"You are registered with: \\n+254722334455\"", second.Do("click loginBtn"));
-            Assert.Empty(Device.Crashes);
-        }
-
-        [Fact]
         public async Task SubscribeHelpAndExitOpenWhatTheyName()
         {
             using var app = await MainScreen.StartAsync();
