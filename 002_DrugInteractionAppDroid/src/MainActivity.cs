@@ -762,6 +762,10 @@ namespace DrugInteractionApp.Droid
 
                 // Restores the saved interaction selection from the previous session.
                 var restoreResult = await DrugViewModel.RestoreStateAsync();
+                InteractionViewModel_Droid.UpdateInteractions();
+                BrandAndGenericLayout();
+                InteractionHeader();
+                StringOnInteractionScreen();
 
 
             }

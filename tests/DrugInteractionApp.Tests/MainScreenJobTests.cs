@@ -218,6 +218,28 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
+        public async Task TheCheckersSelectionComesBackWithItsInteractionOnTheNextStart()
+        {
+            string phone;
+            using (var app = await MainScreen.StartAsync())
+            {
+                app.Do("click btninteractiononstartlayout");
+                app.Do("type atSearchBar Clo");
+                app.Do("pick atSearchBar 0");
+                app.Do("type atSearchBar Salv");
+                app.Do("pick atSearchBar 0");
+                phone = app.DataFolder;
+            }
+            using var second = new AppDriver(dataFolder: phone);
+            second.Do("click \"OK\"");
+            second.Do("click \"OK\"");
+            var screen = second.Do("click btninteractiononstartlayout");
+            Assert.Contains("TextView \"Salvexa Norvale Pharma\"", screen);
+            Assert.Contains("TextView \"Severity: Major\"", screen);
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
         public async Task TheTopAdOfAnAdvertisedContentOpensItsBrandAndTheBottomAdsShow()
         {
             using var app = await MainScreen.StartAsync();
