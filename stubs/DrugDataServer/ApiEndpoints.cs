@@ -13,11 +13,6 @@ namespace DrugDataServer
 	public class ApiEndpoints
 	{
 		/// <summary>
-		/// The verification-code request (PhoneNumVerRequestModel → PhoneNumVerResponseModel), whose caller is the app's.
-		/// </summary>
-		public const string RequestCodePath = "verification/requestcode";
-
-		/// <summary>
 		/// The numbers the server sends its SMS from, in international form.
 		/// </summary>
 		public static readonly string[] DedicatedNumbers = { "+447700900101", "+447700900102" };
@@ -44,7 +39,7 @@ namespace DrugDataServer
 			api.MapGet("installation/enable/{guid:guid}", (Guid guid) => SetInstallationVerified(guid, true));
 			api.MapGet("installation/disable/{guid:guid}", (Guid guid) => SetInstallationVerified(guid, false));
 			Post<ChangeNumberRequestModel>(api, "changenumber/mergenumber", MergeNumber);
-			Post<PhoneNumVerRequestModel>(api, RequestCodePath, RequestCode);
+			Post<PhoneNumVerRequestModel>(api, "verification/requestcode", RequestCode);
 			api.MapGet("verification/isVerified/{isVerified:bool}", (bool isVerified) => Json(RecordVerification(isVerified)));
 			Post<ScratchCardRequestModel>(api, "scratchcard/validatescratchcard", RefuseScratchCard);
 			Post<ScratchCardRequestModel>(api, "scratchcard/subscribedscratchcard", RefuseScratchCard);
@@ -279,8 +274,7 @@ namespace DrugDataServer
 
 			DatasetEntry taken = data.FindFree(installation.DatasetId);
 			IEnumerable<DatasetEntry> datasets = taken != null ? new[] { taken } : data.FreeDatasets;
-			DateTime clientDate = request.LastDateModified.Kind == DateTimeKind.Unspecified
-				? DateTime.SpecifyKind(request.LastDateModified, DateTimeKind.Utc) : request.LastDateModified.ToUniversalTime();
+			DateTime clientDate = DataFolder.ToUtc(request.LastDateModified);
 			reply.IsInstallationValid = true;
 			reply.IsInstallationVerificationRequired = request.IsSIMChanged || !installation.IsVerified;
 			reply.IsUpdateAvailable = datasets.Any(x => data.DateOf(x) > clientDate);

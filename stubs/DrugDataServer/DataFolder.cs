@@ -44,8 +44,15 @@ namespace DrugDataServer
 		public DateTime DateOf(DatasetEntry dataset)
 		{
 			return Read(dataset).DataSubsets.SelectMany(x => new[] { x.e, x.j })
-				.Select(x => x.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(x, DateTimeKind.Utc) : x.ToUniversalTime())
-				.DefaultIfEmpty(DateTime.MinValue).Max();
+				.Select(ToUtc).DefaultIfEmpty(DateTime.MinValue).Max();
+		}
+
+		/// <summary>
+		/// A date with no zone is taken to be in UTC already.
+		/// </summary>
+		public static DateTime ToUtc(DateTime date)
+		{
+			return date.Kind == DateTimeKind.Unspecified ? DateTime.SpecifyKind(date, DateTimeKind.Utc) : date.ToUniversalTime();
 		}
 
 		/// <summary>

@@ -17,14 +17,13 @@ namespace DrugDataServer
 			this.folder = folder;
 		}
 
-		public string Send(string from, string to, string body)
+		public void Send(string from, string to, string body)
 		{
 			Directory.CreateDirectory(folder);
 			string file = Path.Combine(folder, string.Format("{0}_{1}.json", to.TrimStart('+'), Guid.NewGuid()));
 			File.WriteAllText(file + ".part", JsonConvert.SerializeObject(new { From = from, To = to, Body = body }));
 			File.Move(file + ".part", file);
 			Console.WriteLine("SMS from {0} to {1} written to {2}", from, to, file);
-			return file;
 		}
 	}
 }
