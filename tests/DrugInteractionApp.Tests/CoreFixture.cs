@@ -1,7 +1,6 @@
 using DrugInteractionApp;
 using DrugInteractionApp.DAL;
 using DrugInteractionApp.WebAPIModel.JsonDataModel;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using SQLite.Net.Platform.XamarinAndroid;
 
@@ -21,23 +20,42 @@ namespace DrugInteractionApp.Tests
     {
         public static string NewDatabase()
         {
-            ConsoleLogger.Output ??= new TestLogger();
-            Database.DBPlatform ??= new SQLitePlatformAndroid();
-            Database.FilePath = Path.Combine(Path.GetTempPath(), "dia-" + Guid.NewGuid().ToString("N") + ".db");
-            Database.DataSubsetId = 0;
+            UseDatabase(Path.Combine(Path.GetTempPath(), "dia-" + Guid.NewGuid().ToString("N") + ".db"));
             Database.CreateDatabaseSync();
             return Database.FilePath;
         }
 
-        /// <summary>The server's sample dataset (stubs/DrugDataServer/data/dataset-1.json), read as the app reads it.</summary>
-        public static JsonDataModel SampleDataset([CallerFilePath] string thisFile = "")
+        /// <summary>The core of this test process on the database of a phone's data folder, as another program would
+        /// open it: no data subset selected, the profile read afresh.</summary>
+        public static void UsePhoneDatabase(string dataFolder) => UseDatabase(Path.Combine(dataFolder, "Documents", "DrugInteraction.db"));
+
+        static void UseDatabase(string filePath)
         {
-            // The source folder, or the build output where source paths are mapped away; the clone's root is above it.
-            var root = Directory.Exists(Path.GetDirectoryName(thisFile)) ? Path.GetDirectoryName(thisFile) : AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(root, "DrugInteractionApp.sln")))
-                root = Path.GetDirectoryName(root);
-            var json = File.ReadAllText(Path.Combine(root, "stubs", "DrugDataServer", "data", "dataset-1.json"));
+            ConsoleLogger.Output ??= new TestLogger();
+            Database.DBPlatform ??= new SQLitePlatformAndroid();
+            Database.FilePath = filePath;
+            Database.DataSubsetId = 0;
+            AppProfile.ResetProfile();
+        }
+
+        /// <summary>The server's sample dataset (its data folder beside the build), read as the app reads it.</summary>
+        public static JsonDataModel SampleDataset()
+        {
+            var json = File.ReadAllText(Path.Combine(TestServer.SampleData, "dataset-1.json"));
             return JsonConvert.DeserializeObject<JsonDataModel>(json);
+        }
+
+        /// <summary>A copy of a folder with all below it, in a new temporary folder whose name starts with the prefix.</summary>
+        public static string CopyFolder(string folder, string prefix)
+        {
+            var copy = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(folder, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(copy, Path.GetRelativePath(folder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            return copy;
         }
     }
 }

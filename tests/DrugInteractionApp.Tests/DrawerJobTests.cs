@@ -1,7 +1,6 @@
 using AndroidDevice;
 using DrugInteractionApp.DAL;
 using Newtonsoft.Json.Linq;
-using SQLite.Net.Platform.XamarinAndroid;
 
 namespace DrugInteractionApp.Tests
 {
@@ -43,36 +42,11 @@ namespace DrugInteractionApp.Tests
             return new AppDriver(smsInbox: server?.SmsOutbox, dataFolder: app.DataFolder, simSerial: simSerial);
         }
 
-        /// <summary>Runs core calls on the phone's database from outside the app, as another program would.</summary>
-        private static void OnPhoneDatabase(AppDriver app, Action job)
-        {
-            ConsoleLogger.Output ??= new TestLogger();
-            Database.DBPlatform ??= new SQLitePlatformAndroid();
-            Database.FilePath = Path.Combine(app.DataFolder, "Documents", "DrugInteraction.db");
-            Database.DataSubsetId = 0;
-            AppProfile.ResetProfile();
-            job();
-        }
-
         private static string PriceOfDolvenna(AppDriver app)
         {
             app.Do("type actvSearchBar Dol");
             app.Do("pick actvSearchBar 0");
             return app.Do("click btnPriceInfoAndBrandInfo");
-        }
-
-        /// <summary>A copy of the server's sample data, to be changed while the server runs on it.</summary>
-        private static string CopyOfSampleData()
-        {
-            var sample = Path.Combine(AppContext.BaseDirectory, "data");
-            var folder = Path.Combine(Path.GetTempPath(), "dds-data-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-            {
-                var copy = Path.Combine(folder, Path.GetRelativePath(sample, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
-            return folder;
         }
 
         /// <summary>
@@ -131,7 +105,7 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task UpdateAsksTheServerAndDownloadsANewerDataset()
         {
-            string data = CopyOfSampleData();
+            string data = TestServer.CopyOfSampleData();
             await using var server = await TestServer.StartAsync(data);
             var app = Install(server);
             app.Do("click btnDrawer");
@@ -149,7 +123,8 @@ namespace DrugInteractionApp.Tests
             // A week later the start checks in the background, after its delay.
             PublishNewer(data, 140m);
             app.Dispose();
-            OnPhoneDatabase(app, () => AppProfileViewModel.LastUpdateCheckDate = DateTime.Now.AddDays(-8));
+            CoreFixture.UsePhoneDatabase(app.DataFolder);
+            AppProfileViewModel.LastUpdateCheckDate = DateTime.Now.AddDays(-8);
             using var second = OnMainScreen(Restart(app, server));
             Assert.Contains("-- AlertDialog \"Data Update is available\"", second.Do("wait 16"));
             Assert.Contains("ImageView btnDrawer image=bell_N", second.Do("click \"Cancel\""));
@@ -184,12 +159,10 @@ namespace DrugInteractionApp.Tests
             Assert.Contains("-- AlertDialog \"Are you sure?\"", app.Do("click \"Reset Application\""));
             Assert.StartsWith("== LogInActivity", app.Do("click \"Yes\""));
 
-            OnPhoneDatabase(app, () =>
-            {
-                Assert.True(AppProfileViewModel.IsLoginRequired);
-                Assert.False(AppProfileViewModel.GetProfile().IsDataExist);
-                Assert.Empty(DataSubset.GetAll());
-            });
+            CoreFixture.UsePhoneDatabase(app.DataFolder);
+            Assert.True(AppProfileViewModel.IsLoginRequired);
+            Assert.False(AppProfileViewModel.GetProfile().IsDataExist);
+            Assert.Empty(DataSubset.GetAll());
             Assert.Empty(Directory.GetDirectories(Path.Combine(app.DataFolder, "Documents")));
             Assert.Empty(Device.Crashes);
         }
@@ -213,7 +186,7 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task AnotherSimOnTheNextStartHasTheNumberVerifiedBeforeTheUpdate()
         {
-            string data = CopyOfSampleData();
+            string data = TestServer.CopyOfSampleData();
             await using var server = await TestServer.StartAsync(data);
             var app = Install(server);
             PublishNewer(data, 130m);

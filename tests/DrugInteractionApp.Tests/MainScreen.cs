@@ -27,14 +27,7 @@ namespace DrugInteractionApp.Tests
                     phone = downloaded[serverData ?? ""] = app.DataFolder;
                 }
             }
-            var copy = Path.Combine(Path.GetTempPath(), "dia-phone-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(phone, "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(copy, Path.GetRelativePath(phone, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            var started = new AppDriver(dataFolder: copy);
+            var started = new AppDriver(dataFolder: CoreFixture.CopyFolder(phone, "dia-phone-"));
             started.Do("click \"OK\"");
             started.Do("click \"OK\"");
             return started;

@@ -45,11 +45,7 @@ namespace DrugInteractionApp.Tests
         /// Clotrava's) but whose categories are Analgesics and antipyretics and Over-the-counter medicine.</summary>
         static string ManyAlternatives()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "dds-data-" + Guid.NewGuid().ToString("N"));
-            var sample = Path.Combine(AppContext.BaseDirectory, "data");
-            Directory.CreateDirectory(Path.Combine(folder, "ads"));
-            foreach (var file in Directory.GetFiles(sample, "*", SearchOption.AllDirectories))
-                File.Copy(file, Path.Combine(folder, Path.GetRelativePath(sample, file)));
+            var folder = TestServer.CopyOfSampleData();
             var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
             ((JArray)data["ItemCategories"]).Add(JObject.FromObject(new { a = 4, b = 1000001, c = 5000002, d = 2000001, e = true }));
             for (int n = 0; n < 30; n++)

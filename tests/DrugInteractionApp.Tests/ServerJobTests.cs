@@ -18,7 +18,6 @@ namespace DrugInteractionApp.Tests
         private static void FreshInstall()
         {
             CoreFixture.NewDatabase();
-            AppProfile.ResetProfile();
             AppProfile.GetProfile();
         }
 

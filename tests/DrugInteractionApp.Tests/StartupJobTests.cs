@@ -1,10 +1,8 @@
 using System.Net.Http.Json;
 using AndroidDevice;
-using DrugInteractionApp.DAL;
 using DrugInteractionApp.WebAPIManager;
 using DrugInteractionApp.WebAPIModel;
 using Newtonsoft.Json;
-using SQLite.Net.Platform.XamarinAndroid;
 
 namespace DrugInteractionApp.Tests
 {
@@ -31,10 +29,7 @@ namespace DrugInteractionApp.Tests
         /// <summary>The profile the app stored on the phone, read with the test's own copy of the core.</summary>
         private static AppProfileViewModel StoredProfile(string dataFolder)
         {
-            ConsoleLogger.Output ??= new TestLogger();
-            Database.DBPlatform ??= new SQLitePlatformAndroid();
-            Database.FilePath = Path.Combine(dataFolder, "Documents", "DrugInteraction.db");
-            AppProfile.ResetProfile();
+            CoreFixture.UsePhoneDatabase(dataFolder);
             return AppProfileViewModel.GetProfile();
         }
 

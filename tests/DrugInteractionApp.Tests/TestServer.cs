@@ -18,10 +18,16 @@ namespace DrugInteractionApp.Tests
 
         public string SmsOutbox => Path.Combine(folder, "outbox");
 
+        /// <summary>The server's sample data folder, copied beside the build.</summary>
+        public static string SampleData => Path.Combine(AppContext.BaseDirectory, "data");
+
+        /// <summary>A copy of the server's sample data, to be changed before or while a server runs on it.</summary>
+        public static string CopyOfSampleData() => CoreFixture.CopyFolder(SampleData, "dds-data-");
+
         private TestServer(string dataFolder)
         {
             app = DrugDataServer.Program.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default", "Warning",
-                "--state", Path.Combine(folder, "state.json"), "--sms-outbox", SmsOutbox, "--data", dataFolder ?? Path.Combine(AppContext.BaseDirectory, "data") });
+                "--state", Path.Combine(folder, "state.json"), "--sms-outbox", SmsOutbox, "--data", dataFolder ?? SampleData });
         }
 
         /// <param name="dataFolder">The server's --data folder; by default its sample data beside the build.</param>
