@@ -1,6 +1,7 @@
 using AndroidDevice;
 using DrugInteractionApp.DAL;
 using Newtonsoft.Json.Linq;
+using static DrugInteractionApp.Tests.MainScreen;
 
 namespace DrugInteractionApp.Tests
 {
@@ -11,41 +12,12 @@ namespace DrugInteractionApp.Tests
     {
         private const string SubscribeRow = "\"Subscribe to Data\\nYou are using the free sample data. Subscribe to get the full data.\"";
 
-        /// <summary>
-        /// A new number logs in, registers, skips the scratch card and picks Kenya: the app's own download leads to
-        /// the main screen, whose start-up message and free-data notice are closed.
-        /// </summary>
-        private static AppDriver Install(TestServer server)
-        {
-            var app = new AppDriver(smsInbox: server.SmsOutbox);
-            foreach (var command in new[] { "type phoneNumber 0712345678", "check termsCheck", "click loginBtn",
-                "type firstNameInput Ann", "type lastNameInput Otieno", "type emailInput ann@example.org", "click txtProfession",
-                "pick ProfessionList 1", "click btnRegister", "click skipBtn", "pick expandedListView 0", "pick expandedListView 1" })
-                app.Do(command);
-            Assert.Contains("\"Info\"", app.Screen);
-            return OnMainScreen(app);
-        }
-
-        /// <summary>Closes the start-up message and the free-data notice of a (re)started main screen.</summary>
-        private static AppDriver OnMainScreen(AppDriver app)
-        {
-            app.Do("click \"OK\"");
-            app.Do("click \"OK\"");
-            Assert.Contains("TextView pictxtheading", app.Screen);
-            return app;
-        }
-
-        /// <summary>Starts the app again on the data folder of one that is stopped.</summary>
-        private static AppDriver Restart(AppDriver app, TestServer server = null, string simSerial = null)
-        {
-            app.Dispose();
-            return new AppDriver(smsInbox: server?.SmsOutbox, dataFolder: app.DataFolder, simSerial: simSerial);
-        }
+        /// <summary>The app's own first start against the server (its download leads to the main screen).</summary>
+        private static AppDriver Install(TestServer server) => OnMainScreen(FirstStart(new AppDriver(smsInbox: server.SmsOutbox)));
 
         private static string PriceOfDolvenna(AppDriver app)
         {
-            app.Do("type actvSearchBar Dol");
-            app.Do("pick actvSearchBar 0");
+            Open(app, "Dol");
             return app.Do("click btnPriceInfoAndBrandInfo");
         }
 

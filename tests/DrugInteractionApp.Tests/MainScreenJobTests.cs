@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using AndroidDevice;
 using Newtonsoft.Json.Linq;
+using static DrugInteractionApp.Tests.MainScreen;
 
 namespace DrugInteractionApp.Tests
 {
@@ -10,13 +11,6 @@ namespace DrugInteractionApp.Tests
     /// </summary>
     public class MainScreenJobTests
     {
-        /// <summary>Types into the search bar and picks the first suggestion.</summary>
-        static string Open(AppDriver app, string typed)
-        {
-            app.Do("type actvSearchBar \"" + typed + "\"");
-            return app.Do("pick actvSearchBar 0");
-        }
-
         /// <summary>A suggestion row of a search bar's drop-down (its text at the font size less 2).</summary>
         static string Suggestion(string text) => "TextView ListItem \"" + text + "\" size=12sp";
 
@@ -216,19 +210,14 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task TheCheckersSelectionComesBackWithItsInteractionOnTheNextStart()
         {
-            string phone;
-            using (var app = await MainScreen.StartAsync())
-            {
-                app.Do("click btninteractiononstartlayout");
-                app.Do("type atSearchBar Clo");
-                app.Do("pick atSearchBar 0");
-                app.Do("type atSearchBar Salv");
-                app.Do("pick atSearchBar 0");
-                phone = app.DataFolder;
-            }
-            using var second = new AppDriver(dataFolder: phone);
-            second.Do("click \"OK\"");
-            second.Do("click \"OK\"");
+            var app = await MainScreen.StartAsync();
+            app.Do("click btninteractiononstartlayout");
+            app.Do("type atSearchBar Clo");
+            app.Do("pick atSearchBar 0");
+            app.Do("type atSearchBar Salv");
+            app.Do("pick atSearchBar 0");
+
+            using var second = OnMainScreen(Restart(app));
             var screen = second.Do("click btninteractiononstartlayout");
             Assert.Contains("TextView \"Salvexa Norvale Pharma\"", screen);
             Assert.Contains("TextView \"Severity: Major\"", screen);
