@@ -65,6 +65,9 @@ namespace DrugInteractionApp.Tests
             using var app = new AppDriver();
 
             Assert.StartsWith("== LogInActivity", app.Screen);
+            Assert.Contains("EditText phoneNumber", app.Screen);
+            Assert.Contains("CheckBox termsCheck \"\" [ ]", app.Screen);
+            Assert.Contains("Button loginBtn \"Log In\"", app.Screen);
             Assert.True(File.Exists(Path.Combine(app.DataFolder, "Documents", "DrugInteraction.db")));
             // Back on the first screen asks to leave the app: the splash is not behind it.
             Assert.Contains("-- AlertDialog \"Application Exit\"", app.Do("back"));
