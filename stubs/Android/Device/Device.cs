@@ -19,7 +19,7 @@ namespace AndroidDevice
 		/// <summary>Device storage: Documents (the files dir, Environment.SpecialFolder.Personal), Downloads, shared_prefs.</summary>
 		public string DataFolder { get; set; }
 
-		/// <summary>The SIM's own number, e.g. +971501234567 (TelephonyManager.Line1Number).</summary>
+		/// <summary>The SIM's own number, e.g. +971501234567: the SMS inbox's files for this phone are named by it.</summary>
 		public string PhoneNumber { get; set; } = "";
 
 		/// <summary>ANDROID_ID and TelephonyManager.DeviceId.</summary>
@@ -33,9 +33,6 @@ namespace AndroidDevice
 
 		/// <summary>Folder where SMS to this phone arrive as &lt;number without +&gt;_&lt;guid&gt;.json; null: none.</summary>
 		public string SmsInbox { get; set; }
-
-		/// <summary>The app's Resources folder; null: "Resources" beside the app assembly.</summary>
-		public string ResourcesFolder { get; set; }
 
 		/// <summary>Where Android's log goes; null: logcat.txt in the data folder.</summary>
 		public TextWriter Log { get; set; }
@@ -82,7 +79,7 @@ namespace AndroidDevice
 			System.Environment.SetEnvironmentVariable("HOME", data);
 			LogWriter = settings.Log ?? TextWriter.Synchronized(new StreamWriter(Path.Combine(data, "logcat.txt"), true) { AutoFlush = true });
 			LayoutBuilder.Reset();
-			Resources = new ResourceTable(app, settings.ResourcesFolder ?? Path.Combine(Path.GetDirectoryName(app.Location), "Resources"));
+			Resources = new ResourceTable(app, Path.Combine(Path.GetDirectoryName(app.Location), "Resources"));
 			Crashes.Clear();
 			lock (notesLock)
 				notes.Clear();

@@ -101,9 +101,6 @@ namespace AndroidDevice
 						Remove(activity, fragment);
 						continue;
 					}
-					if (op == 'p')
-						foreach (var old in activity.Fragments.FindAll(f => f.ContainerId == containerId))
-							Remove(activity, old);
 					var container = activity.FindViewById(containerId) as ViewGroup;
 					if (container == null)
 						throw new Java.Lang.IllegalArgumentException("No view found for id 0x" + containerId.ToString("x") + " (" + Device.Resources.Name(containerId) + ") for fragment " + fragment);

@@ -239,11 +239,6 @@ namespace AndroidDevice
 					view.PerformLongClick();
 					return;
 				}
-				if (view.Parent is AdapterView list)
-				{
-					list.PerformItemLongClick(list.IndexOfChild(view));
-					return;
-				}
 			}
 			throw new InputException(Describe(shown.View) + " takes no long press");
 		}
@@ -266,7 +261,7 @@ namespace AndroidDevice
 			{
 				if (!int.TryParse(choice, out var progress))
 					throw new InputException("pick: a seek bar takes a number");
-				seek.SetProgress(progress, true);
+				seek.Progress = progress;
 				return;
 			}
 			AdapterView list = view as AdapterView;

@@ -171,11 +171,10 @@ namespace AndroidDevice
 			else
 			{
 				var type = ViewType(element.Name.LocalName) ?? throw new InflateException("Error inflating class " + element.Name.LocalName);
-				var attributes = new XmlAttributeSet(element);
 				try
 				{
 					view = (View)(type.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) }) != null
-						? Activator.CreateInstance(type, context, attributes)
+						? Activator.CreateInstance(type, context, new XmlAttributeSet())
 						: Activator.CreateInstance(type, context));
 				}
 				catch (TargetInvocationException e)
@@ -255,16 +254,10 @@ namespace AndroidDevice
 		internal static void Reset() => viewTypes = null;
 	}
 
-	/// <summary>The attributes of a layout element, as a view's (Context, IAttributeSet) constructor gets them.</summary>
+	/// <summary>A layout element's attributes, as a view's (Context, IAttributeSet) constructor gets them (the app's
+	/// views read none of them; LayoutBuilder applies those Android's views take).</summary>
 	sealed class XmlAttributeSet : Java.Lang.Object, Android.Util.IAttributeSet
 	{
-		readonly XElement element;
-
-		internal XmlAttributeSet(XElement element) { this.element = element; }
-
-		public int AttributeCount => element.Attributes().Count();
-
-		public string GetAttributeValue(string namespaceUri, string name) => (string)element.Attribute(XNamespace.Get(namespaceUri ?? "") + name);
 	}
 }
 

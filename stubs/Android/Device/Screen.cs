@@ -26,7 +26,6 @@ namespace AndroidDevice
 			internal View View;
 			internal int Depth;
 			internal string Prefix;
-			internal AdapterView List;
 			internal int Row = -1;
 			internal AutoCompleteTextView DropDownOf;
 		}
@@ -100,12 +99,12 @@ namespace AndroidDevice
 		}
 
 		/// <summary>The views a tree shows, in drawing order: only the pager's current page, only an open drawer.</summary>
-		internal static IEnumerable<Shown> Walk(View view, int depth, string prefix = "", AdapterView list = null, int row = -1)
+		internal static IEnumerable<Shown> Walk(View view, int depth, string prefix = "", int row = -1)
 		{
 			if (view.Visibility != ViewStates.Visible)
 				yield break;
 			if (depth >= 0)
-				yield return new Shown { View = view, Depth = depth, Prefix = prefix, List = list, Row = row };
+				yield return new Shown { View = view, Depth = depth, Prefix = prefix, Row = row };
 			if (view is AdapterView adapterView)
 			{
 				adapterView.EnsureRows();
@@ -119,7 +118,7 @@ namespace AndroidDevice
 						marker = child < 0 ? "[" + i + (expandable.IsGroupExpanded(group) ? "-] " : "+] ") : "[" + i + "] ";
 						childDepth += child < 0 ? 0 : 1;
 					}
-					foreach (var shown in Walk(adapterView.GetChildAt(i), childDepth, marker, adapterView, i))
+					foreach (var shown in Walk(adapterView.GetChildAt(i), childDepth, marker, i))
 						yield return shown;
 				}
 				yield break;
@@ -128,7 +127,7 @@ namespace AndroidDevice
 			{
 				box.DropDown.EnsureRows();
 				for (int i = 0; i < box.DropDown.ChildCount; i++)
-					foreach (var shown in Walk(box.DropDown.GetChildAt(i), depth + 1, "[" + i + "] ", box.DropDown, i))
+					foreach (var shown in Walk(box.DropDown.GetChildAt(i), depth + 1, "[" + i + "] ", i))
 					{
 						shown.DropDownOf = box;
 						yield return shown;

@@ -75,7 +75,6 @@ namespace Java.Lang
 	public interface ICharSequence : IEnumerable<char>
 	{
 		int Length();
-		char CharAt(int index);
 		string ToString();
 	}
 
@@ -87,7 +86,6 @@ namespace Java.Lang
 		internal CharSequence(string text) { this.text = text ?? ""; }
 
 		public int Length() => text.Length;
-		public char CharAt(int index) => text[index];
 		public override string ToString() => text;
 		public IEnumerator<char> GetEnumerator() => text.GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => text.GetEnumerator();

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.App.ActionBar: title, shown/hidden, and tabs navigation whose selection
-// raises TabSelected/TabUnselected/TabReselected as Android's action bar does.
+// raises TabSelected as Android's action bar does.
 using System;
 using System.Collections.Generic;
 
@@ -38,7 +38,7 @@ namespace Android.App
 			if (tab == selected)
 				return;
 			selected = tab;
-			tab.Raise(new FragmentTransaction(null));
+			tab.Raise();
 		}
 
 		public class Tab : Java.Lang.Object
@@ -47,31 +47,22 @@ namespace Android.App
 
 			public int Position { get; internal set; } = -1;
 
-			public string Text { get; set; }
-
 			public event EventHandler<TabEventArgs> TabSelected;
 
-			public Tab SetText(string text)
-			{
-				Text = text;
-				return this;
-			}
+			/// <summary>The tab's label (nothing draws it here).</summary>
+			public Tab SetText(string text) => this;
 
-			internal void Raise(FragmentTransaction transaction) => TabSelected?.Invoke(this, new TabEventArgs(transaction));
+			internal void Raise() => TabSelected?.Invoke(this, new TabEventArgs());
 		}
 
 		public class TabEventArgs : EventArgs
 		{
-			public TabEventArgs(FragmentTransaction fragmentTransaction) { FragmentTransaction = fragmentTransaction; }
-
-			public FragmentTransaction FragmentTransaction { get; }
 		}
 	}
 
 	public enum ActionBarNavigationMode
 	{
 		Standard = 0,
-		List = 1,
 		Tabs = 2
 	}
 }

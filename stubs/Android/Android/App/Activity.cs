@@ -59,12 +59,6 @@ namespace Android.App
 			LayoutInflater.Inflate(layoutResID, Content);
 		}
 
-		public void SetContentView(View view)
-		{
-			Content.RemoveAllViews();
-			Content.AddView(view);
-		}
-
 		public View FindViewById(int id) => Content.FindViewById(id);
 
 		public T FindViewById<T>(int id) where T : View => (T)FindViewById(id);

@@ -120,7 +120,7 @@ namespace Android.App
 		/// <summary>A button press: the handler runs with this dialog as sender, then the dialog closes.</summary>
 		internal void Press(int which)
 		{
-			Buttons[which].Handler?.Invoke(this, new DialogClickEventArgs(which));
+			Buttons[which].Handler?.Invoke(this, new DialogClickEventArgs());
 			Dismiss();
 		}
 
@@ -165,10 +165,6 @@ namespace Android.App
 		public bool Indeterminate { get; set; }
 
 		public int Progress { get; set; }
-
-		public int Max { get; set; } = 100;
-
-		public static ProgressDialog Show(Context context, string title, string message) => Show(context, title, message, false, false);
 
 		public static ProgressDialog Show(Context context, string title, string message, bool indeterminate) => Show(context, title, message, indeterminate, false);
 

@@ -169,12 +169,9 @@ namespace Android.App
 		Failed = 16
 	}
 
+	/// <summary>Why a download waits (the downloads here never pause).</summary>
 	public enum DownloadPausedReason
 	{
-		WaitingToRetry = 1,
-		WaitingForNetwork = 2,
-		QueuedForWifi = 3,
-		Unknown = 4
 	}
 }
 

@@ -67,12 +67,6 @@ namespace Android.App
 			return this;
 		}
 
-		public FragmentTransaction Replace(int containerViewId, Fragment fragment)
-		{
-			ops.Add(('p', containerViewId, fragment));
-			return this;
-		}
-
 		public FragmentTransaction Remove(Fragment fragment)
 		{
 			ops.Add(('r', 0, fragment));

@@ -27,6 +27,5 @@ namespace Android.Content
 	{
 		public bool Enabled { get; set; } = true;
 		public bool Exported { get; set; }
-		public string Name { get; set; }
 	}
 }

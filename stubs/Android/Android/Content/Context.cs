@@ -59,8 +59,6 @@ namespace Android.Content
 
 		public virtual void UnregisterReceiver(BroadcastReceiver receiver) => Device.Unregister(receiver);
 
-		public virtual void SendBroadcast(Intent intent) => Device.Broadcast(intent, false);
-
 		public virtual void SetTheme(int resid) { }
 	}
 

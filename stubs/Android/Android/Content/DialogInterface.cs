@@ -5,8 +5,6 @@ namespace Android.Content
 {
 	public interface IDialogInterface
 	{
-		void Cancel();
-		void Dismiss();
 	}
 
 	public interface IDialogInterfaceOnCancelListener
@@ -24,11 +22,8 @@ namespace Android.Content
 		void OnClick(IDialogInterface dialog, int which);
 	}
 
-	/// <summary>Which button of a dialog was pressed (DialogInterface.BUTTON_POSITIVE -1, NEGATIVE -2, NEUTRAL -3).</summary>
+	/// <summary>A press of a dialog's button.</summary>
 	public class DialogClickEventArgs : EventArgs
 	{
-		public DialogClickEventArgs(int which) { Which = which; }
-
-		public int Which { get; }
 	}
 }

@@ -19,7 +19,6 @@ namespace Android.OS
 	public enum BuildVersionCodes
 	{
 		IceCreamSandwichMr1 = 15,
-		M = 23,
 		Q = 29
 	}
 }

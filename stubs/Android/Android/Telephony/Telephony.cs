@@ -1,5 +1,5 @@
-// Stand-in for Mono.Android's Android.Telephony: TelephonyManager answers from the device settings (own number,
-// device id, SIM serial and country); SmsMessage reads back the PDUs the device puts in SMS_RECEIVED broadcasts.
+// Stand-in for Mono.Android's Android.Telephony: TelephonyManager answers from the device settings (device id,
+// SIM serial and country); SmsMessage reads back the PDUs the device puts in SMS_RECEIVED broadcasts.
 using System.Text.Json;
 using AndroidDevice;
 
@@ -7,8 +7,6 @@ namespace Android.Telephony
 {
 	public class TelephonyManager : Java.Lang.Object
 	{
-		public string Line1Number => Device.Settings.PhoneNumber;
-
 		public string DeviceId => Device.Settings.DeviceId;
 
 		public string SimSerialNumber => Device.Settings.SimSerialNumber;

@@ -1,6 +1,6 @@
-// Stand-in for Mono.Android's Android.Text: SpannableString (its spans kept, bounds checked as Android does),
-// ISpanned, Html.FromHtml (HTML to plain text with line breaks), span styles and LinkMovementMethod. No drawing:
-// spans only keep their values.
+// Stand-in for Mono.Android's Android.Text: SpannableString (span bounds checked as Android does), ISpanned,
+// Html.FromHtml (HTML to plain text with line breaks), span styles and LinkMovementMethod. No drawing: the text is
+// shown plain and spans are not kept.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,21 +22,15 @@ namespace Android.Text
 	public class SpannableString : SpannableStringInternal, ISpanned
 	{
 		readonly string text;
-		readonly List<(Java.Lang.Object What, int Start, int End)> spans = new List<(Java.Lang.Object, int, int)>();
 
 		public SpannableString(string text) { this.text = text ?? throw new NullPointerException("source is null"); }
 
-		public SpannableString(ICharSequence text) : this(text?.ToString()) { }
-
 		public int Length() => text.Length;
-
-		public char CharAt(int index) => text[index];
 
 		public void SetSpan(Java.Lang.Object what, int start, int end, SpanTypes flags)
 		{
 			if (start < 0 || end < start || end > text.Length)
 				throw new IndexOutOfBoundsException("setSpan (" + start + " ... " + end + ") ends beyond length " + text.Length);
-			spans.Add((what, start, end));
 		}
 
 		public override string ToString() => text;
@@ -74,23 +68,17 @@ namespace Android.Text.Style
 {
 	public class ForegroundColorSpan : Java.Lang.Object
 	{
-		public ForegroundColorSpan(Color color) { Color = color; }
-
-		public Color Color { get; }
+		public ForegroundColorSpan(Color color) { }
 	}
 
 	public class StyleSpan : Java.Lang.Object
 	{
-		public StyleSpan(TypefaceStyle style) { Style = style; }
-
-		public TypefaceStyle Style { get; }
+		public StyleSpan(TypefaceStyle style) { }
 	}
 
 	public class RelativeSizeSpan : Java.Lang.Object
 	{
-		public RelativeSizeSpan(float proportion) { SizeChange = proportion; }
-
-		public float SizeChange { get; }
+		public RelativeSizeSpan(float proportion) { }
 	}
 }
 

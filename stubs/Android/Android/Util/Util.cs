@@ -18,8 +18,6 @@ namespace Android.Util
 
 	public interface IAttributeSet
 	{
-		int AttributeCount { get; }
-		string GetAttributeValue(string namespaceUri, string name);
 	}
 
 	public class DisplayMetrics : Java.Lang.Object
@@ -32,7 +30,6 @@ namespace Android.Util
 	public enum ComplexUnitType
 	{
 		Px = 0,
-		Dip = 1,
 		Sp = 2
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Views.View: a node of the view tree that keeps what the app sets (id,
-// visibility, enabled, tags, layout parameters) and raises Click, LongClick, Touch and FocusChange when the device
-// delivers input. No drawing: sizes and positions are zero.
+// visibility, enabled, tags, layout parameters) and raises Click, LongClick and Touch when the device delivers
+// input. No drawing: sizes and positions are zero.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -32,9 +32,6 @@ namespace Android.Views
 		/// <summary>The activity or dialog whose window this view is the root of.</summary>
 		internal object Host { get; set; }
 
-		/// <summary>The drawable resource shown as background, for the screen.</summary>
-		internal int BackgroundResource { get; private set; }
-
 		public int Id { get; set; } = NoId;
 
 		public IViewParent Parent { get; internal set; }
@@ -64,7 +61,6 @@ namespace Android.Views
 		public Java.Lang.Object Tag { get; set; }
 
 		public int Height => 0;
-		public int Width => 0;
 		public int Bottom => 0;
 		public int MeasuredHeight => 0;
 		public int MeasuredWidth => 0;
@@ -72,7 +68,6 @@ namespace Android.Views
 		public event EventHandler Click;
 		public event EventHandler<LongClickEventArgs> LongClick;
 		public event EventHandler<TouchEventArgs> Touch;
-		public event EventHandler<FocusChangeEventArgs> FocusChange;
 		public event EventHandler<DragEventArgs> Drag;
 
 		internal bool HasClick => Click != null;
@@ -145,9 +140,9 @@ namespace Android.Views
 			location[1] = 0;
 		}
 
-		public void SetBackgroundResource(int resid) => BackgroundResource = resid;
+		public void SetBackgroundResource(int resid) { }
 
-		public void SetBackgroundDrawable(Drawable background) => BackgroundResource = 0;
+		public void SetBackgroundDrawable(Drawable background) { }
 
 		public void SetPadding(int left, int top, int right, int bottom) { }
 
@@ -163,8 +158,8 @@ namespace Android.Views
 			if (old == this)
 				return true;
 			activity.Focused = this;
-			old?.ChangeFocus(false);
-			ChangeFocus(true);
+			old?.OnFocusChanged(false, FocusSearchDirection.Down, null);
+			OnFocusChanged(true, FocusSearchDirection.Down, null);
 			return true;
 		}
 
@@ -174,13 +169,7 @@ namespace Android.Views
 			if (activity?.Focused != this)
 				return;
 			activity.Focused = null;
-			ChangeFocus(false);
-		}
-
-		void ChangeFocus(bool gainFocus)
-		{
-			OnFocusChanged(gainFocus, FocusSearchDirection.Down, null);
-			FocusChange?.Invoke(this, new FocusChangeEventArgs(gainFocus));
+			OnFocusChanged(false, FocusSearchDirection.Down, null);
 		}
 
 		protected virtual void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Rect previouslyFocusedRect) { }
@@ -191,55 +180,37 @@ namespace Android.Views
 
 		internal void ScrollChanged(int l, int t, int oldl, int oldt) => OnScrollChanged(l, t, oldl, oldt);
 
-		/// <summary>A tap, as the touch system delivers it: Touch first (handled by default), else Click.</summary>
+		/// <summary>A tap, as the touch system delivers it: Touch gets the press and the release and takes the tap
+		/// (handled, as the app leaves it), else Click.</summary>
 		internal virtual void PerformClick()
 		{
 			if (Touch != null)
 			{
-				var down = new TouchEventArgs(true, new MotionEvent(MotionEventActions.Down));
-				Touch(this, down);
-				var up = new TouchEventArgs(true, new MotionEvent(MotionEventActions.Up));
-				Touch(this, up);
-				if (down.Handled || up.Handled)
-					return;
+				Touch(this, new TouchEventArgs());
+				Touch(this, new TouchEventArgs());
+				return;
 			}
 			Click?.Invoke(this, EventArgs.Empty);
 		}
 
-		internal void PerformLongClick() => LongClick?.Invoke(this, new LongClickEventArgs(true));
+		internal void PerformLongClick() => LongClick?.Invoke(this, new LongClickEventArgs());
 
 		internal virtual void PerformLayout() { }
 
 		public class LongClickEventArgs : EventArgs
 		{
-			public LongClickEventArgs(bool handled) { Handled = handled; }
-
-			public bool Handled { get; set; }
 		}
 
 		public class TouchEventArgs : EventArgs
 		{
-			public TouchEventArgs(bool handled, MotionEvent e)
-			{
-				Handled = handled;
-				Event = e;
-			}
-
-			public bool Handled { get; set; }
-
-			public MotionEvent Event { get; }
 		}
 
 		public class FocusChangeEventArgs : EventArgs
 		{
-			public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
-
-			public bool HasFocus { get; }
 		}
 
 		public class DragEventArgs : EventArgs
 		{
-			public bool Handled { get; set; } = true;
 		}
 	}
 
@@ -258,19 +229,6 @@ namespace Android.Views
 	{
 		Up = 33,
 		Down = 130
-	}
-
-	public enum MotionEventActions
-	{
-		Down = 0,
-		Up = 1
-	}
-
-	public sealed class MotionEvent : Java.Lang.Object
-	{
-		internal MotionEvent(MotionEventActions action) { Action = action; }
-
-		public MotionEventActions Action { get; }
 	}
 
 	/// <summary>Global layout listeners of a window, called after each layout pass.</summary>

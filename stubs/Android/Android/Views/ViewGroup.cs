@@ -16,8 +16,6 @@ namespace Android.Views
 
 		public ViewGroup(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
-		public ViewGroup(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
-
 		public int ChildCount => Children.Count;
 
 		public View GetChildAt(int index) => index >= 0 && index < Children.Count ? Children[index] : null;
@@ -36,12 +34,6 @@ namespace Android.Views
 			else
 				Children.Insert(index, child);
 			Device.RequestLayout();
-		}
-
-		public void AddView(View child, LayoutParams layoutParams)
-		{
-			child.LayoutParameters = layoutParams;
-			AddView(child);
 		}
 
 		public void RemoveView(View view)
@@ -78,20 +70,10 @@ namespace Android.Views
 				child.PerformLayout();
 		}
 
+		/// <summary>How big a child wants to be (nothing is measured here).</summary>
 		public class LayoutParams : Java.Lang.Object
 		{
-			public const int MatchParent = -1;
-			public const int WrapContent = -2;
-
-			public LayoutParams(int width, int height)
-			{
-				Width = width;
-				Height = height;
-			}
-
-			public int Width { get; set; }
-
-			public int Height { get; set; }
+			public LayoutParams(int width, int height) { }
 		}
 
 		public class MarginLayoutParams : LayoutParams
@@ -108,8 +90,6 @@ namespace Android.Views
 		readonly Context context;
 
 		internal LayoutInflater(Context context) { this.context = context; }
-
-		public static LayoutInflater From(Context context) => new LayoutInflater(context);
 
 		public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
 

@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Views.Window, IWindowManager and Display: the activity's window (its focused
-// view and soft-input mode) and a plain phone display.
+// view) and a plain phone display.
 using Android.App;
 
 namespace Android.Views
@@ -12,9 +12,7 @@ namespace Android.Views
 
 		public View CurrentFocus => activity.Focused;
 
-		internal SoftInput SoftInputMode { get; private set; }
-
-		public void SetSoftInputMode(SoftInput mode) => SoftInputMode = mode;
+		public void SetSoftInputMode(SoftInput mode) { }
 	}
 
 	public interface IWindowManager

@@ -14,7 +14,6 @@ namespace Android.Widget
 	{
 		int Count { get; }
 		Java.Lang.Object GetItem(int position);
-		long GetItemId(int position);
 		View GetView(int position, View convertView, ViewGroup parent);
 		void RegisterDataSetObserver(DataSetObserver observer);
 		void UnregisterDataSetObserver(DataSetObserver observer);
@@ -32,14 +31,8 @@ namespace Android.Widget
 	{
 		int GroupCount { get; }
 		int GetChildrenCount(int groupPosition);
-		Java.Lang.Object GetGroup(int groupPosition);
-		Java.Lang.Object GetChild(int groupPosition, int childPosition);
-		long GetGroupId(int groupPosition);
-		long GetChildId(int groupPosition, int childPosition);
-		bool HasStableIds { get; }
 		View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent);
 		View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
-		bool IsChildSelectable(int groupPosition, int childPosition);
 		void RegisterDataSetObserver(DataSetObserver observer);
 		void UnregisterDataSetObserver(DataSetObserver observer);
 	}

@@ -1,6 +1,6 @@
 // Stand-in for Mono.Android's Android.Widget layouts and plain views: LinearLayout (with its LayoutParams),
-// FrameLayout, RelativeLayout, ScrollView (its scroll position and OnScrollChanged), ImageView and ImageButton
-// (the image they show, by name), and SeekBar (progress and ProgressChanged).
+// FrameLayout, ScrollView (its scroll position and OnScrollChanged), ImageView (the image it shows, by name), and
+// SeekBar (progress and ProgressChanged).
 using System;
 using Android.Content;
 using Android.Graphics;
@@ -25,9 +25,7 @@ namespace Android.Widget
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
 
-			public LayoutParams(int width, int height, float weight) : base(width, height) { Weight = weight; }
-
-			public float Weight { get; set; }
+			public LayoutParams(int width, int height, float weight) : base(width, height) { }
 
 			public GravityFlags Gravity { get; set; }
 		}
@@ -90,55 +88,37 @@ namespace Android.Widget
 		public void SetImageBitmap(Bitmap bm) => ImageName = bm == null ? null : bm.ToString();
 
 		public void SetMaxHeight(int maxHeight) { }
-
-		public enum ScaleType
-		{
-			FitXy = 1
-		}
 	}
 
 	public class SeekBar : View
 	{
 		int progress;
 
-		public SeekBar(Context context) : base(context) { }
-
 		public SeekBar(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public int Max { get; set; } = 100;
 
+		/// <summary>Moves the thumb (clamped to 0..Max); a change raises ProgressChanged.</summary>
 		public int Progress
 		{
 			get => progress;
-			set => SetProgress(value, false);
+			set
+			{
+				value = Math.Max(0, Math.Min(Max, value));
+				if (value == progress)
+					return;
+				progress = value;
+				ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(value));
+			}
 		}
 
 		public event EventHandler<ProgressChangedEventArgs> ProgressChanged;
 
-		/// <summary>Moves the thumb (clamped to 0..Max); a change raises ProgressChanged.</summary>
-		internal void SetProgress(int value, bool fromUser)
-		{
-			value = Math.Max(0, Math.Min(Max, value));
-			if (value == progress)
-				return;
-			progress = value;
-			ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, value, fromUser));
-		}
-
 		public class ProgressChangedEventArgs : EventArgs
 		{
-			public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser)
-			{
-				SeekBar = seekBar;
-				Progress = progress;
-				FromUser = fromUser;
-			}
-
-			public SeekBar SeekBar { get; }
+			public ProgressChangedEventArgs(int progress) { Progress = progress; }
 
 			public int Progress { get; }
-
-			public bool FromUser { get; }
 		}
 	}
 }

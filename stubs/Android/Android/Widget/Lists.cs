@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android's adapter views: AdapterView (item click, long click and selection events), ListView,
+// Stand-in for Mono.Android's adapter views: AdapterView (its item click event), ListView,
 // Spinner, ExpandableListView (groups and children, expanded on demand) and AutoCompleteTextView (its drop-down
 // filled by the adapter's filter as text is typed). Rows are the adapter's views, built at layout time.
 using System;
@@ -34,8 +34,6 @@ namespace Android.Widget
 		protected AdapterView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<ItemClickEventArgs> ItemClick;
-		public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
-		public event EventHandler<ItemSelectedEventArgs> ItemSelected;
 
 		internal IAdapter RawAdapter { get; private set; }
 
@@ -92,57 +90,18 @@ namespace Android.Widget
 		internal virtual void PerformItemClick(int row)
 		{
 			if (row < RowCount)
-				ItemClick?.Invoke(this, new ItemClickEventArgs(this, GetChildAt(row), row, RawAdapter?.GetItemId(row) ?? row));
+				ItemClick?.Invoke(this, new ItemClickEventArgs(row));
 		}
-
-		internal void PerformItemLongClick(int row) =>
-			ItemLongClick?.Invoke(this, new ItemLongClickEventArgs(true, this, GetChildAt(row), row, row));
-
-		internal void RaiseItemSelected(int position) =>
-			ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(0), position, position));
 
 		public class ItemClickEventArgs : EventArgs
 		{
-			public ItemClickEventArgs(AdapterView parent, View view, int position, long id)
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-				Id = id;
-			}
+			public ItemClickEventArgs(int position) { Position = position; }
 
-			public AdapterView Parent { get; }
-			public View View { get; }
-			public int Position { get; }
-			public long Id { get; }
-		}
-
-		public class ItemLongClickEventArgs : EventArgs
-		{
-			public ItemLongClickEventArgs(bool handled, AdapterView parent, View view, int position, long id)
-			{
-				Handled = handled;
-				Position = position;
-				View = view;
-			}
-
-			public bool Handled { get; set; }
-			public View View { get; }
 			public int Position { get; }
 		}
 
 		public class ItemSelectedEventArgs : EventArgs
 		{
-			public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
-			{
-				Parent = parent;
-				View = view;
-				Position = position;
-			}
-
-			public AdapterView Parent { get; }
-			public View View { get; }
-			public int Position { get; }
 		}
 	}
 
@@ -162,11 +121,9 @@ namespace Android.Widget
 
 		public ChoiceMode ChoiceMode { get; set; }
 
-		public int SelectedItemPosition { get; private set; } = -1;
-
 		public void SetSelector(int resID) { }
 
-		public void SetSelection(int position) => SelectedItemPosition = position;
+		public void SetSelection(int position) { }
 
 		/// <summary>A view shown after the rows.</summary>
 		public void AddFooterView(View v)
@@ -191,13 +148,9 @@ namespace Android.Widget
 		Single = 1
 	}
 
-	/// <summary>Shows its selected row; picking another raises ItemSelected (as does the first layout).</summary>
+	/// <summary>Shows its selected row; picking another selects it.</summary>
 	public class Spinner : AdapterView
 	{
-		bool selectionReported;
-
-		public Spinner(Context context) : base(context) { }
-
 		public Spinner(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public ISpinnerAdapter Adapter
@@ -206,7 +159,6 @@ namespace Android.Widget
 			set
 			{
 				SelectedItemPosition = value != null && value.Count > 0 ? 0 : -1;
-				selectionReported = false;
 				Attach(value);
 			}
 		}
@@ -222,18 +174,7 @@ namespace Android.Widget
 			if (position == SelectedItemPosition)
 				return;
 			SelectedItemPosition = position;
-			selectionReported = false;
 			DataChanged();
-		}
-
-		internal override void PerformLayout()
-		{
-			base.PerformLayout();
-			if (!selectionReported && SelectedItemPosition >= 0)
-			{
-				selectionReported = true;
-				RaiseItemSelected(SelectedItemPosition);
-			}
 		}
 
 		internal override void PerformItemClick(int row) => SetSelection(row);
@@ -247,14 +188,10 @@ namespace Android.Widget
 		IExpandableListAdapter adapter;
 		DataSetObserver observer;
 
-		public ExpandableListView(Context context) : base(context) { }
-
 		public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<GroupClickEventArgs> GroupClick;
 		public event EventHandler<ChildClickEventArgs> ChildClick;
-
-		public IExpandableListAdapter ExpandableListAdapter => adapter;
 
 		sealed class Observer : DataSetObserver
 		{
@@ -322,45 +259,33 @@ namespace Android.Widget
 				: adapter.GetChildView(group, child, child == adapter.GetChildrenCount(group) - 1, null, this);
 		}
 
-		/// <summary>A tap on a row: the app's handler decides (handled by default), else a group toggles.</summary>
+		/// <summary>A tap on a row: a group's click handler takes it (handled, as the app leaves it), else the group toggles.</summary>
 		internal override void PerformItemClick(int row)
 		{
 			var (group, child) = rows[row];
-			if (child < 0)
-			{
-				var args = new GroupClickEventArgs(true, this, GetChildAt(row), group, adapter.GetGroupId(group));
-				GroupClick?.Invoke(this, args);
-				if (GroupClick != null && args.Handled)
-					return;
-				if (!CollapseGroup(group))
-					ExpandGroup(group);
-			}
-			else
-				ChildClick?.Invoke(this, new ChildClickEventArgs(true, this, GetChildAt(row), group, child, adapter.GetChildId(group, child)));
+			if (child >= 0)
+				ChildClick?.Invoke(this, new ChildClickEventArgs(group, child));
+			else if (GroupClick != null)
+				GroupClick(this, new GroupClickEventArgs(group));
+			else if (!CollapseGroup(group))
+				ExpandGroup(group);
 		}
 
 		public class GroupClickEventArgs : EventArgs
 		{
-			public GroupClickEventArgs(bool handled, ExpandableListView parent, View clickedView, int groupPosition, long id)
-			{
-				Handled = handled;
-				GroupPosition = groupPosition;
-			}
+			public GroupClickEventArgs(int groupPosition) { GroupPosition = groupPosition; }
 
-			public bool Handled { get; set; }
 			public int GroupPosition { get; }
 		}
 
 		public class ChildClickEventArgs : EventArgs
 		{
-			public ChildClickEventArgs(bool handled, ExpandableListView parent, View clickedView, int groupPosition, int childPosition, long id)
+			public ChildClickEventArgs(int groupPosition, int childPosition)
 			{
-				Handled = handled;
 				GroupPosition = groupPosition;
 				ChildPosition = childPosition;
 			}
 
-			public bool Handled { get; set; }
 			public int GroupPosition { get; }
 			public int ChildPosition { get; }
 		}
@@ -443,7 +368,7 @@ namespace Android.Widget
 			DropDown.EnsureRows();
 			var item = Adapter.GetItem(row);
 			SetText(item?.ToString() ?? "", false);
-			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(DropDown, DropDown.GetChildAt(row), row, Adapter.GetItemId(row)));
+			ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(row));
 			DismissDropDown();
 		}
 	}

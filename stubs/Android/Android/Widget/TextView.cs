@@ -80,43 +80,31 @@ namespace Android.Widget
 		internal virtual void ChangeText(string value)
 		{
 			var old = text;
-			BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(new CharSequence(old), 0, old.Length, value.Length));
+			BeforeTextChanged?.Invoke(this, new TextChangedEventArgs(new CharSequence(old), 0));
 			text = value;
-			TextChanged?.Invoke(this, new TextChangedEventArgs(new CharSequence(value), 0, old.Length, value.Length));
-			AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new CharSequence(value)));
+			TextChanged?.Invoke(this, new TextChangedEventArgs(new CharSequence(value), 0));
+			AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs());
 			Device.RequestLayout();
 		}
 
 		/// <summary>The keyboard's action key: the IME sends the label's action id, else the editor's IME option.</summary>
-		internal bool PerformEditorAction()
+		internal void PerformEditorAction()
 		{
 			var actionId = ImeActionLabel != null ? ImeActionId : ImeOptions != ImeAction.Unspecified ? ImeOptions : ImeAction.Done;
-			var args = new EditorActionEventArgs(true, actionId, null);
-			EditorAction?.Invoke(this, args);
-			return EditorAction != null && args.Handled;
+			EditorAction?.Invoke(this, new EditorActionEventArgs(actionId));
 		}
 
 		public enum BufferType
 		{
 			Normal = 0,
-			Spannable = 1,
-			Editable = 2
+			Spannable = 1
 		}
 
 		public class EditorActionEventArgs : EventArgs
 		{
-			public EditorActionEventArgs(bool handled, ImeAction actionId, KeyEvent e)
-			{
-				Handled = handled;
-				ActionId = actionId;
-				Event = e;
-			}
-
-			public bool Handled { get; set; }
+			public EditorActionEventArgs(ImeAction actionId) { ActionId = actionId; }
 
 			public ImeAction ActionId { get; }
-
-			public KeyEvent Event { get; }
 		}
 	}
 
@@ -128,13 +116,11 @@ namespace Android.Widget
 
 		public EditText(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 
-		public int SelectionStart { get; private set; }
-
+		/// <summary>Moves the cursor (nothing is drawn); out of the text's bounds it throws, as Android does.</summary>
 		public void SetSelection(int index)
 		{
 			if (index < 0 || index > Text.Length)
 				throw new IndexOutOfBoundsException("setSelection(" + index + ") out of bounds for length " + Text.Length);
-			SelectionStart = index;
 		}
 	}
 
@@ -143,16 +129,12 @@ namespace Android.Widget
 		public Button(Context context) : base(context) { }
 
 		public Button(Context context, IAttributeSet attrs) : base(context, attrs) { }
-
-		public Button(Context context, IAttributeSet attrs, int defStyleAttr) : base(context, attrs, defStyleAttr) { }
 	}
 
 	public abstract class CompoundButton : Button
 	{
 		bool isChecked;
 		IOnCheckedChangeListener listener;
-
-		protected CompoundButton(Context context) : base(context) { }
 
 		protected CompoundButton(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
@@ -195,8 +177,6 @@ namespace Android.Widget
 
 	public class CheckBox : CompoundButton
 	{
-		public CheckBox(Context context) : base(context) { }
-
 		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 }
@@ -205,28 +185,19 @@ namespace Android.Text
 {
 	public class TextChangedEventArgs : EventArgs
 	{
-		public TextChangedEventArgs(IEnumerable<char> text, int start, int beforeCount, int afterCount)
+		public TextChangedEventArgs(IEnumerable<char> text, int start)
 		{
 			Text = text;
 			Start = start;
-			BeforeCount = beforeCount;
-			AfterCount = afterCount;
 		}
 
 		/// <summary>The whole text (its ToString gives it).</summary>
 		public IEnumerable<char> Text { get; }
 
 		public int Start { get; }
-
-		public int BeforeCount { get; }
-
-		public int AfterCount { get; }
 	}
 
 	public class AfterTextChangedEventArgs : EventArgs
 	{
-		public AfterTextChangedEventArgs(ICharSequence editable) { Editable = editable; }
-
-		public ICharSequence Editable { get; }
 	}
 }

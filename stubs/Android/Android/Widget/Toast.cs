@@ -1,6 +1,7 @@
 // Stand-in for Mono.Android's Android.Widget.Toast and PopupMenu: a shown toast is reported once on the next
 // screen; a shown popup menu lists its items (from the app's menu XML) until one is pressed or Back closes it.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Android.Content;
@@ -30,13 +31,11 @@ namespace Android.Widget
 
 	public class PopupMenu : Java.Lang.Object
 	{
-		readonly Menu menu = new Menu();
+		readonly List<MenuItem> items = new List<MenuItem>();
 
 		public PopupMenu(Context context, View anchor) { Context = context; }
 
 		internal Context Context { get; }
-
-		public IMenu Menu => menu;
 
 		public event EventHandler<MenuItemClickEventArgs> MenuItemClick;
 
@@ -44,7 +43,7 @@ namespace Android.Widget
 		public void Inflate(int menuRes)
 		{
 			foreach (var item in Device.Resources.Menu(menuRes).Descendants().Where(e => e.Name.LocalName == "item"))
-				menu.Items.Add(new MenuItem(Device.Resources.Id((string)item.Attribute(ResourceTable.AndroidNs + "id") ?? "@+id/item"),
+				items.Add(new MenuItem(Device.Resources.Id((string)item.Attribute(ResourceTable.AndroidNs + "id") ?? "@+id/item"),
 					Device.Resources.Resolve((string)item.Attribute(ResourceTable.AndroidNs + "title"))));
 		}
 
@@ -56,24 +55,18 @@ namespace Android.Widget
 				Device.OpenPopup = null;
 		}
 
-		internal string[] Titles => menu.Items.Select(item => item.Title).ToArray();
+		internal string[] Titles => items.Select(item => item.Title).ToArray();
 
 		/// <summary>An item pressed: the menu closes and MenuItemClick gets the item.</summary>
 		internal void Press(int index)
 		{
 			Dismiss();
-			MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(true, menu.Items[index]));
+			MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(items[index]));
 		}
 
 		public class MenuItemClickEventArgs : EventArgs
 		{
-			public MenuItemClickEventArgs(bool handled, IMenuItem item)
-			{
-				Handled = handled;
-				Item = item;
-			}
-
-			public bool Handled { get; set; }
+			public MenuItemClickEventArgs(IMenuItem item) { Item = item; }
 
 			public IMenuItem Item { get; }
 		}

@@ -11,8 +11,6 @@ namespace Android.Content.Res
 
 		public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
 
-		public Configuration Configuration { get; } = new Configuration();
-
 		public string GetString(int id) => Device.Resources.GetString(id);
 
 		public string[] GetStringArray(int id) => Device.Resources.GetStringArray(id);

@@ -79,9 +79,5 @@ namespace Android.Support.V4.App
 
 		public virtual void OnDrawerOpened(Android.Views.View drawerView) { }
 		public virtual void OnDrawerClosed(Android.Views.View drawerView) { }
-		public virtual void OnDrawerSlide(Android.Views.View drawerView, float slideOffset) { }
-		public virtual void OnDrawerStateChanged(int newState) { }
-
-		public void SyncState() { }
 	}
 }

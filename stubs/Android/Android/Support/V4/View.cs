@@ -18,8 +18,6 @@ namespace Android.Support.V4.View
 		int currentItem;
 		bool populated;
 
-		public ViewPager(Context context) : base(context) { }
-
 		public ViewPager(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		/// <summary>Setting it fills the pages at the next layout, as Android does.</summary>
@@ -93,15 +91,11 @@ namespace Android.Support.V4.View
 
 		public interface IOnPageChangeListener
 		{
-			void OnPageScrollStateChanged(int state);
-			void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels);
 			void OnPageSelected(int position);
 		}
 
 		public class SimpleOnPageChangeListener : Java.Lang.Object, IOnPageChangeListener
 		{
-			public virtual void OnPageScrollStateChanged(int state) { }
-			public virtual void OnPageScrolled(int position, float positionOffset, int positionOffsetPixels) { }
 			public virtual void OnPageSelected(int position) { }
 		}
 	}
@@ -113,7 +107,5 @@ namespace Android.Support.V4.View
 		public abstract Java.Lang.Object InstantiateItem(ViewGroup container, int position);
 
 		public abstract bool IsViewFromObject(Android.Views.View view, Java.Lang.Object @object);
-
-		public virtual void NotifyDataSetChanged() { }
 	}
 }

@@ -14,8 +14,6 @@ namespace Android.Support.V4.Widget
 	{
 		IDrawerListener listener;
 
-		public DrawerLayout(Context context) : base(context) { }
-
 		public DrawerLayout(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<DrawerOpenedEventArgs> DrawerOpened;
@@ -32,9 +30,8 @@ namespace Android.Support.V4.Widget
 				return;
 			CloseDrawers();
 			OpenDrawerView = drawerView;
-			DrawerSlide?.Invoke(this, new DrawerSlideEventArgs(drawerView, 1f));
-			listener?.OnDrawerSlide(drawerView, 1f);
-			DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs(drawerView));
+			DrawerSlide?.Invoke(this, new DrawerSlideEventArgs());
+			DrawerOpened?.Invoke(this, new DrawerOpenedEventArgs());
 			listener?.OnDrawerOpened(drawerView);
 			RequestLayout();
 		}
@@ -45,15 +42,12 @@ namespace Android.Support.V4.Widget
 			if (drawer == null)
 				return;
 			OpenDrawerView = null;
-			DrawerSlide?.Invoke(this, new DrawerSlideEventArgs(drawer, 0f));
-			listener?.OnDrawerSlide(drawer, 0f);
+			DrawerSlide?.Invoke(this, new DrawerSlideEventArgs());
 			listener?.OnDrawerClosed(drawer);
 			RequestLayout();
 		}
 
 		public bool IsDrawerOpen(int drawerGravity) => OpenDrawerView != null;
-
-		public bool IsDrawerOpen(View drawer) => OpenDrawerView == drawer;
 
 		/// <summary>The drawers are the children after the first.</summary>
 		internal bool IsDrawer(View child) => Children.IndexOf(child) > 0;
@@ -62,28 +56,14 @@ namespace Android.Support.V4.Widget
 		{
 			void OnDrawerClosed(View drawerView);
 			void OnDrawerOpened(View drawerView);
-			void OnDrawerSlide(View drawerView, float slideOffset);
-			void OnDrawerStateChanged(int newState);
 		}
 
 		public class DrawerOpenedEventArgs : EventArgs
 		{
-			public DrawerOpenedEventArgs(View drawerView) { DrawerView = drawerView; }
-
-			public View DrawerView { get; }
 		}
 
 		public class DrawerSlideEventArgs : EventArgs
 		{
-			public DrawerSlideEventArgs(View drawerView, float slideOffset)
-			{
-				DrawerView = drawerView;
-				SlideOffset = slideOffset;
-			}
-
-			public View DrawerView { get; }
-
-			public float SlideOffset { get; }
 		}
 	}
 }
