@@ -50,7 +50,7 @@ namespace AndroidDevice
 					var name = ((string)element.Attribute("name"))?.Replace('.', '_');
 					if (element.Name.LocalName == "string")
 						strings[name] = Unescape(element.Value);
-					else if (element.Name.LocalName == "string-array" || element.Name.LocalName == "array")
+					else if (element.Name.LocalName == "string-array")
 						arrays[name] = element.Elements("item").Select(item => Resolve(Unescape(item.Value))).ToArray();
 				}
 		}
@@ -89,8 +89,6 @@ namespace AndroidDevice
 			: throw new Android.Content.Res.Resources.NotFoundException("String array resource ID #0x" + id.ToString("x"));
 
 		internal XElement Layout(int id) => File("layout", Named(id, "layout"));
-
-		internal XElement Layout(string reference) => File("layout", reference.Substring(reference.IndexOf('/') + 1));
 
 		internal XElement Menu(int id) => File("menu", Named(id, "menu"));
 
@@ -148,43 +146,26 @@ namespace AndroidDevice
 	{
 		static Dictionary<string, Type> viewTypes;
 
-		internal static View Build(Context context, int layoutId, ViewGroup mergeParent)
-		{
-			var root = Device.Resources.Layout(layoutId);
-			if (root.Name.LocalName != "merge")
-				return Create(context, root);
-			if (mergeParent == null)
-				throw new InflateException("<merge /> can be used only with a valid ViewGroup root and attachToRoot=true");
-			AddChildren(context, root, mergeParent);
-			return mergeParent;
-		}
+		internal static View Build(Context context, int layoutId) => Create(context, Device.Resources.Layout(layoutId));
 
 		static View Create(Context context, XElement element)
 		{
 			string Attribute(string name) => (string)element.Attribute(ResourceTable.AndroidNs + name);
+			var type = ViewType(element.Name.LocalName) ?? throw new InflateException("Error inflating class " + element.Name.LocalName);
 			View view;
-			if (element.Name.LocalName == "include")
+			try
 			{
-				var layout = (string)element.Attribute("layout");
-				view = Build(context, Device.Resources.Layout(layout), null);
+				// As Android's inflater does, a view is made by its (Context, IAttributeSet) constructor.
+				view = (View)Activator.CreateInstance(type, context, new XmlAttributeSet());
 			}
-			else
+			catch (TargetInvocationException e)
 			{
-				var type = ViewType(element.Name.LocalName) ?? throw new InflateException("Error inflating class " + element.Name.LocalName);
-				try
-				{
-					view = (View)(type.GetConstructor(new[] { typeof(Context), typeof(Android.Util.IAttributeSet) }) != null
-						? Activator.CreateInstance(type, context, new XmlAttributeSet())
-						: Activator.CreateInstance(type, context));
-				}
-				catch (TargetInvocationException e)
-				{
-					throw new InflateException("Error inflating class " + element.Name.LocalName + ": " + e.InnerException?.Message);
-				}
-				Apply(view, Attribute);
-				if (view is ViewGroup group)
-					AddChildren(context, element, group);
+				throw new InflateException("Error inflating class " + element.Name.LocalName + ": " + e.InnerException?.Message);
 			}
+			Apply(view, Attribute);
+			if (view is ViewGroup group)
+				foreach (var child in element.Elements())
+					group.AddView(Create(context, child));
 			if (Attribute("id") != null)
 				view.Id = Device.Resources.Id(Attribute("id"));
 			var visibility = Attribute("visibility");
@@ -193,14 +174,9 @@ namespace AndroidDevice
 			return view;
 		}
 
-		static View Build(Context context, XElement root, ViewGroup mergeParent) =>
-			root.Name.LocalName == "merge" ? throw new InflateException("<merge /> in an include is not supported here") : Create(context, root);
-
 		static void Apply(View view, Func<string, string> attribute)
 		{
 			var resources = Device.Resources;
-			if (attribute("enabled") == "false")
-				view.Enabled = false;
 			if (attribute("clickable") == "true")
 				view.Clickable = true;
 			if (view is TextView text)
@@ -212,25 +188,10 @@ namespace AndroidDevice
 				if (attribute("imeOptions") is string ime && Enum.TryParse(ime.Replace("action", ""), true, out Android.Views.InputMethods.ImeAction action))
 					text.ImeOptions = action;
 			}
-			if (view is CompoundButton button && attribute("checked") == "true")
-				button.Checked = true;
 			if (view is LinearLayout linear && attribute("orientation") == "vertical")
 				linear.Orientation = Orientation.Vertical;
-			if (view is ImageView image && attribute("src") is string source)
-				image.ImageName = source.Substring(source.IndexOf('/') + 1);
-			if (view is SeekBar seek)
-			{
-				if (attribute("max") != null)
-					seek.Max = int.Parse(attribute("max"));
-				if (attribute("progress") != null)
-					seek.Progress = int.Parse(attribute("progress"));
-			}
-		}
-
-		static void AddChildren(Context context, XElement element, ViewGroup parent)
-		{
-			foreach (var child in element.Elements().Where(e => e.Name.LocalName != "requestFocus"))
-				parent.AddView(Create(context, child));
+			if (view is SeekBar seek && attribute("max") != null)
+				seek.Max = int.Parse(attribute("max"));
 		}
 
 		/// <summary>The view class an element names: a plain name is Android's widget, a dotted one a full class name.</summary>
@@ -243,12 +204,7 @@ namespace AndroidDevice
 					viewTypes[type.FullName.ToLowerInvariant()] = type;
 			}
 			var key = tag.ToLowerInvariant();
-			foreach (var candidate in tag.Contains('.') ? new[] { key } : new[] { "android.widget." + key, "android.views." + key })
-				if (viewTypes.TryGetValue(candidate, out var type))
-					return type;
-			var simple = "." + key.Substring(key.LastIndexOf('.') + 1);
-			var matches = viewTypes.Where(pair => pair.Key.EndsWith(simple, StringComparison.Ordinal)).ToList();
-			return matches.Count == 1 ? matches[0].Value : null;
+			return viewTypes.TryGetValue(tag.Contains('.') ? key : "android.widget." + key, out var found) ? found : null;
 		}
 
 		internal static void Reset() => viewTypes = null;

@@ -96,11 +96,10 @@ namespace Android.Views
 		/// <summary>The layout's root view; when attached to root, root itself is returned.</summary>
 		public View Inflate(int resource, ViewGroup root, bool attachToRoot)
 		{
-			var view = LayoutBuilder.Build(context, resource, attachToRoot ? root : null);
+			var view = LayoutBuilder.Build(context, resource);
 			if (attachToRoot && root != null)
 			{
-				if (view != root)
-					root.AddView(view);
+				root.AddView(view);
 				return root;
 			}
 			return view;
