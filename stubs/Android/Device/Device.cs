@@ -93,12 +93,11 @@ namespace AndroidDevice
 				RegisterManifestReceivers();
 			});
 			StartSmsWatch();
-			Ui.Enqueue(() =>
-			{
-				var launcher = app.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-				Application.Context.StartActivity(new Android.Content.Intent(Application.Context, launcher));
-			});
+			Ui.Enqueue(() => Application.Context.StartActivity(new Android.Content.Intent(Application.Context, Launcher)));
 		}
+
+		/// <summary>The app's launcher activity: the one marked [Activity(MainLauncher = true)].</summary>
+		internal static Type Launcher => App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
 		/// <summary>Ends the app: destroys its activities, stops the main thread and gives HOME back.</summary>
 		public static void Stop()

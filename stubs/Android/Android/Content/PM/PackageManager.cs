@@ -1,7 +1,5 @@
 // Stand-in for Mono.Android's Android.Content.PM: the package manager's launch intent and the ConfigChanges flags.
 using System;
-using System.Linq;
-using System.Reflection;
 using Android.App;
 using AndroidDevice;
 
@@ -14,8 +12,7 @@ namespace Android.Content.PM
 		{
 			if (packageName != Device.PackageName)
 				return null;
-			var launcher = Device.App.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-			return new Intent(Application.Context, launcher).AddCategory(Intent.CategoryLauncher);
+			return new Intent(Application.Context, Device.Launcher).AddCategory(Intent.CategoryLauncher);
 		}
 	}
 
