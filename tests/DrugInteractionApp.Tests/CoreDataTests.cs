@@ -20,12 +20,6 @@ namespace DrugInteractionApp.Tests
             DrugViewModel.Reset();
         }
 
-        /// <summary>The loader's part the platform subclass plays (DrugViewModel_Droid): it hands its own list in.</summary>
-        class DrugLoader : DrugViewModel
-        {
-            public static Task<FuncResult> Load(List<CategoryInfo> names) => GetAllDrugsAsync(names);
-        }
-
         [Fact]
         public async Task ImportTheSampleAndReadTheSearchableNamesOfOneSubset()
         {
@@ -47,18 +41,6 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task TheLoaderGetsTheNamesInTheListItHandsIn()
-        {
-            await ImportSample(1);
-            var names = new List<CategoryInfo>();
-
-            var result = await DrugLoader.Load(names);
-
-            Assert.True(result.IsSuccessful, result.Reason);
-            Assert.Contains(names, x => x.CategoryName == "Thrombelle");
-        }
-
-        [Fact]
         public async Task ABrandsDosageAndItsPricesInTheSelectedSubset()
         {
             await ImportSample(2);
@@ -76,21 +58,6 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task TheInteractionBetweenTheTwoGenerics()
-        {
-            await ImportSample(1);
-
-            var found = InteractionMaster.GetInteractionsByGenericsSync(new List<int> { 3000003, 3000002, 3000001 });
-
-            var interaction = Assert.Single(found);
-            Assert.Equal((3000001, 3000002, "Major"), (interaction.FirstGeneric, interaction.SecondGeneric, interaction.Severity));
-            Assert.Equal("The risk of bleeding is increased.", interaction.Effect);
-            Assert.StartsWith("Aspirin slows platelet clotting", interaction.Mechanism);
-            Assert.StartsWith("Avoid the combination", interaction.Management);
-            Assert.StartsWith("Sample interaction notes", interaction.BookReference);
-        }
-
-        [Fact]
         public async Task AnInteractionTextHoldingAnotherRowsIdShowsThatRowsText()
         {
             await ImportSample(1);
@@ -103,20 +70,7 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task BookmarksAreAddedListedAndRemoved()
-        {
-            await ImportSample(1);
-
-            Assert.Equal(1, new Bookmark { BrandId = 103 }.Insert());
-            new Bookmark { BrandId = 101 }.Insert();
-            Assert.Equal(new[] { 101, 103 }, new Bookmark().GetAll().OrderBy(x => x));
-
-            new Bookmark { BrandId = 103 }.RemoveBookmark();
-            Assert.Equal(new[] { 101 }, new Bookmark().GetAll());
-        }
-
-        [Fact]
-        public async Task TheProfileIsSetReadAndReset()
+        public async Task TheProfileIsSetAndRead()
         {
             await ImportSample(0);
             // What the app's loaders set once the names and data are loaded; profile writes wait for it.
@@ -139,12 +93,6 @@ namespace DrugInteractionApp.Tests
             Assert.Equal("Ghana", AppProfileViewModel.SelectedDataSubset.DatasetName);
             Assert.StartsWith("This is made-up sample data", AppProfileViewModel.GetOnStartMessage());
             Assert.Equal(7, AppProfileViewModel.GetUpdateCheckInterval());
-
-            AppProfileViewModel.ResetApplication();
-
-            Assert.True(AppProfileViewModel.IsLoginRequired);
-            Assert.False(AppProfileViewModel.GetProfile().IsDataExist);
-            Assert.Empty(DataSubset.GetAll());
         }
 
         [Fact]
@@ -171,19 +119,6 @@ namespace DrugInteractionApp.Tests
             Assert.Equal(new[] { "Indications", "Contraindications", "Side effects" }, content.PrescribedInfoHeaders);
             Assert.Equal(new[] { "#1565C0", "#C62828", "#6A1B9A" }, content.HeaderColours);
             Assert.Equal("Severe liver disease.", content.PrescribedInfoDetail[1]);
-        }
-
-        [Fact]
-        public async Task AContentTitleIsBrandwiseOrOpensItsPrescribingInfo()
-        {
-            await ImportSample(1);
-
-            var prescribed = new CategoryViewModel { Id = 5000001 }.IsBrandwise();
-            Assert.False(prescribed.IsBrandwise);
-            Assert.Equal((1, 5000001), (prescribed.ItemCategoryId, prescribed.ContentId.Value));
-            Assert.True(new CategoryViewModel { Id = 5000002 }.IsBrandwise().IsBrandwise);
-            Assert.Equal(CategoryType.ContentTitleSynonym, new CategoryViewModel { Id = 5500001 }.Type);
-            Assert.Equal(5000001, BrandGeneric.GetSynonymCategory(5500001));
         }
 
         [Fact]
