@@ -44,12 +44,14 @@ namespace Android.Widget
 
 		public Java.Lang.Object GetItemAtPosition(int position) => RawAdapter?.GetItem(position);
 
+		/// <summary>Hears the adapter's changes (a list adapter's, or an expandable list's own adapter's).</summary>
+		internal DataSetObserver DataObserver => observer ??= new Observer(this);
+
 		internal void Attach(IAdapter adapter)
 		{
-			observer ??= new Observer(this);
-			RawAdapter?.UnregisterDataSetObserver(observer);
+			RawAdapter?.UnregisterDataSetObserver(DataObserver);
 			RawAdapter = adapter;
-			adapter?.RegisterDataSetObserver(observer);
+			adapter?.RegisterDataSetObserver(DataObserver);
 			DataChanged();
 		}
 
@@ -186,28 +188,17 @@ namespace Android.Widget
 		readonly HashSet<int> expanded = new HashSet<int>();
 		readonly List<(int Group, int Child)> rows = new List<(int, int)>();
 		IExpandableListAdapter adapter;
-		DataSetObserver observer;
 
 		public ExpandableListView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 
 		public event EventHandler<GroupClickEventArgs> GroupClick;
 		public event EventHandler<ChildClickEventArgs> ChildClick;
 
-		sealed class Observer : DataSetObserver
-		{
-			readonly ExpandableListView view;
-
-			internal Observer(ExpandableListView view) { this.view = view; }
-
-			public override void OnChanged() => view.DataChanged();
-		}
-
 		public void SetAdapter(IExpandableListAdapter adapter)
 		{
-			observer ??= new Observer(this);
-			this.adapter?.UnregisterDataSetObserver(observer);
+			this.adapter?.UnregisterDataSetObserver(DataObserver);
 			this.adapter = adapter;
-			adapter?.RegisterDataSetObserver(observer);
+			adapter?.RegisterDataSetObserver(DataObserver);
 			expanded.Clear();
 			DataChanged();
 		}
