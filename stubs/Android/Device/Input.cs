@@ -210,7 +210,7 @@ namespace AndroidDevice
 				shown.DropDownOf.PerformCompletion(shown.Row);
 				return;
 			}
-			for (var view = shown.View; view != null; view = view.Parent as View)
+			foreach (var view in AndParents(shown.View))
 			{
 				if (!view.Enabled)
 					throw new InputException(Describe(view) + " is disabled");
@@ -232,15 +232,8 @@ namespace AndroidDevice
 
 		static void LongClick(Shown shown)
 		{
-			for (var view = shown.View; view != null; view = view.Parent as View)
-			{
-				if (view.HasLongClick)
-				{
-					view.PerformLongClick();
-					return;
-				}
-			}
-			throw new InputException(Describe(shown.View) + " takes no long press");
+			var pressed = AndParents(shown.View).FirstOrDefault(view => view.HasLongClick) ?? throw new InputException(Describe(shown.View) + " takes no long press");
+			pressed.PerformLongClick();
 		}
 
 		/// <summary>Typing replaces the box's text, as one edit: focus first, then the text watchers and any filter.</summary>
@@ -303,14 +296,17 @@ namespace AndroidDevice
 		/// <summary>Scrolls the scroll view at or around the target one screen down.</summary>
 		static void Scroll(Shown shown)
 		{
-			for (var view = shown.View; view != null; view = view.Parent as View)
-				if (view is ScrollView scroll)
-				{
-					scroll.SmoothScrollBy(0, 1280);
-					return;
-				}
-			var inner = Walk(shown.View, 0).Select(s => s.View).OfType<ScrollView>().FirstOrDefault() ?? throw new InputException(Describe(shown.View) + " does not scroll");
-			inner.SmoothScrollBy(0, 1280);
+			var scroll = AndParents(shown.View).OfType<ScrollView>().FirstOrDefault()
+				?? Walk(shown.View, 0).Select(s => s.View).OfType<ScrollView>().FirstOrDefault()
+				?? throw new InputException(Describe(shown.View) + " does not scroll");
+			scroll.SmoothScrollBy(0, 1280);
+		}
+
+		/// <summary>The view, then each parent up to its window's root (where a tap or scroll goes on to).</summary>
+		static IEnumerable<View> AndParents(View view)
+		{
+			for (; view != null; view = view.Parent as View)
+				yield return view;
 		}
 
 		static string Describe(View view) => view.GetType().Name + (IdName(view) is string name ? " " + name : "");
