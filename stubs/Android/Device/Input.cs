@@ -160,6 +160,12 @@ namespace AndroidDevice
 
 		static string TextOf(View view) => view is TextView text ? text.Text : (view as ImageView)?.ImageName;
 
+		/// <summary>The view's text (or image) holds the given text, in any case.</summary>
+		static bool Shows(View view, string text) => TextOf(view)?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0;
+
+		/// <summary>A row shows the given text in one of its views.</summary>
+		static bool RowShows(View row, string text) => Walk(row, 0).Any(s => Shows(s.View, text));
+
 		internal static Shown Find(string target)
 		{
 			var (text, id, index) = ParseTarget(target);
@@ -176,7 +182,7 @@ namespace AndroidDevice
 			{
 				found = shown.Where(s => TextOf(s.View)?.Trim() == text).ToList();
 				if (found.Count == 0)
-					found = shown.Where(s => TextOf(s.View)?.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0).ToList();
+					found = shown.Where(s => Shows(s.View, text)).ToList();
 			}
 			if (index >= found.Count)
 				throw new InputException("nothing shown matches " + target);
@@ -271,7 +277,7 @@ namespace AndroidDevice
 				// The spinner shows its selected row; its drop-down offers every row of the adapter.
 				int count = spinner.Adapter?.Count ?? 0;
 				if (!int.TryParse(choice, out var position))
-					position = Enumerable.Range(0, count).FirstOrDefault(i => Walk(spinner.Adapter.GetView(i, null, spinner), 0).Any(s => TextOf(s.View)?.IndexOf(choice, StringComparison.OrdinalIgnoreCase) >= 0), -1);
+					position = Enumerable.Range(0, count).FirstOrDefault(i => RowShows(spinner.Adapter.GetView(i, null, spinner), choice), -1);
 				if (position < 0 || position >= count)
 					throw new InputException("no row " + choice + " in " + Describe(view) + " (" + count + " rows)");
 				spinner.SetSelection(position);
@@ -281,7 +287,7 @@ namespace AndroidDevice
 			int row;
 			if (!int.TryParse(choice, out row))
 			{
-				row = Enumerable.Range(0, list.ChildCount).FirstOrDefault(i => Walk(list.GetChildAt(i), 0).Any(s => TextOf(s.View)?.IndexOf(choice, StringComparison.OrdinalIgnoreCase) >= 0), -1);
+				row = Enumerable.Range(0, list.ChildCount).FirstOrDefault(i => RowShows(list.GetChildAt(i), choice), -1);
 				if (row < 0)
 					throw new InputException("no row of " + Describe(view) + " shows " + choice);
 			}
