@@ -97,9 +97,7 @@ namespace AndroidDevice
 		static void ResumeTop()
 		{
 			var top = Stack.Last();
-			if (top.State == Activity.LifeState.Stopped)
-				top.PerformStart();
-			if (top.State == Activity.LifeState.Created)
+			if (top.State == Activity.LifeState.Stopped || top.State == Activity.LifeState.Created)
 				top.PerformStart();
 			foreach (var result in top.PendingResults.ToList())
 			{
