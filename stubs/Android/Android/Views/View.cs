@@ -108,6 +108,9 @@ namespace Android.Views
 
 		public bool IsFocused => (Root.Host as Android.App.Activity)?.Focused == this;
 
+		/// <summary>The activity that keeps the focus for this view's window (its own, or its dialog's).</summary>
+		Android.App.Activity FocusOwner => Root.Host as Android.App.Activity ?? (Root.Host as Android.App.Dialog)?.Context as Android.App.Activity;
+
 		public void SetTag(int key, Java.Lang.Object tag) => (keyedTags ??= new Dictionary<int, Java.Lang.Object>())[key] = tag;
 
 		public Java.Lang.Object GetTag(int key) => keyedTags != null && keyedTags.TryGetValue(key, out var tag) ? tag : null;
@@ -151,7 +154,7 @@ namespace Android.Views
 		/// <summary>Gives this view the focus of its activity's window.</summary>
 		public bool RequestFocus()
 		{
-			var activity = Root.Host as Android.App.Activity ?? (Root.Host as Android.App.Dialog)?.Context as Android.App.Activity;
+			var activity = FocusOwner;
 			if (activity == null || !Enabled)
 				return false;
 			var old = activity.Focused;
@@ -165,7 +168,7 @@ namespace Android.Views
 
 		public void ClearFocus()
 		{
-			var activity = Root.Host as Android.App.Activity ?? (Root.Host as Android.App.Dialog)?.Context as Android.App.Activity;
+			var activity = FocusOwner;
 			if (activity?.Focused != this)
 				return;
 			activity.Focused = null;
