@@ -1,5 +1,5 @@
 // Part of the Android stand-in's device runtime: Android's system services (one of each per device), the
-// shared-preferences files of the data folder, and the package the app runs as.
+// shared-preferences files and storage folders of the data folder, and the package the app runs as.
 using System.Collections.Generic;
 using System.IO;
 using Android.App;
@@ -47,6 +47,14 @@ namespace AndroidDevice
 					preferenceFiles[name] = found = new SharedPreferences(Path.Combine(Settings.DataFolder, "shared_prefs", name + ".xml"));
 				return found;
 			}
+		}
+
+		/// <summary>A folder of the device's storage, made when missing, as Android's storage calls hand it out.</summary>
+		internal static Java.IO.File StorageFolder(string relativePath)
+		{
+			var folder = Path.GetFullPath(Path.Combine(Settings.DataFolder, relativePath));
+			Directory.CreateDirectory(folder);
+			return new Java.IO.File(folder);
 		}
 
 		static void ForgetOtherDevice()

@@ -38,14 +38,8 @@ namespace Android.Content
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => Device.Preferences(name);
 
 		/// <summary>App-specific external storage: Downloads for DirectoryDownloads, the data folder's "files" else.</summary>
-		public virtual Java.IO.File GetExternalFilesDir(string type)
-		{
-			var folder = type == Android.OS.Environment.DirectoryDownloads
-				? Path.Combine(Device.Settings.DataFolder, "Downloads")
-				: Path.Combine(Device.Settings.DataFolder, "files", type ?? "");
-			Directory.CreateDirectory(folder);
-			return new Java.IO.File(Path.GetFullPath(folder));
-		}
+		public virtual Java.IO.File GetExternalFilesDir(string type) =>
+			Device.StorageFolder(type == Android.OS.Environment.DirectoryDownloads ? "Downloads" : Path.Combine("files", type ?? ""));
 
 		public virtual void StartActivity(Intent intent) => Device.StartActivity(this, intent, -1);
 

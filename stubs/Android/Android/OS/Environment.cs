@@ -1,5 +1,4 @@
 // Stand-in for Mono.Android's Android.OS.Environment: the public Downloads folder is the device's Downloads folder.
-using System.IO;
 using AndroidDevice;
 
 namespace Android.OS
@@ -8,11 +7,7 @@ namespace Android.OS
 	{
 		public static readonly string DirectoryDownloads = "Download";
 
-		public static Java.IO.File GetExternalStoragePublicDirectory(string type)
-		{
-			var folder = Path.Combine(Device.Settings.DataFolder, type == DirectoryDownloads ? "Downloads" : type);
-			Directory.CreateDirectory(folder);
-			return new Java.IO.File(Path.GetFullPath(folder));
-		}
+		public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
+			Device.StorageFolder(type == DirectoryDownloads ? "Downloads" : type);
 	}
 }
