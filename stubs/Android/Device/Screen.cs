@@ -154,11 +154,11 @@ namespace AndroidDevice
 			{
 				if (text.Text.Length > 0 || text.Hint == null)
 					line.Append(" \"").Append(Escape(text.Text)).Append('"');
-				else if (text.Hint != null)
+				else
 					line.Append(" hint=\"").Append(Escape(text.Hint)).Append('"');
+				if (text.TextSize != 28f)
+					line.Append(" size=").Append((text.TextSize / 2f).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)).Append("sp");
 			}
-			if (view is TextView sized && sized.TextSize != 28f)
-				line.Append(" size=").Append((sized.TextSize / 2f).ToString("0.#", System.Globalization.CultureInfo.InvariantCulture)).Append("sp");
 			if (view is CompoundButton button)
 				line.Append(button.Checked ? " [x]" : " [ ]");
 			if (view is ImageView image && image.ImageName != null)
