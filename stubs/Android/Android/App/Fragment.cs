@@ -22,8 +22,7 @@ namespace Android.App
 		public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
 		public virtual void OnResume() { }
 
-		internal Activity.LifeState FragmentState;
-		Activity.LifeState IHostedFragment.FragmentState { get => FragmentState; set => FragmentState = value; }
+		Activity.LifeState IHostedFragment.FragmentState { get; set; }
 		View IHostedFragment.FragmentView => View;
 		int IHostedFragment.ContainerId { get; set; }
 
