@@ -2,6 +2,7 @@
 // raises TabSelected as Android's action bar does.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace Android.App
 {
@@ -10,7 +11,7 @@ namespace Android.App
 		readonly List<Tab> tabs = new List<Tab>();
 		Tab selected;
 
-		internal ActionBar(Activity activity) { Title = activity.GetType().GetCustomAttributes(typeof(ActivityAttribute), false) is ActivityAttribute[] a && a.Length > 0 ? a[0].Label : null; }
+		internal ActionBar(Activity activity) { Title = activity.GetType().GetCustomAttribute<ActivityAttribute>(false)?.Label; }
 
 		public string Title { get; set; }
 
