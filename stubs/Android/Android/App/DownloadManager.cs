@@ -52,11 +52,13 @@ namespace Android.App
 			try
 			{
 				var target = download.Request.Destination ?? Path.Combine(Device.Settings.DataFolder, "Downloads", Path.GetFileName(download.Request.Uri.Path));
-				Directory.CreateDirectory(Path.GetDirectoryName(target));
-				// Android never overwrites: an existing file gives the new one a numbered name.
-				var name = Path.GetFileNameWithoutExtension(target);
+				var folder = Path.GetDirectoryName(target);
+				Directory.CreateDirectory(folder);
+				// Android never overwrites: an existing file gives the new one a numbered name (name-1.ext).
+				var name = Path.GetFileName(target);
+				var stem = name.Split('.')[0];
 				for (int n = 1; File.Exists(target); n++)
-					target = Path.Combine(Path.GetDirectoryName(target), name.Split('.')[0] + "-" + n + name.Substring(name.Split('.')[0].Length) + Path.GetExtension(target));
+					target = Path.Combine(folder, stem + "-" + n + name.Substring(stem.Length));
 				using (var response = await http.GetAsync(download.Request.Uri.ToString(), HttpCompletionOption.ResponseHeadersRead))
 				{
 					if (!response.IsSuccessStatusCode)
