@@ -762,10 +762,15 @@ namespace DrugInteractionApp.Droid
 
                 // Restores the saved interaction selection from the previous session.
                 var restoreResult = await DrugViewModel.RestoreStateAsync();
-                InteractionViewModel_Droid.UpdateInteractions();
-                BrandAndGenericLayout();
-                InteractionHeader();
-                StringOnInteractionScreen();
+                // The checker page is built at the pager's first layout; the selection is drawn on
+                // it after that.
+                pager.Post(new Action(() =>
+                {
+                    InteractionViewModel_Droid.UpdateInteractions();
+                    BrandAndGenericLayout();
+                    InteractionHeader();
+                    StringOnInteractionScreen();
+                }));
 
 
             }

@@ -197,7 +197,7 @@ namespace AndroidDevice
 
 		internal static void RequestLayout() => layoutRequested = true;
 
-		/// <summary>What a frame does after the queue empties: view pagers fill their pages, global layout listeners run.</summary>
+		/// <summary>What a frame does once the message that asked for it ends: view pagers fill their pages, global layout listeners run.</summary>
 		internal static void LayoutPass()
 		{
 			for (int pass = 0; layoutRequested && pass < 5; pass++)

@@ -36,8 +36,8 @@ namespace AndroidDevice
 				try
 				{
 					action();
-					if (queue.Count == 0)
-						Device.LayoutPass();
+					// A layout the work asked for runs before the next message, as Android's traversal does.
+					Device.LayoutPass();
 				}
 				catch (Exception e)
 				{
