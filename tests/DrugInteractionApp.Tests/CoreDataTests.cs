@@ -58,6 +58,21 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
+        public async Task TheInteractionBetweenTheTwoGenerics()
+        {
+            await ImportSample(1);
+
+            var found = InteractionMaster.GetInteractionsByGenericsSync(new List<int> { 3000003, 3000002, 3000001 });
+
+            var interaction = Assert.Single(found);
+            Assert.Equal((3000001, 3000002, "Major"), (interaction.FirstGeneric, interaction.SecondGeneric, interaction.Severity));
+            Assert.Equal("The risk of bleeding is increased.", interaction.Effect);
+            Assert.StartsWith("Aspirin slows platelet clotting", interaction.Mechanism);
+            Assert.StartsWith("Avoid the combination", interaction.Management);
+            Assert.StartsWith("Sample interaction notes", interaction.BookReference);
+        }
+
+        [Fact]
         public async Task AnInteractionTextHoldingAnotherRowsIdShowsThatRowsText()
         {
             await ImportSample(1);
@@ -70,7 +85,20 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task TheProfileIsSetAndRead()
+        public async Task BookmarksAreAddedListedAndRemoved()
+        {
+            await ImportSample(1);
+
+            Assert.Equal(1, new Bookmark { BrandId = 103 }.Insert());
+            new Bookmark { BrandId = 101 }.Insert();
+            Assert.Equal(new[] { 101, 103 }, new Bookmark().GetAll().OrderBy(x => x));
+
+            new Bookmark { BrandId = 103 }.RemoveBookmark();
+            Assert.Equal(new[] { 101 }, new Bookmark().GetAll());
+        }
+
+        [Fact]
+        public async Task TheProfileIsSetReadAndReset()
         {
             await ImportSample(0);
             // What the app's loaders set once the names and data are loaded; profile writes wait for it.
@@ -93,6 +121,12 @@ namespace DrugInteractionApp.Tests
             Assert.Equal("Ghana", AppProfileViewModel.SelectedDataSubset.DatasetName);
             Assert.StartsWith("This is made-up sample data", AppProfileViewModel.GetOnStartMessage());
             Assert.Equal(7, AppProfileViewModel.GetUpdateCheckInterval());
+
+            AppProfileViewModel.ResetApplication();
+
+            Assert.True(AppProfileViewModel.IsLoginRequired);
+            Assert.False(AppProfileViewModel.GetProfile().IsDataExist);
+            Assert.Empty(DataSubset.GetAll());
         }
 
         [Fact]
@@ -119,6 +153,19 @@ namespace DrugInteractionApp.Tests
             Assert.Equal(new[] { "Indications", "Contraindications", "Side effects" }, content.PrescribedInfoHeaders);
             Assert.Equal(new[] { "#1565C0", "#C62828", "#6A1B9A" }, content.HeaderColours);
             Assert.Equal("Severe liver disease.", content.PrescribedInfoDetail[1]);
+        }
+
+        [Fact]
+        public async Task AContentTitleIsBrandwiseOrOpensItsPrescribingInfo()
+        {
+            await ImportSample(1);
+
+            var prescribed = new CategoryViewModel { Id = 5000001 }.IsBrandwise();
+            Assert.False(prescribed.IsBrandwise);
+            Assert.Equal((1, 5000001), (prescribed.ItemCategoryId, prescribed.ContentId.Value));
+            Assert.True(new CategoryViewModel { Id = 5000002 }.IsBrandwise().IsBrandwise);
+            Assert.Equal(CategoryType.ContentTitleSynonym, new CategoryViewModel { Id = 5500001 }.Type);
+            Assert.Equal(5000001, BrandGeneric.GetSynonymCategory(5500001));
         }
 
         [Fact]

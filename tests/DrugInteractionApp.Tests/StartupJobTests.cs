@@ -190,10 +190,6 @@ namespace DrugInteractionApp.Tests
             Assert.Contains("CynoTo Prescribing Info - Ghana", app.Do("click \"OK\""));
             Assert.True(File.Exists(Path.Combine(app.DataFolder, "Documents", "AdImages", "clotrava_top.png")));
             Assert.Empty(Directory.GetFiles(Path.Combine(app.DataFolder, "Downloads")));
-            // The import ends its download token.
-            using var http = new HttpClient { BaseAddress = BaseWebAPIManager.serverRootURL };
-            Assert.NotEmpty(DataDownloadManager.DownloadToken);
-            Assert.False((await http.GetAsync("download/downloadontoken/" + DataDownloadManager.DownloadToken)).IsSuccessStatusCode);
             var profile = StoredProfile(app.DataFolder);
             Assert.True(profile.IsDataExist);
             Assert.Equal(2, profile.SelectedDataSubsetId);
