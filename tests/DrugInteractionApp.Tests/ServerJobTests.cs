@@ -179,6 +179,12 @@ namespace DrugInteractionApp.Tests
 
             AppProfileViewModel.SetProfile(new AppProfileViewModel { GUID = Guid.NewGuid().ToString(), IsDataExist = true, DataDownloadDate = DateTime.Now }, false);
             Assert.Equal(RequiredAction.ResetApplication, (await DataUpdateManager.IsUpdateAvailable(false, false)).ActionDetail);
+
+            // An error status is a failed check with its error text, not "already updated".
+            BaseWebAPIManager.serverRootURL = new Uri(BaseWebAPIManager.serverRootURL, "../no-such-api/");
+            action = await DataUpdateManager.IsUpdateAvailable(false, false);
+            Assert.False(action.IsSuccessful);
+            Assert.False(string.IsNullOrEmpty(action.Error));
         }
 
         [Fact]

@@ -145,6 +145,8 @@ namespace DrugInteractionApp.WebAPIManager
                 else
                 {
                     ConsoleLogger.Output.Error("Checking update failed. STATUS CODE: " + response.StatusCode.ToString());
+                    HttpValidator httpValidator = new HttpValidator();
+                    action.SetAction(false, httpValidator.GetError(response.ReasonPhrase, httpValidator.IsServerError(response.StatusCode)), RequiredAction.None);
                 }
             }
             catch (Exception e)
