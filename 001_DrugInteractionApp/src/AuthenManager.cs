@@ -166,18 +166,18 @@ namespace DrugInteractionApp
             createAccount.DeviceInfo = deviceInfo;
             createAccount.ApplicationId = AppProfileViewModel.ApplicationId;
 
-            HttpClient registerClient = new HttpClient();
+            using HttpClient registerClient = new HttpClient();
 
             // add JSON for request
             registerClient.BaseAddress = serverRootURL;
             registerClient.DefaultRequestHeaders.Add("Accept", "application/json");
 
-            StringContent requestContent = new StringContent(JsonConvert.SerializeObject(createAccount));
+            using StringContent requestContent = new StringContent(JsonConvert.SerializeObject(createAccount));
             requestContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
             try
             {
-				HttpResponseMessage response = await registerClient.PostAsync("authen/createaccount", requestContent);
+				using HttpResponseMessage response = await registerClient.PostAsync("authen/createaccount", requestContent);
 
                 if (response.IsSuccessStatusCode == true)
                 {
@@ -245,7 +245,7 @@ namespace DrugInteractionApp
 		public async static Task<ActionToPerform> SetInstallationVerifiedFalse()
 		{
 			ActionToPerform action = new ActionToPerform ();
-			HttpClient httpClient = new HttpClient ();
+			using HttpClient httpClient = new HttpClient ();
 			HttpValidator errorGen = new HttpValidator ();
 
 			AppProfileViewModel profile = AppProfileViewModel.GetProfile ();
@@ -257,7 +257,7 @@ namespace DrugInteractionApp
 			try
 			{
 				ConsoleLogger.Output.Info ("Requesting server to set installation as unverified.");
-				HttpResponseMessage responseMessage = await httpClient.GetAsync(url);
+				using HttpResponseMessage responseMessage = await httpClient.GetAsync(url);
 				// Only 200 counts as success here; other 2xx codes are reported as failures.
 				if(responseMessage.StatusCode != System.Net.HttpStatusCode.OK)
 				{
@@ -285,7 +285,7 @@ namespace DrugInteractionApp
 		public async static Task<ActionToPerform> SetInstallationVerifiedTrue()
 		{
 			ActionToPerform action = new ActionToPerform ();
-			HttpClient httpClient = new HttpClient ();
+			using HttpClient httpClient = new HttpClient ();
 			HttpValidator errorGen = new HttpValidator ();
 
 			AppProfileViewModel profile = AppProfileViewModel.GetProfile ();
@@ -296,7 +296,7 @@ namespace DrugInteractionApp
   			string url = string.Format ("installation/enable/{0}", guid);
 
   			try{
-     			HttpResponseMessage responseMessage = await httpClient.GetAsync(url);
+     			using HttpResponseMessage responseMessage = await httpClient.GetAsync(url);
 				ConsoleLogger.Output.Info("STATUS CODE: " + responseMessage.StatusCode.ToString());
 
 				if(responseMessage.StatusCode != System.Net.HttpStatusCode.OK)

@@ -457,9 +457,9 @@ namespace DrugInteractionApp.WebAPIManager
                 downloadToken = downloadToken == null ? DownloadToken : downloadToken;
                 String Params = String.Format("download/disabledownloadtoken/{0}", downloadToken);
 
-                HttpClient client = new HttpClient() { BaseAddress = serverRootURL };
+                using HttpClient client = new HttpClient() { BaseAddress = serverRootURL };
                 client.DefaultRequestHeaders.Add("Accept", "application/json");
-                HttpResponseMessage response = await client.GetAsync(Params);
+                using HttpResponseMessage response = await client.GetAsync(Params);
                 if (!response.IsSuccessStatusCode)
                 {
                     ConsoleLogger.Output.Error("Disable Token failed. Http Status Code " + response.StatusCode.ToString(), "CynoTo");

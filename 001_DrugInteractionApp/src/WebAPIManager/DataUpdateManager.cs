@@ -24,7 +24,7 @@ namespace DrugInteractionApp.WebAPIManager
         {
             ActionToPerform action = new ActionToPerform();
 
-            var httpClient = new HttpClient();
+            using var httpClient = new HttpClient();
             httpClient.BaseAddress = BaseWebAPIManager.serverRootURL;
             httpClient.DefaultRequestHeaders.Add("Accept", "application/json");
 
@@ -55,7 +55,7 @@ namespace DrugInteractionApp.WebAPIManager
             try
             {
 
-                var response = await httpClient.PostAsync("update/isupdateavailable", content);
+                using var response = await httpClient.PostAsync("update/isupdateavailable", content);
 
                 if (response.IsSuccessStatusCode)
                 {

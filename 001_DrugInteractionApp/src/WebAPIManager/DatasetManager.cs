@@ -16,7 +16,7 @@ namespace DrugInteractionApp.WebAPIManager
         {
             GetAllDataSetResponseModel datasetResponse = new GetAllDataSetResponseModel();
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.BaseAddress = serverRootURL;
             client.DefaultRequestHeaders.Add("Accept", "application/json");
 
@@ -24,7 +24,7 @@ namespace DrugInteractionApp.WebAPIManager
 
             try
             {
-                HttpResponseMessage response = await client.GetAsync(Params);
+                using HttpResponseMessage response = await client.GetAsync(Params);
                 if (response.IsSuccessStatusCode)
                 {
                     String responseJson = await response.Content.ReadAsStringAsync();

@@ -18,7 +18,7 @@ namespace DrugInteractionApp.WebAPIManager
             ActionToPerform action = new ActionToPerform();
 
             DrugInteractionApp.WebAPIModel.ScratchCardResponseModel response;
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             httpClient.BaseAddress = serverRootURL;
             httpClient.DefaultRequestHeaders.Add("Accept", "application/json");
 

@@ -63,7 +63,7 @@ namespace DrugInteractionApp.WebAPIManager
         {
             ActionToPerform action = new ActionToPerform();
             SubmitVerificationResponseModel response = new SubmitVerificationResponseModel();
-            HttpClient httpClient = new HttpClient();
+            using HttpClient httpClient = new HttpClient();
             HttpValidator errorGen = new HttpValidator();
 
             httpClient.BaseAddress = serverRootURL;
@@ -72,7 +72,7 @@ namespace DrugInteractionApp.WebAPIManager
             string url = string.Format("verification/isVerified/{0}", isPhNumVerified.ToString());
             try
             {
-                HttpResponseMessage httpResponse = await httpClient.GetAsync(url);
+                using HttpResponseMessage httpResponse = await httpClient.GetAsync(url);
                 // Only 200 counts as success here; other 2xx codes take the error path and use the
                 // reason phrase.
                 if (httpResponse.StatusCode == HttpStatusCode.OK)
