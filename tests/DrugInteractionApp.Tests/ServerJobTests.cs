@@ -105,6 +105,7 @@ namespace DrugInteractionApp.Tests
             BaseWebAPIManager.serverRootURL = new Uri(BaseWebAPIManager.serverRootURL, "../no-such-api/");
             var action = await ScratchCardManager.SubscribeScratchCard("12345678901234", Device, false, false);
             Assert.False(action.IsSuccessful);
+            Assert.Equal(RequiredAction.EnterScratchCard, action.ActionDetail);
             Assert.False(string.IsNullOrEmpty(action.Error));
         }
 
