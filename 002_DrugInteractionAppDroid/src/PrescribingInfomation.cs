@@ -164,9 +164,9 @@ namespace DrugInteractionApp.Droid
         }
 
         /// <summary>
-        /// Toggles the bookmark. The stored bookmark is added or removed based on the ids read from
-        /// storage. MainActivity.BookmarkList is then toggled on its own, based on whether it holds
-        /// CurrentItem.
+        /// Toggles the bookmark by whether MainActivity.BookmarkList holds CurrentItem. Storage keeps
+        /// brand ids only, so its id is added when no bookmark has it yet and removed when no other
+        /// bookmark has it.
         /// </summary>
         private void _btnBookmark_Click(object sender, EventArgs e)
         {
@@ -176,11 +176,12 @@ namespace DrugInteractionApp.Droid
             AllBookmarks = bookmark.GetAll();
             MainActivity mainActivity = this.Activity as MainActivity;
 
-            // Bookmarks are matched by brand id only. CurrentItem.Id is the key that both Insert
-            // and RemoveBookmark work on.
-            if (!AllBookmarks.Contains(CurrentItem.Id))
+            // The in-memory list tells apart brands of two companies that share a brand id, which
+            // is the key that both Insert and RemoveBookmark work on.
+            if (!mainActivity.BookmarkList.Contains(CurrentItem))
             {
-                bookmark.Insert();
+                if (!AllBookmarks.Contains(CurrentItem.Id))
+                    bookmark.Insert();
                 _btnBookmark.SetBackgroundResource(Resource.Drawable.bookmarked);
                 String _msg = CurrentItem.Name + " bookmarked";
                 Toast.MakeText(MainActivity.ActivityContext, _msg, ToastLength.Long).Show();
@@ -195,7 +196,8 @@ namespace DrugInteractionApp.Droid
             }
             else
             {
-                bookmark.RemoveBookmark();
+                if (!mainActivity.BookmarkList.Any(x => x != CurrentItem && x.Id == CurrentItem.Id))
+                    bookmark.RemoveBookmark();
                 _btnBookmark.SetBackgroundResource(Resource.Drawable.bookmark);
                 String _msg = CurrentItem.Name + " removed from bookmark";
                 Toast.MakeText(MainActivity.ActivityContext, _msg, ToastLength.Long).Show();
@@ -208,8 +210,7 @@ namespace DrugInteractionApp.Droid
                 bundles.PutString("Drug_Name", CurrentItem.Name);
                 firebaseAnalytics.LogEvent("drug_unbookmarked", bundles);
             }     
-            // The in-memory list is checked on its own rather than following the storage branch
-            // above, so each side flips from its own current state.
+            // The in-memory list flips on the same test as the branch above.
             if(!mainActivity.BookmarkList.Contains(CurrentItem))
             {
                 mainActivity.BookmarkList.Add(CurrentItem);

@@ -168,6 +168,34 @@ namespace DrugInteractionApp.Tests
             Assert.Empty(Device.Crashes);
         }
 
+        /// <summary>The server's sample data with Clotrava also sold by Norvale Pharma: one brand id, two companies.</summary>
+        static string ClotravaOfTwoCompanies()
+        {
+            var folder = TestServer.CopyOfSampleData();
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
+            ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 8, b = 6000001, c = 103, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 2 }));
+            ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 14, b = 8, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
+            File.WriteAllText(Path.Combine(folder, "dataset-1.json"), data.ToString());
+            return folder;
+        }
+
+        [Fact]
+        public async Task TheBrandsOfTwoCompaniesWithOneBrandIdAreBookmarkedEachAndTheBookmarkOutlivesARestart()
+        {
+            var app = await MainScreen.StartAsync(ClotravaOfTwoCompanies());
+            app.Do("type actvSearchBar Clo");
+            app.Do("pick actvSearchBar \"Clotrava Kestrin Labs\"");
+            app.Do("click btnBookmark");
+            app.Do("type actvSearchBar Clo");
+            app.Do("pick actvSearchBar \"Clotrava Norvale Pharma\"");
+            Assert.Contains("toast: Clotrava||Norvale Pharma bookmarked", app.Do("click btnBookmark"));
+            Assert.Contains("TextView \"Clotrava Norvale Pharma\"", app.Do("click bookmarkbuton"));
+
+            using var second = OnMainScreen(Restart(app));
+            Assert.DoesNotContain("txtNoBookmark", second.Do("click bookmarkbuton"));
+            Assert.Empty(Device.Crashes);
+        }
+
         [Fact]
         public async Task TheCheckerShowsTheInteractionOfTwoDrugsAndTakesRepeatsRemovalsAndDrugsFromABrandsDetails()
         {
