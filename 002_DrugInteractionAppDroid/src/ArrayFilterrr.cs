@@ -48,7 +48,7 @@ namespace DrugInteractionApp.Droid
             FilterResults results = new FilterResults();
             try
             {
-                if (!string.IsNullOrEmpty(keyword))
+                if (!string.IsNullOrEmpty(keyword) || constraint == null || constraint.Length() == 0)
                 {
                     if (constraint == null || constraint.Length() == 0)
                     {
