@@ -25,6 +25,7 @@ namespace DrugInteractionApp.Droid
         }
         protected override void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect)
         {
+            base.OnFocusChanged(gainFocus, direction, previouslyFocusedRect);
             mIsKeyBoardVisible = gainFocus;
         }
 
