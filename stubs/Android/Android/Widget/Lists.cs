@@ -318,6 +318,14 @@ namespace Android.Widget
 
 		public void DismissDropDown() => IsPopupShowing = false;
 
+		/// <summary>Losing the focus closes the drop-down, as Android's does.</summary>
+		protected override void OnFocusChanged(bool gainFocus, FocusSearchDirection direction, Android.Graphics.Rect previouslyFocusedRect)
+		{
+			base.OnFocusChanged(gainFocus, direction, previouslyFocusedRect);
+			if (!gainFocus)
+				DismissDropDown();
+		}
+
 		/// <summary>Sets the text; with filter false the drop-down is left alone.</summary>
 		public void SetText(string text, bool filter)
 		{
