@@ -57,7 +57,7 @@ namespace DrugInteractionApp.Droid
                 }
                 else if (_lastKeyword != "" && _lastNumOfResults <= MaxResults && keyword.StartsWith(_lastKeyword))
                 {
-                    return _lastResult;
+                    return new ObservableCollection<DrugViewModel>(_lastMatched.Where(name => RemoveSymbols(name.DrugName.ToLower()).Contains(keyword)));
                 }
 
                 List<DrugViewModel> results = GoSearch(keyword);
