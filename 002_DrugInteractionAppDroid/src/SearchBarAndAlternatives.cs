@@ -327,9 +327,7 @@ namespace DrugInteractionApp.Droid
                     // high gives 900 - 120 - 60 - 10 = 710 px to scroll.
                     int mainActivityScrolling = location[1] - barlocation_on_screen_new - _alternatives.Height - 10;
 
-                    var mainActivityScrollViewY = (int)mainActivity._scrollView.GetY() + mainActivityScrolling;
-
-                    mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrollViewY);
+                    mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrolling);
                 }
                 else
                 {
@@ -342,9 +340,7 @@ namespace DrugInteractionApp.Droid
                     // alternatives header.
                     int mainActivityScrolling = location[1] - barlocation_on_screen_new - _brands.Height - 18;
 
-                    var mainActivityScrollViewY = (int)mainActivity._scrollView.GetY() + mainActivityScrolling;
-
-                    mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrollViewY);
+                    mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrolling);
                 }
             }
 
