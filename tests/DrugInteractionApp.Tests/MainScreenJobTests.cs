@@ -90,6 +90,25 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
+        public async Task ABrandWithoutANameOrMakerIsListedAmongTheAlternatives()
+        {
+            var folder = TestServer.CopyOfSampleData();
+            var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
+            ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 106, b = "" }));
+            ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 6000003, b = "" }));
+            ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 8, b = 6000003, c = 106, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 2 }));
+            ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 14, b = 8, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
+            File.WriteAllText(Path.Combine(folder, "dataset-1.json"), data.ToString());
+            using var app = await MainScreen.StartAsync(folder);
+
+            var screen = Open(app, "Clo");
+            Assert.Contains("TxtAlternativesCount \"2 alternative(s) by Warfarin tablets\"", screen);
+            Assert.Contains("TextView ListItem \"\"", screen);
+            Assert.Contains("TextView ListItem \"Thrombelle Norvale Pharma\"", screen);
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
         public async Task CompaniesCategoriesAndBrandwiseContentListTheirBrandsOtherContentAndSynonymsShowPrescribingInfo()
         {
             using var app = await MainScreen.StartAsync();
