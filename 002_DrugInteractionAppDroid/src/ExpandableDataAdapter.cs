@@ -112,7 +112,7 @@ namespace DrugInteractionApp.Droid
                 if (InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands != null)
                 {
 
-                    // Drug names are appended one after another with no separator.
+                    // Drug names are separated by a line break, with none after the last one.
                     for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count; DrugInteractCount1++)
                     {
                         SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[DrugInteractCount1].DrugName);
@@ -121,6 +121,10 @@ namespace DrugInteractionApp.Droid
                         content.SetSpan(new RelativeSizeSpan(1.0f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
 
                         headerfirstgeneric.Append(content);
+                        if (DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count - 1)
+                        {
+                            headerfirstgeneric.Append("\n");
+                        }
 
                     }
                 }
@@ -128,8 +132,8 @@ namespace DrugInteractionApp.Droid
                 // Visibility follows the FirstBrands count, not the text that was just built.
                 headerfirstgeneric.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
 
-                // Unlike the first list, nothing is appended between entries here. Each next brand
-                // name follows the previous entry's generic names directly.
+                // As in the first list, a line break goes between entries but not after the last
+                // one.
                 for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count; DrugInteractCount1++)
                 {
                     SpannableString content1 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].ExtractBrandName());
@@ -153,6 +157,10 @@ namespace DrugInteractionApp.Droid
                     headersecond.Append("\n");
                     headersecond.Append(content);
 
+                    if (DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count - 1)
+                    {
+                        headersecond.Append("\n");
+                    }
 
                 }
                 headersecond.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
@@ -167,6 +175,10 @@ namespace DrugInteractionApp.Droid
                         content2.SetSpan(new RelativeSizeSpan(1.0f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
 
                         headersecondgeneric.Append(content2);
+                        if (DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count - 1)
+                        {
+                            headersecondgeneric.Append("\n");
+                        }
                     }
                 }
                 headersecondgeneric.Visibility = InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count == 0 ? ViewStates.Gone : ViewStates.Visible;
