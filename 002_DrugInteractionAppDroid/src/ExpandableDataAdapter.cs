@@ -288,7 +288,12 @@ namespace DrugInteractionApp.Droid
             txtEffect = row.FindViewById<TextView>(Resource.Id.txtContEffect);
             txtManagemnt = row.FindViewById<TextView>(Resource.Id.txtContManagemnt);
             txtMechanism = row.FindViewById<TextView>(Resource.Id.txtContMechanism);
-            // A label and its value are written only when the value is not null.
+            // A recycled row still holds the previous interaction's text, so each field starts
+            // empty. A label and its value are written only when the value is not null.
+            txtSeverity.SetText(string.Empty, TextView.BufferType.Normal);
+            txtEffect.SetText(string.Empty, TextView.BufferType.Normal);
+            txtManagemnt.SetText(string.Empty, TextView.BufferType.Normal);
+            txtMechanism.SetText(string.Empty, TextView.BufferType.Normal);
             if (severity != null)
             {
 
