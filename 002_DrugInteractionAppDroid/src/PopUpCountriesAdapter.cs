@@ -41,8 +41,10 @@ namespace DrugInteractionApp.Droid
                 var data = item.DataSubsetName;
                 txtName.SetText(data, TextView.BufferType.Normal);
 
-                // Selection is only ever switched on here, never off, so a recycled row that was
-                // selected stays selected for another item.
+                // Selection is switched off first, so a recycled row that was selected does not
+                // stay selected for another item.
+                (txtName as TextView).Selected = false;
+                view.Selected = false;
                 if (item.DataSubsetId == Database.DataSubsetId)
                 {
                     (txtName as TextView).Selected = true;
