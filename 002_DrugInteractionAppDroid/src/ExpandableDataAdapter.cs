@@ -446,9 +446,9 @@ namespace DrugInteractionApp.Droid
 
         public override long GetGroupId(int groupPosition)
         {
-            // Ids are positions. They stay stable only while FilteredInteractions keeps the same
-            // order and count for as long as the list shows it.
-            return groupPosition;
+            // Ids are the interactions' own ids, so they stay with an interaction when the filter
+            // changes FilteredInteractions.
+            return InteractionViewModel.FilteredInteractions[groupPosition].InteractionId;
         }
 
         public override bool IsChildSelectable(int groupPosition, int childPosition)
