@@ -26,16 +26,16 @@ namespace DrugInteractionApp.Droid
     {
         private readonly Activity Context;
         Button btnHeaderFirst;
-        public static TextView headerfirst;
+        public TextView headerfirst;
         TextView headersecond;
         TextView headerfirstgeneric;
         TextView headersecondgeneric;
 
         protected List<DrugInteractHeaderList> OldDataList;
-        public static TextView txtSeverity;
-        public static TextView txtEffect;
-        public static TextView txtManagemnt;
-        public static TextView txtMechanism;
+        public TextView txtSeverity;
+        public TextView txtEffect;
+        public TextView txtManagemnt;
+        public TextView txtMechanism;
 
         ViewHolder vh;
         View row;

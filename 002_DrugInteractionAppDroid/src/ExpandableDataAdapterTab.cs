@@ -30,7 +30,7 @@ namespace DrugInteractionApp.Droid
         List<DrugInteractChildList> generiChildList;
 
         protected List<DrugInteractChildList> frsttabgenericChildList { get; set; }
-        public static TextView txtHeaderfrsttab;
+        public TextView txtHeaderfrsttab;
         ExpandableDataAdapter expandataadapter;
         ExpandableDataAdapterTab expandabledataadaptertab;
         public ExpandableDataAdapterTab(Activity newContext)
