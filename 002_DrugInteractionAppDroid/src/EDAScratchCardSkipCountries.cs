@@ -33,14 +33,15 @@ namespace DrugInteractionApp.Droid
                 {
                     view = Context.LayoutInflater.Inflate(Resource.Layout.groupListItem, null);
                 }
-                // These fields keep the last group row drawn; GetChildView later changes that
-                // row's arrow.
+                // These fields keep the last group row drawn; its arrow points down while the
+                // group is expanded.
                 txtHeaderView = view.FindViewById<TextView>(Resource.Id.lblListHeader);
                 DdArrow = view.FindViewById<ImageView>(Resource.Id.ddIndicator);
                 DdumyArrow = view.FindViewById<ImageView>(Resource.Id.ddIndicatorDummy);
                 txtHeaderView.Text = listOfCountries[groupPosition].DatasetName;
                 txtHeaderView.SetBackgroundResource(Resource.Drawable.grey_rectangle_bg);
-                DdArrow.SetImageResource(Resource.Drawable.ddarrow_up);
+                DdArrow.SetImageResource(isExpanded ? Resource.Drawable.ddarrow_down : Resource.Drawable.ddarrow_up);
+                DdArrow.Visibility = ViewStates.Visible;
                 DdumyArrow.Visibility = ViewStates.Gone;
 
                 // Only a null subset list hides the arrow; an empty list still shows it.
@@ -69,9 +70,6 @@ namespace DrugInteractionApp.Droid
             }
             string Value = "";
             GetChildViewHelper(groupPosition, childPosition, out Value);
-            // This changes the arrow of the last group row bound, which may not be this child's
-            // group.
-            this.DdArrow.SetImageResource(Resource.Drawable.ddarrow_down);
 
             ImageView DdArrow = view.FindViewById<ImageView>(Resource.Id.ddIndicator);
             ImageView DdumyArrow = view.FindViewById<ImageView>(Resource.Id.ddIndicatorDummy);
