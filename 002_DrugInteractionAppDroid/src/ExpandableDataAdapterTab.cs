@@ -66,10 +66,9 @@ namespace DrugInteractionApp.Droid
                 txtHeaderfrsttab = view.FindViewById<TextView>(Resource.Id.txtfirsttab_generic_mylist_view_row);
 
                 string drugname = DrugViewModel.SelectedDrugs[groupPosition].ExtractBrandName();
-                // This looks the drug up again by brand name, so when two selected entries share a
-                // brand name the count comes from the first of them. For example,
-                // NumOfInteractions 3 is shown as "[3]".
-                var drug = DrugViewModel.SelectedDrugs.FirstOrDefault(x => x.ExtractBrandName() == drugname);
+                // The count is the row's own drug's, even when two selected entries share a brand
+                // name. For example, NumOfInteractions 3 is shown as "[3]".
+                var drug = DrugViewModel.SelectedDrugs[groupPosition];
                 int count = 0;
                 if (drug != null)
                 {
