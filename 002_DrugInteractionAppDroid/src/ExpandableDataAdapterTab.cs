@@ -99,7 +99,7 @@ namespace DrugInteractionApp.Droid
                 txtHeaderfrsttab.SetTextSize(Android.Util.ComplexUnitType.Sp, fontsiz);
                 indicatorImagebtn = view.FindViewById<Button>(Resource.Id.btn_indicator);
 
-                indicatorImagebtn.SetBackgroundResource(Resource.Drawable.arrow_blue);
+                indicatorImagebtn.SetBackgroundResource(isExpanded ? Resource.Drawable.arrow_lightsilver : Resource.Drawable.arrow_blue);
                 // Drugs of type "G" keep the arrow slot but hide it, so their rows stay aligned
                 // with the brand rows.
                 if (DrugViewModel.SelectedDrugs[groupPosition].DrugType == "G")
@@ -191,9 +191,6 @@ namespace DrugInteractionApp.Droid
                 check.SetTextSize(Android.Util.ComplexUnitType.Sp, fontsiz);
             }
             
-            // This reuses the indicator button last bound in GetGroupView, so it needs a group to
-            // have been drawn first.
-            indicatorImagebtn.SetBackgroundResource(Resource.Drawable.arrow_lightsilver);
             // The tag encodes the position as "group||child", e.g. "2||0". Chkchild_Click parses
             // it back with the same separator.
             string chidpos = groupPosition.ToString() + "||" + childPosition.ToString();
