@@ -46,8 +46,8 @@ namespace DrugInteractionApp.Droid
             View view = convertView;
             try
             { 
-                // Recycled rows are reused, which is why the logo and title are hidden first on
-                // every call.
+                // Recycled rows are reused, which is why the logo and title are hidden and the
+                // last row's stretching is undone first on every call.
                 view = convertView ?? _context.LayoutInflater.Inflate(Resource.Layout.row_drawer_item, null);
 
                 string title = _items[position];
@@ -58,6 +58,8 @@ namespace DrugInteractionApp.Droid
 
                 ivLogo.Visibility = ViewStates.Gone;
                 txtTitle.Visibility = ViewStates.Gone;
+                view.SetPadding(0, 0, 0, 0);
+                view.SetMinimumHeight(0);
 
                 // Row 0 is always the logo header, whatever its title.
                 if (position == 0)
