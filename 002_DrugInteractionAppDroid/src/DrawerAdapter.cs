@@ -109,15 +109,17 @@ namespace DrugInteractionApp.Droid
 
                     SpannableString spannableString = new SpannableString(title);
 
+                    int start = 0;
                     for (int i = 0; i < words.Length; i++)
                     {
+                        // Each word is looked for after the previous one, so each value is bolded
+                        // where it stands in the title.
+                        start = title.IndexOf(words[i], start);
                         if(i%2 != 0)
                         {
-                            // IndexOf bolds the first occurrence of each value anywhere in the
-                            // title.
-                            int start = title.IndexOf(words[i]);
                             spannableString.SetSpan(new StyleSpan(TypefaceStyle.Bold), start, start+words[i].Length, SpanTypes.ExclusiveExclusive);
                         }
+                        start += words[i].Length;
                     }
 
                     txt_dataSet.SetText(spannableString, TextView.BufferType.Normal);
