@@ -387,8 +387,8 @@ namespace DrugInteractionApp.DAL
             {
                 try
                 {
-                    string query = "SELECT * FROM Brand WHERE DrugId < 1000000 AND DataSubset = ?";
-                    db.Query<global::DrugInteractionApp.DAL.CategoryInfo>(query, Database.DataSubsetId);
+                    string query = "SELECT * FROM Brand WHERE CategoryId < 1000000 AND DataSubsetId = ?";
+                    BrandList = db.Query<global::DrugInteractionApp.DAL.CategoryInfo>(query, Database.DataSubsetId);
                 }
                 catch (SQLite.Net.SQLiteException ex)
                 {
