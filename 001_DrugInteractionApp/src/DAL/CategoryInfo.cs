@@ -140,13 +140,12 @@ namespace DrugInteractionApp.DAL
         public string ExtractCompanyName()
         {
             string companyName = "";
-            int lastIndex = CategoryName.IndexOf("||");
+            int lastIndex = CategoryName != null ? CategoryName.IndexOf("||") : -1;
             if (lastIndex != -1)
             {
-                // Skips four characters past the start of "||", which assumes the separator is
-                // written as " || " with a trailing space; the trailing Trim removes any leftover
-                // padding.
-                lastIndex = lastIndex + 4;
+                // Skips the "||" itself; the trailing Trim removes any padding around it, as in
+                // " || ".
+                lastIndex = lastIndex + 2;
                 companyName = CategoryName.Substring(lastIndex, CategoryName.Length - lastIndex).Trim();
             }
             return companyName;
