@@ -1,4 +1,5 @@
 using DrugInteractionApp.DAL;
+using DrugInteractionApp.Droid.ViewModel;
 using DrugInteractionApp.ViewModel;
 using DrugInteractionApp.WebAPIManager;
 
@@ -55,6 +56,11 @@ namespace DrugInteractionApp.Tests
 
             Database.DataSubsetId = 1;
             Assert.All(new BrandInfoViewModel { BrandId = 103, CompanyId = 6000002 }.Prices, x => Assert.Equal("KES", x.Currency));
+
+            // Thrombelle is not sold in Ghana.
+            Database.DataSubsetId = 2;
+            Assert.True((await DrugViewModel_Droid.GetDrugNamesAsync()).IsSuccessful);
+            Assert.Null(BrandInfoViewModel_Droid.GetBrandInfo(104, 6000001, "Thrombelle||Norvale Pharma"));
         }
 
         [Fact]

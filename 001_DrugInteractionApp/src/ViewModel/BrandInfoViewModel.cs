@@ -89,7 +89,8 @@ namespace DrugInteractionApp.ViewModel
     
         /// <summary>
         /// Looks up by brand and company ids when both are non-zero, otherwise by the full name
-        /// ignoring case; it blocks until the drug list has loaded.
+        /// ignoring case; it blocks until the drug list has loaded. Returns null when no loaded
+        /// drug matches.
         /// </summary>
         protected static BrandInfoViewModel GetBrandInfo(int brandId, int companyId, string nameWithCompany = "")
         {
@@ -102,9 +103,10 @@ namespace DrugInteractionApp.ViewModel
                 drug = DrugViewModel.AllDrugs.FirstOrDefault(x => x.DrugId == brandId && x.CompanyId == companyId);
             else
                 drug = DrugViewModel.AllDrugs.FirstOrDefault(x => x.DrugName.Equals(nameWithCompany, StringComparison.OrdinalIgnoreCase));
+            if (drug == null)
+                return null;
             //Brand Information
             model.Title = drug.DrugName;
-            // No match leaves drug null, so this block throws when the brand is not found.
             model.BrandId = drug.DrugId;
             model.CompanyId = drug.CompanyId;
             model.CompanyName = drug.CompanyName;
