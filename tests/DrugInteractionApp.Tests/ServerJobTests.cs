@@ -65,6 +65,11 @@ namespace DrugInteractionApp.Tests
             Assert.Equal(RequiredAction.EnterScratchCard, action.ActionDetail);
             Assert.False(action.IsVerificationRequired);
             Assert.Equal(guid, AppProfileViewModel.GetProfile().GUID);
+
+            // On a database whose profile has not been read yet.
+            CoreFixture.NewDatabase();
+            Assert.Equal(RequiredAction.EnterScratchCard, (await AuthenManager.LogInAsync(Phone, Device, false, "test device")).ActionDetail);
+            Assert.Equal(guid, AppProfileViewModel.GetProfile().GUID);
         }
 
         [Fact]

@@ -145,8 +145,8 @@ namespace DrugInteractionApp.DAL
         }
 
         /// <summary>
-        /// Empty fields in the new profile take their values from the cached one before the row is
-        /// replaced; the cache must be loaded first.
+        /// Empty fields in the new profile take their values from the cached one, loaded first if
+        /// needed, before the row is replaced.
         /// </summary>
         public static void UpdateProfile(AppProfile newProfile, bool isMultiThreadPossible = true)
         {
@@ -154,6 +154,7 @@ namespace DrugInteractionApp.DAL
             {
                 if (isMultiThreadPossible)
                     WaitForDatabaseAccess();
+                GetProfile();
                 using (var conn = Database.DBConnection)
                 {
                     try
