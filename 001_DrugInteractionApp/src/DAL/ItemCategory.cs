@@ -54,8 +54,7 @@ namespace DrugInteractionApp.DAL
         }
 
         /// <summary>
-        /// Returns the DrugCategoryId of every item category in the list. Reading .Value assumes
-        /// every matched row has a drug category; a null one fails.
+        /// Returns the DrugCategoryId of every item category in the list that has a drug category.
         /// </summary>
         public static List<int> GetDrugCatIds(List<int> itemCategoryIds)
         {
@@ -66,7 +65,7 @@ namespace DrugInteractionApp.DAL
                 {
                     dbConnection.Table<ItemCategory>().Where(x => itemCategoryIds.Contains(x.ItemCategoryId));
                     var allDrugCats =
-                    dbConnection.Table<ItemCategory>().Where(x => itemCategoryIds.Contains(x.ItemCategoryId)).Select(itemCat => itemCat.DrugCategoryId.Value);
+                    dbConnection.Table<ItemCategory>().Where(x => itemCategoryIds.Contains(x.ItemCategoryId) && x.DrugCategoryId != null).Select(itemCat => itemCat.DrugCategoryId.Value);
 
                     // The query runs here while the connection is still open; duplicates are kept,
                     // one entry per matching row.
