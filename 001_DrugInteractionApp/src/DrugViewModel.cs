@@ -454,8 +454,8 @@ namespace DrugInteractionApp
 
         /// <summary>
         /// Toggles the clicked drug, then syncs. A selected drug with the same id takes the new
-        /// state and pushes it to all its generics. Any other selected drug updates its matching
-        /// generic and becomes checked only if any of its generics is checked.
+        /// state and pushes it to all its generics. Any other selected drug with generics updates
+        /// its matching generic and becomes checked only if any of its generics is checked.
         /// </summary>
         public static void SetIsChecked(DrugViewModel clickedDrug)
         {
@@ -473,7 +473,7 @@ namespace DrugInteractionApp
                         }
                     }
                 }
-                else if (parent.Generics != null)
+                else if (parent.Generics.Count > 0)
                 {
                     bool isChecked = false;
                     foreach (var child in parent.Generics)
@@ -534,8 +534,8 @@ namespace DrugInteractionApp
         }
 
         /// <summary>
-        /// Only checked drugs count, and for these only their checked generics. Returns an empty
-        /// list, never null.
+        /// Only checked drugs count: a drug without generics as itself, otherwise only its checked
+        /// generics. Returns an empty list, never null.
         /// </summary>
         public static List<int> GetCheckedGenericIds()
         {
@@ -544,7 +544,7 @@ namespace DrugInteractionApp
             {
                 if (item.IsChecked)
                 {
-                    if (item.Generics == null)
+                    if (item.Generics.Count == 0)
                     {
                         if (!result.Contains(item.DrugId))
                         {
