@@ -535,7 +535,7 @@ namespace DrugInteractionApp
 
         /// <summary>
         /// Only checked drugs count: a drug without generics as itself, otherwise only its checked
-        /// generics. Returns an empty list, never null.
+        /// generics, each id once. Returns an empty list, never null.
         /// </summary>
         public static List<int> GetCheckedGenericIds()
         {
@@ -555,7 +555,7 @@ namespace DrugInteractionApp
                     {
                         foreach (var generic in item.Generics)
                         {
-                            if (generic.IsChecked)
+                            if (generic.IsChecked && !result.Contains(generic.DrugId))
                             {
                                 result.Add(generic.DrugId);
                             }
