@@ -412,7 +412,7 @@ namespace DrugInteractionApp
 
         /// <summary>
         /// Iterates over a snapshot so SelectedDrugs can change inside the loop. A checked drug is
-        /// removed, and its unchecked generics that are not in the snapshot are added in its place.
+        /// removed, and its unchecked generics that are not selected yet are added in its place.
         /// For example, a brand with A checked and B unchecked is replaced by B.
         /// </summary>
         public static void RemoveCheckedDrugs()
@@ -432,7 +432,7 @@ namespace DrugInteractionApp
                         foreach (var generic in item.Generics.Where(x => !x.IsChecked))
                         {
                             bool alreadyAdded = false;
-                            foreach(var d in currentSelection)
+                            foreach(var d in SelectedDrugs)
                             {
                                 if (d.DrugId == generic.DrugId)
                                 {
