@@ -684,6 +684,7 @@ namespace DrugInteractionApp
                 AllDrugs.Clear();
                 AllDrugs = null;
             }
+            AllGenerics = null;
             SelectedDrugs.Clear();
             FilteredDrugs.Clear();
             SetDrugCount = 0;
