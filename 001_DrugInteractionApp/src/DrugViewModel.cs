@@ -12,7 +12,7 @@ namespace DrugInteractionApp
     /// View model for one drug, plus static state shared by the whole app: the full drug list, the
     /// user's selection and the filtered list.
     /// </summary>
-    public class DrugViewModel
+    public class DrugViewModel : INotifyPropertyChanged
     {
         #region Static Features
 
