@@ -462,8 +462,7 @@ namespace DrugInteractionApp.DAL
         /// </summary>
         static void ResetTables()
         {
-            // Unlike UpdateDatabase, this leaves AppProfile, Recent and State untouched. On
-            // success the connection is not closed here.
+            // Unlike UpdateDatabase, this leaves AppProfile, Recent and State untouched.
             dbConnection.BeginTransaction();
             try
             {
@@ -483,6 +482,7 @@ namespace DrugInteractionApp.DAL
                 dbConnection.DeleteAll<AdBrand>();
 
                 dbConnection.Commit();
+                dbConnection.Close();
             }
             catch (SQLiteException)
             {
