@@ -72,7 +72,7 @@ namespace DrugInteractionApp.Droid
                     {
                         using (Stream fileStream = await response.Content.ReadAsStreamAsync())
                         {
-                            using (Stream localStream = new FileStream(this.downloadFilePath, FileMode.OpenOrCreate))
+                            using (Stream localStream = new FileStream(this.downloadFilePath, FileMode.Create))
                             {
                                 // Success is set only once the copy task has finished.
                                 await fileStream.CopyToAsync(localStream).ContinueWith(x =>
