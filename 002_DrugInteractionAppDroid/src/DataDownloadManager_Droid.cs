@@ -74,11 +74,10 @@ namespace DrugInteractionApp.Droid
                         {
                             using (Stream localStream = new FileStream(this.downloadFilePath, FileMode.Create))
                             {
-                                // Success is set only once the copy task has finished.
-                                await fileStream.CopyToAsync(localStream).ContinueWith(x =>
-                                {
-                                    action.SetAction(true);
-                                });
+                                // Success is set only once the copy has completed; a failed copy
+                                // throws to the catch below.
+                                await fileStream.CopyToAsync(localStream);
+                                action.SetAction(true);
                             }
                         }
                     }
