@@ -46,7 +46,7 @@ namespace DrugInteractionApp.Droid
         {
             ActionToPerform action = new ActionToPerform();
 
-            HttpClient client = new HttpClient();
+            using HttpClient client = new HttpClient();
             client.BaseAddress = serverRootURL;
 
             client.DefaultRequestHeaders.Add("Accept", "application/json");
@@ -62,7 +62,7 @@ namespace DrugInteractionApp.Droid
             content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
             try
             {
-                HttpResponseMessage response = await client.PostAsync("download/downloaddataset", content);
+                using HttpResponseMessage response = await client.PostAsync("download/downloaddataset", content);
                 if (response.IsSuccessStatusCode)
                 {
                     MediaTypeHeaderValue mediaType = new MediaTypeHeaderValue("application/x-gzip");
