@@ -227,6 +227,7 @@ namespace DrugInteractionApp.Droid
                 messageBox.Text = "You must choose a profession";
                 return;
             }
+            string profession = profession1;
             if (profession1=="Doctor")
             {
                 if (specialization1=="")
@@ -240,9 +241,9 @@ namespace DrugInteractionApp.Droid
                     messageBox.Text = "You must choose a specialization";
                     return;
                 }
-                // This changes profession1 itself, so a second press after a failed request sends
-                // "Doctor|Cardiology|Cardiology".
-                profession1 = profession1 + "|" + specialization1;
+                // Combined into the local value only, so a press after a failed request sends the
+                // specialization chosen then.
+                profession = profession1 + "|" + specialization1;
             }
 
             CreateAccountRequestModel fm = new CreateAccountRequestModel();
@@ -260,7 +261,7 @@ namespace DrugInteractionApp.Droid
             fm.FirstName = firstBox.Text;
             fm.LastName = lastBox.Text;
             fm.PhoneNumber = phoneNumber;
-            fm.Profession = profession1;
+            fm.Profession = profession;
 
             fm.ApplicationId = 1; // ID 1 for Android, 2 for iOS
 
@@ -268,7 +269,6 @@ namespace DrugInteractionApp.Droid
             string email = emailBox.Text;
             string firstname = firstBox.Text;
             string lastname = lastBox.Text;
-            string profession = profession1;
 
             registerProgress = ProgressDialog.Show(this, "Please Wait", "Creating your account.", true);
 

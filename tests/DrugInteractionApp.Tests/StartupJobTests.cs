@@ -115,11 +115,20 @@ namespace DrugInteractionApp.Tests
             app.Do("click \"ok\"");
             app.Do("click txtSpecialization");
             app.Do("pick ProfessionList \"Cardiology\"");
+            // Without a connection the registration fails; another speciality is picked before the next press.
+            var root = BaseWebAPIManager.serverRootURL;
+            BaseWebAPIManager.serverRootURL = new Uri("http://127.0.0.1:9/api/");
+            Assert.Contains("Internet connection failed.", app.Do("click btnRegister"));
+            BaseWebAPIManager.serverRootURL = root;
+            app.Do("click \"Ok\"");
+            app.Do("click txtSpecialization");
+            app.Do("pick ProfessionList \"Paediatrics\"");
 
             var screen = app.Do("click btnRegister");
             Assert.StartsWith("== ScratchCardActivity \"Enter Scratch Card Number\"", screen);
             Assert.Contains("TextView textView2 \"You are registered with: \\n+254712345678\"", screen);
             Assert.Equal("amina@example.org", StoredProfile(app.DataFolder).Email);
+            Assert.Equal("Doctor|Paediatrics", server.State.FindAccount(Phone).Profession);
             Assert.Empty(Device.Crashes);
         }
 

@@ -18,6 +18,9 @@ namespace DrugInteractionApp.Tests
 
         public string SmsOutbox => Path.Combine(folder, "outbox");
 
+        /// <summary>The accounts, installations and tokens the server has saved.</summary>
+        public DrugDataServer.ServerState State => DrugDataServer.ServerState.Load(Path.Combine(folder, "state.json"));
+
         /// <summary>The server's sample data folder, copied beside the build.</summary>
         public static string SampleData => Path.Combine(AppContext.BaseDirectory, "data");
 
