@@ -285,6 +285,7 @@ namespace DrugInteractionApp.Droid
                 }
                 registerProgress.Dismiss();
                 registerProgress.Dispose();
+                registerProgress = null;
                 ActionToPerform loginVerifyActionResult = new ActionToPerform();
                 loginVerifyActionResult.IsSuccessful = true;
                 bool isVerficationChecked = false;
@@ -385,8 +386,8 @@ namespace DrugInteractionApp.Droid
 
         /// <summary>
         /// Routes on action.ActionDetail from the registration call. Download only closes the
-        /// progress dialog, then reopens registration with no extras; that instance finds no phone
-        /// number and goes back to login.
+        /// progress dialog if one is still open, then reopens registration with no extras; that
+        /// instance finds no phone number and goes back to login.
         /// </summary>
         private void SelectRequiredAction(ActionToPerform loginVerifyActionResult, bool isVerificationChecked = false)
         {
@@ -397,8 +398,8 @@ namespace DrugInteractionApp.Droid
                 switch (action.ActionDetail)
                 {
                     case RequiredAction.DownloadData:
-                        registerProgress.Dismiss();
-                        registerProgress.Dispose();
+                        registerProgress?.Dismiss();
+                        registerProgress?.Dispose();
                         break;
                     case RequiredAction.LogIn:
                         nextActivity = typeof(LogInActivity);
