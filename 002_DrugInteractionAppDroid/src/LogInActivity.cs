@@ -207,8 +207,7 @@ namespace DrugInteractionApp.Droid
             // The listener is this activity; every layout pass, including the keyboard opening
             // under AdjustResize, scrolls the form to the bottom.
             scrollView.ViewTreeObserver.AddOnGlobalLayoutListener(this);
-            // The label is set for the Go action, but PhNumEditText_EditorAction only reacts to
-            // Done.
+            // The label is set for the Go action, which PhNumEditText_EditorAction reacts to.
             PhNumEditText.SetImeActionLabel("LogIn", Android.Views.InputMethods.ImeAction.Go);
             PhNumEditText.EditorAction += PhNumEditText_EditorAction; 
             messageBox = (TextView)FindViewById(Resource.Id.messageBox);
@@ -237,7 +236,7 @@ namespace DrugInteractionApp.Droid
 
         private void PhNumEditText_EditorAction(object sender, EditText.EditorActionEventArgs e)
         {
-            if (e.ActionId == Android.Views.InputMethods.ImeAction.Done)
+            if (e.ActionId == Android.Views.InputMethods.ImeAction.Go)
             {
                 logInBtn_Click(null, null);
             }
