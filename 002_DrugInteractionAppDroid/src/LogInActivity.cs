@@ -331,7 +331,6 @@ namespace DrugInteractionApp.Droid
             {
                 RunOnUiThread(() => loginProgress.SetMessage(string.Format("Logging in with\n{0}", PhoneNumber)));
             }
-            IsLoginClicked = false;
             // The result is kept in the field because SelectRequiredAction reads
             // action.ActionDetail later, also after returning from verification.
             action = await LogInAsync(PhoneNumber, deviceId, IsSIMChanged, deviceInfo);
