@@ -414,7 +414,6 @@ namespace DrugInteractionApp.Droid
              else
              {
                  result.Failure(action.Error);
-                 PopUp("Error", action.Error, "Ok");
              }
             return result;
         }
