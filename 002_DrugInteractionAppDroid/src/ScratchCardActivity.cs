@@ -153,7 +153,8 @@ namespace DrugInteractionApp.Droid
         }
 
         /// <summary>
-        /// Back always reports handled; with the picker open it only returns to card entry.
+        /// Back always reports handled; with the picker open it only returns to card entry. Other
+        /// keys go on to the default handling.
         /// </summary>
         public override bool OnKeyDown(Keycode keyCode, KeyEvent e)
         {
@@ -185,7 +186,7 @@ namespace DrugInteractionApp.Droid
                     
                 }
             }
-            return true;
+            return keyCode == Keycode.Back || base.OnKeyDown(keyCode, e);
         }
         /// <summary>
         /// Subscribes in two steps: a first call with false, then a call with true once no
