@@ -2256,6 +2256,8 @@ namespace DrugInteractionApp.Droid
                 // index. j also counts the generic rows. Example: drug 0 with 2 generics takes
                 // children 0 to 2, so drug 1's row gets j = 3.
                 tv.SetTag(tv.Id, j + "||" + i);
+                // The drug index again, for the long-press remove of this row and its generics.
+                tv.Tag = i;
                 j++;
                 SpannableString name = new SpannableString(drug);
                 name.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, name.Length(), SpanTypes.ExclusiveExclusive);
@@ -2360,6 +2362,7 @@ namespace DrugInteractionApp.Droid
                     _tv1.SetTextColor(Android.Graphics.Color.Black);
 
                     _tv1.LongClickable = true;
+                    _tv1.Tag = i;
 
                     _tv1.LongClick += SelectedBrandAndGeneric_LongClick;
 
@@ -2389,7 +2392,8 @@ namespace DrugInteractionApp.Droid
         {
             var menu = new PopupMenu(this, sender as TextView);
             menu.Inflate(Resource.Menu.removetextmenu);
-            menu.MenuItemClick += removeMenu_MenuItemClick;
+            // The pressed row goes to the handler as sender, so only its drug is removed.
+            menu.MenuItemClick += (s, ev) => removeMenu_MenuItemClick(sender, ev);
             menu.Show();
         }
 
@@ -2399,7 +2403,7 @@ namespace DrugInteractionApp.Droid
 
             if (menuItem != null && menuItem.ItemId == Resource.Id.action_remove)
             {
-                DrugViewModel.ClearInteractionSlection();
+                DrugViewModel.RemoveDrug(DrugViewModel.SelectedDrugs[(int)(sender as View).Tag]);
                 InteractionViewModel_Droid.UpdateInteractions();
                 BrandAndGenericLayout();
                 InteractionHeader();

@@ -241,9 +241,15 @@ namespace DrugInteractionApp.Tests
             Assert.DoesNotContain("Clotrava", screen);
             Assert.DoesNotContain("Severity", screen);
             Assert.Contains("\"Add one more drug to check interactions.\"", screen);
+            app.Do("type atSearchBar Clo");
+            app.Do("pick atSearchBar 0");
             app.Do("longclick \"Salvexa Norvale Pharma\"");
             screen = app.Do("click \"Remove\"");
             Assert.DoesNotContain("Salvexa", screen);
+            Assert.Contains("TextView \"Clotrava Kestrin Labs\"", screen);
+            app.Do("longclick \"Warfarin\"");
+            screen = app.Do("click \"Remove\"");
+            Assert.DoesNotContain("Clotrava", screen);
             Assert.Contains("\"Add drugs to check their interactions.\"", screen);
 
             app.Do("click btnDrawerFInInteractionTab");
