@@ -320,16 +320,16 @@ namespace DrugInteractionApp.Droid
 
         /// <summary>
         /// Appends one view per item to the given layout instead of using a list view, so rows stay
-        /// inside the outer scroll view. Each call replaces the fragment's adapter with one holding
-        /// only this page, which the font size handler later redraws from.
+        /// inside the outer scroll view. Each call adds this page to the fragment's adapter, so it
+        /// holds every row shown, which the font size handler later redraws from.
         /// </summary>
         public async void ScrollingViews(LinearLayout viewoftotallayoutposition, List<DrugViewModel> listtoDisplay)
         {
-            fragmetOfPrescribingInformation.fragmet._medicineadapter = new MedicineAdapter(ActivityContext, listtoDisplay);
+            fragmetOfPrescribingInformation.fragmet._medicineadapter._items.AddRange(listtoDisplay);
 
             View itemView = null;
 
-            for (int i = 0; i < fragmetOfPrescribingInformation.fragmet._medicineadapter.Count; i++)
+            for (int i = fragmetOfPrescribingInformation.fragmet._medicineadapter.Count - listtoDisplay.Count; i < fragmetOfPrescribingInformation.fragmet._medicineadapter.Count; i++)
             {
                 itemView = fragmetOfPrescribingInformation.fragmet._medicineadapter.GetView(i, null, viewoftotallayoutposition);
                            

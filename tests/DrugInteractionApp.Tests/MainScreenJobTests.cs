@@ -74,6 +74,10 @@ namespace DrugInteractionApp.Tests
             Assert.Contains("TxtAlternativesCount \"31 alternative(s) by Warfarin tablets\"", app.Screen);
             Assert.Equal(25, AlternativeRows(app.Screen));
             Assert.Equal(31, AlternativeRows(app.Do("scroll svsearchwithalternatis")));
+            app.Do("click btnDrawer");
+            app.Do("click \"Font Size\"");
+            Assert.Equal(31, AlternativeRows(app.Do("pick sbSizeSlider 80")));
+            app.Do("click \"ok\"");
             screen = app.Do("click buttonTherapeuticCategory");
             Assert.Contains("TxtAlternativesCount \"1 alternative(s) by Anticoagulants\"", screen);
             Assert.Contains("ListItem \"Thrombelle Norvale Pharma\"", screen);
