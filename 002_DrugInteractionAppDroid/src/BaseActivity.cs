@@ -651,8 +651,8 @@ namespace DrugInteractionApp.Droid
             DownloadCompleted += OnDownloadCompleted;
             IsDownloadCompletedAlreadyInvoked = false;
 
-            // The receiver may have been unregistered and nulled by an exit, so it is recreated
-            // only when it is missing and reused otherwise.
+            // The receiver may have been unregistered and nulled by HandleDownload or an exit, so
+            // it is recreated only when it is missing and reused otherwise.
             if (DataDownloadReceiver == null)
                 DataDownloadReceiver = new DownloadReceiver();
             //Register receiver
@@ -896,10 +896,11 @@ namespace DrugInteractionApp.Droid
             long downloadId = intent.GetLongExtra(DownloadManager.ExtraDownloadId, -1);
             if (AdsDownloadId == downloadId)
             {
-                // The receiver is unregistered before DownloadDataFile registers it again for the
-                // dataset. Registering the same receiver twice without this would make it fire
-                // twice.
+                // The receiver is unregistered (and the field cleared, so an exit does not
+                // unregister it again) before DownloadDataFile registers a new one for the dataset.
+                // Registering the same receiver twice without this would make it fire twice.
                 UnregisterReceiver(DataDownloadReceiver);
+                DataDownloadReceiver = null;
                 DownloadStatus? downloadStatus = DownloadMgr.GetDownloadStatus(downloadId, out string loaclFilePath);
                 if (downloadStatus.HasValue && (downloadStatus.Value == DownloadStatus.Successful || downloadStatus.Value == DownloadStatus.Failed))
                 {
@@ -926,12 +927,14 @@ namespace DrugInteractionApp.Droid
                     if ((downloadStatus.HasValue && (downloadStatus.Value == DownloadStatus.Successful || downloadStatus.Value == DownloadStatus.Failed)) && DownloadCompleted != null)
                     {
                         UnregisterReceiver(DataDownloadReceiver);
+                        DataDownloadReceiver = null;
                         DownloadCompleted(DownloadId, downloadStatus.Value, DownloadDatasetId, DownloadSelectedDataSubsetId);
                     }
                 }
                 else
                 {
                     UnregisterReceiver(DataDownloadReceiver);
+                    DataDownloadReceiver = null;
                 }
             }
         }

@@ -108,6 +108,27 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
+        public async Task AnUpdateTheAppCannotImportShowsItsErrorAndExitStillLeaves()
+        {
+            string data = TestServer.CopyOfSampleData();
+            await using var server = await TestServer.StartAsync(data);
+            using var app = Install(server);
+            PublishNewer(data, 130m);
+            var path = Path.Combine(data, "dataset-1.json");
+            var dataset = JObject.Parse(File.ReadAllText(path));
+            dataset.Remove("BrandGenerics");
+            File.WriteAllText(path, dataset.ToString());
+
+            app.Do("click btnDrawer");
+            Assert.Contains("-- AlertDialog \"Download Failed\"", app.Do(string.Format("click \"Update Last Checked {0:dd/MM/yyyy}\"", DateTime.Now)));
+            app.Do("click \"Ok\"");
+            app.Do("click btnDrawer");
+            app.Do("click \"Exit\"");
+            Assert.StartsWith("== (home screen)", app.Do("click \"OK\""));
+            Assert.Empty(Device.Crashes);
+        }
+
+        [Fact]
         public async Task AFailedUpdateCheckShowsItsErrorAndAnInstallationTheServerLacksResetsTheApp()
         {
             using var app = await MainScreen.StartAsync();
