@@ -432,7 +432,8 @@ namespace DrugInteractionApp.Droid
             }
             catch (System.Exception ex)
             {
-                PopUp("Error", ex.Message, "Ok");
+                // Callers run the reset on a worker thread; the popup is built on the UI thread.
+                RunOnUiThread(() => PopUp("Error", ex.Message, "Ok"));
             }
         }
 
@@ -485,8 +486,8 @@ namespace DrugInteractionApp.Droid
             {
                 ProgressDialog resetProgress = ProgressDialog.Show(this, "Please wait", "Application reset in process", true, false);
                 resetProgress.SetProgressStyle(ProgressDialogStyle.Horizontal);
-                // ResetApplication starts an activity and may show a popup from this worker
-                // thread.
+                // ResetApplication starts an activity from this worker thread; its error popup is
+                // shown on the UI thread.
                 await Task.Run(() =>
                  {
                      ResetApplication(isMultiThreadedPossible);
