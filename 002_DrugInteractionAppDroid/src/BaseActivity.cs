@@ -1008,9 +1008,10 @@ namespace DrugInteractionApp.Droid
                 }
                 catch (System.Exception ex)
                 {
+                    // A failed extraction drops the partial folder, so the backup is restored below.
                     if (System.IO.Directory.Exists(destinationFolder))
                     {
-                        isAdsExist = true;
+                        System.IO.Directory.Delete(destinationFolder, true);
                     }
                 }
 
