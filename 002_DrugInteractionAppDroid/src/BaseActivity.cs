@@ -853,6 +853,7 @@ namespace DrugInteractionApp.Droid
         {
             Timer = new Timer(100);
             IsTimerTerminated = false;
+            TotalBytes = 0;
             Timer.Elapsed += UpdateDownloadProgress;
             Timer.Start();
         }
@@ -1132,10 +1133,10 @@ namespace DrugInteractionApp.Droid
 
                                 //  bytes
                                 var tempTotalBytes = cursor.GetInt(cursor.GetColumnIndex("total_size"));
-                                // TotalBytes only ever grows, because DownloadManager can report
-                                // -1 or 0 for total_size before the server sends a length. That
-                                // keeps the percentage from jumping when a later poll reads a
-                                // smaller total.
+                                // TotalBytes only ever grows during one download, because
+                                // DownloadManager can report -1 or 0 for total_size before the
+                                // server sends a length. That keeps the percentage from jumping
+                                // when a later poll reads a smaller total.
                                 TotalBytes = tempTotalBytes > TotalBytes ? tempTotalBytes : TotalBytes;
                                 DownloadedBytes = cursor.GetInt(cursor.GetColumnIndex("bytes_so_far"));
                                 try
