@@ -1088,9 +1088,8 @@ namespace DrugInteractionApp.Droid
             bundles.PutString("Search_Text", searchText);
             bundles.PutString("Selected_Drug", cvm);
 
-            // SelectType is decided from the search bar's line count compared with the recent
-            // limit.
-            if (_actvSearchBar.LineCount <= _recentLimit)
+            // SelectType is Recent when the pick came from the empty bar's recent items.
+            if (string.IsNullOrEmpty(searchText))
             {
                 bundles.PutString("SelectType", "Recent");
             }
