@@ -2591,11 +2591,10 @@ namespace DrugInteractionApp.Droid
                             text += " " + companyName;
 
 
-                            // The company name is searched for in the joined text. Example: "Abc"
-                            // with company "Abc" finds position 0 and styles the drug name instead
-                            // of the company copy.
-                            int start = text.IndexOf(companyName);
-                            int end = start + companyName.Length;
+                            // The company name is what follows the name and its space. Example: "Abc"
+                            // with company "Abc" styles 4 to 7, the company copy.
+                            int start = lengthBeforeAppendingCompanyName + 1;
+                            int end = text.Length;
 
                             SpannableString ss = new SpannableString(text);
                             ss.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, lengthBeforeAppendingCompanyName, SpanTypes.ExclusiveExclusive);
@@ -2657,8 +2656,8 @@ namespace DrugInteractionApp.Droid
                             text += " " + companyName;
 
 
-                            int start = text.IndexOf(companyName);
-                            int end = start + companyName.Length;
+                            int start = lengthBeforeAppendingCompanyName + 1;
+                            int end = text.Length;
 
                             SpannableString ss = new SpannableString(text);
 
