@@ -2948,7 +2948,9 @@ namespace DrugInteractionApp.Droid
             int remainSpaceBelowHeader = displaymetrics.HeightPixels - startingcoordinate;
             int currentview1height = childview.Height;
 
-            var spaceAvailableAboveHeader = locationofparentview - (_actvSearchBar.Bottom + _actvSearchBar.Height);
+            int[] searchBarLocation = new int[2];
+            atSearchBar.GetLocationOnScreen(searchBarLocation);
+            var spaceAvailableAboveHeader = locationofparentview - (searchBarLocation[1] + atSearchBar.Height);
 
             int requiredScroll = currentview1height - remainSpaceBelowHeader;
             if (requiredScroll > 0)
