@@ -3247,7 +3247,9 @@ namespace DrugInteractionApp.Droid
             var strtoast = BookmarkList[locationValues].Name + "removed from bookmarks";
             Toast.MakeText(this, strtoast, ToastLength.Long).Show();
             bookmarkModel.BrandId = BookmarkList[locationValues].Id;
-            bookmarkModel.RemoveBookmark();
+            // Storage keeps brand ids only: the id stays while another bookmarked brand has it.
+            if (!BookmarkList.Any(x => x != BookmarkList[locationValues] && x.Id == bookmarkModel.BrandId))
+                bookmarkModel.RemoveBookmark();
             BookmarkList.RemoveAt(locationValues);
 
             _layoutBookmark.RemoveAllViews();

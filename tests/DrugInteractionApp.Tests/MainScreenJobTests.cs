@@ -203,7 +203,7 @@ namespace DrugInteractionApp.Tests
         }
 
         [Fact]
-        public async Task TheBrandsOfTwoCompaniesWithOneBrandIdAreBookmarkedEachAndTheBookmarkOutlivesARestart()
+        public async Task TheBrandsOfTwoCompaniesWithOneBrandIdAreBookmarkedEachAndRemovingOneKeepsTheOtherAfterARestart()
         {
             var app = await MainScreen.StartAsync(ClotravaOfTwoCompanies());
             app.Do("type actvSearchBar Clo");
@@ -213,6 +213,7 @@ namespace DrugInteractionApp.Tests
             app.Do("pick actvSearchBar \"Clotrava Norvale Pharma\"");
             Assert.Contains("toast: Clotrava||Norvale Pharma bookmarked", app.Do("click btnBookmark"));
             Assert.Contains("TextView \"Clotrava Norvale Pharma\"", app.Do("click bookmarkbuton"));
+            Assert.Contains("removed from bookmarks", app.Do("click \"sorting\""));
 
             using var second = OnMainScreen(Restart(app));
             Assert.DoesNotContain("txtNoBookmark", second.Do("click bookmarkbuton"));
