@@ -1,6 +1,5 @@
 using AndroidDevice;
 using DrugInteractionApp.DAL;
-using Newtonsoft.Json.Linq;
 using static DrugInteractionApp.Tests.MainScreen;
 
 namespace DrugInteractionApp.Tests
@@ -25,15 +24,12 @@ namespace DrugInteractionApp.Tests
         /// Makes the dataset of a copied data folder newer than anything downloaded so far (its subsets dated a
         /// second ahead) with another Kenyan retail price of Dolvenna 500 mg.
         /// </summary>
-        private static void PublishNewer(string folder, decimal dolvennaRetailPrice)
+        private static void PublishNewer(string folder, decimal dolvennaRetailPrice) => TestServer.ChangeDataset(folder, dataset =>
         {
-            var path = Path.Combine(folder, "dataset-1.json");
-            var dataset = JObject.Parse(File.ReadAllText(path));
             foreach (var subset in dataset["DataSubsets"])
                 subset["e"] = subset["j"] = DateTime.UtcNow.AddSeconds(1);
             dataset["ItemPrices"].First(x => (int)x["b"] == 1 && (int)x["g"] == 1)["d"] = dolvennaRetailPrice;
-            File.WriteAllText(path, dataset.ToString());
-        }
+        });
 
         [Fact]
         public async Task SelectCountryRestartsTheMainScreenOnTheOtherSubset()
@@ -114,10 +110,7 @@ namespace DrugInteractionApp.Tests
             await using var server = await TestServer.StartAsync(data);
             using var app = Install(server);
             PublishNewer(data, 130m);
-            var path = Path.Combine(data, "dataset-1.json");
-            var dataset = JObject.Parse(File.ReadAllText(path));
-            dataset.Remove("BrandGenerics");
-            File.WriteAllText(path, dataset.ToString());
+            TestServer.ChangeDataset(data, dataset => dataset.Remove("BrandGenerics"));
 
             app.Do("click btnDrawer");
             Assert.Contains("-- AlertDialog \"Download Failed\"", app.Do(string.Format("click \"Update Last Checked {0:dd/MM/yyyy}\"", DateTime.Now)));

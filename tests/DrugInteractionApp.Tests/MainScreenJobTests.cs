@@ -37,10 +37,8 @@ namespace DrugInteractionApp.Tests
 
         /// <summary>The server's sample data with 30 more brands of Norvale Pharma whose content is Warfarin tablets (as
         /// Clotrava's) but whose categories are Analgesics and antipyretics and Over-the-counter medicine.</summary>
-        static string ManyAlternatives()
+        static string ManyAlternatives() => TestServer.CopyOfSampleData(data =>
         {
-            var folder = TestServer.CopyOfSampleData();
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
             ((JArray)data["ItemCategories"]).Add(JObject.FromObject(new { a = 4, b = 1000001, c = 5000002, d = 2000001, e = true }));
             for (int n = 0; n < 30; n++)
             {
@@ -48,9 +46,7 @@ namespace DrugInteractionApp.Tests
                 ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 200 + n, b = 6000001, c = 200 + n, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 4 }));
                 ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 200 + n, b = 200 + n, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
             }
-            File.WriteAllText(Path.Combine(folder, "dataset-1.json"), data.ToString());
-            return folder;
-        }
+        });
 
         [Fact]
         public async Task ABrandShowsItsDetailsSectionsPricesAndAlternativesThatPageFilterAndOpen()
@@ -96,14 +92,13 @@ namespace DrugInteractionApp.Tests
         [Fact]
         public async Task ABrandWithoutANameOrMakerIsListedAmongTheAlternatives()
         {
-            var folder = TestServer.CopyOfSampleData();
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
-            ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 106, b = "" }));
-            ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 6000003, b = "" }));
-            ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 8, b = 6000003, c = 106, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 2 }));
-            ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 14, b = 8, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
-            File.WriteAllText(Path.Combine(folder, "dataset-1.json"), data.ToString());
-            using var app = await MainScreen.StartAsync(folder);
+            using var app = await MainScreen.StartAsync(TestServer.CopyOfSampleData(data =>
+            {
+                ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 106, b = "" }));
+                ((JArray)data["Categories"]).Add(JObject.FromObject(new { a = 6000003, b = "" }));
+                ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 8, b = 6000003, c = 106, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 2 }));
+                ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 14, b = 8, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
+            }));
 
             var screen = Open(app, "Clo");
             Assert.Contains("TxtAlternativesCount \"2 alternative(s) by Warfarin tablets\"", screen);
@@ -192,15 +187,11 @@ namespace DrugInteractionApp.Tests
         }
 
         /// <summary>The server's sample data with Clotrava also sold by Norvale Pharma: one brand id, two companies.</summary>
-        static string ClotravaOfTwoCompanies()
+        static string ClotravaOfTwoCompanies() => TestServer.CopyOfSampleData(data =>
         {
-            var folder = TestServer.CopyOfSampleData();
-            var data = JObject.Parse(File.ReadAllText(Path.Combine(folder, "dataset-1.json")));
             ((JArray)data["Items"]).Add(JObject.FromObject(new { a = 8, b = 6000001, c = 103, d = "", e = "", f = "Tablet", g = "", h = "5 mg", i = "28 tablets", j = 2 }));
             ((JArray)data["ItemPrices"]).Add(JObject.FromObject(new { a = 14, b = 8, c = 1.0, d = 1.0, e = 1.0, f = false, g = 1 }));
-            File.WriteAllText(Path.Combine(folder, "dataset-1.json"), data.ToString());
-            return folder;
-        }
+        });
 
         [Fact]
         public async Task TheBrandsOfTwoCompaniesWithOneBrandIdAreBookmarkedEachAndRemovingOneKeepsTheOtherAfterARestart()

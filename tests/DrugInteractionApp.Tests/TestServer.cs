@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json.Linq;
 
 namespace DrugInteractionApp.Tests
 {
@@ -26,6 +27,23 @@ namespace DrugInteractionApp.Tests
 
         /// <summary>A copy of the server's sample data, to be changed before or while a server runs on it.</summary>
         public static string CopyOfSampleData() => CoreFixture.CopyFolder(SampleData, "dds-data-");
+
+        /// <summary>A copy of the server's sample data whose dataset the change has edited.</summary>
+        public static string CopyOfSampleData(Action<JObject> change)
+        {
+            var folder = CopyOfSampleData();
+            ChangeDataset(folder, change);
+            return folder;
+        }
+
+        /// <summary>Edits the dataset file of a server's data folder in place.</summary>
+        public static void ChangeDataset(string folder, Action<JObject> change)
+        {
+            var path = Path.Combine(folder, "dataset-1.json");
+            var dataset = JObject.Parse(File.ReadAllText(path));
+            change(dataset);
+            File.WriteAllText(path, dataset.ToString());
+        }
 
         private TestServer(string dataFolder)
         {
