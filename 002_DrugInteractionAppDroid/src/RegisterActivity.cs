@@ -112,7 +112,7 @@ namespace DrugInteractionApp.Droid
           SpecializationLayout = (LinearLayout)FindViewById(Resource.Id.SpecializationLayout);
 
             TextView firstFirstname = FindViewById<TextView>(Resource.Id.firstName);
-            TextView textView2 = FindViewById<TextView>(Resource.Id.firstName);
+            TextView textView2 = FindViewById<TextView>(Resource.Id.textView2);
             // Labels are sized in pixels to match the input field text, so they look the same on
             // any density.
             if (txtProfession != null && firstFirstname != null && firstBox != null && textView2 != null && txtSpecialization != null)
