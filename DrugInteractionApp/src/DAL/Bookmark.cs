@@ -53,8 +53,7 @@ namespace DrugInteractionApp.DAL
             {
                 try
                 {
-                    List<Bookmark> qureyResults = new List<Bookmark>();
-                    qureyResults = conn.Table<Bookmark>().ToList();
+                    List<Bookmark> qureyResults = conn.Table<Bookmark>().ToList();
 
                     List<int> Results = new List<int>();
                     foreach (Bookmark bookmark in qureyResults)
