@@ -90,9 +90,7 @@ namespace DrugInteractionApp.DAL
             {
                 try
                 {
-                    SQLite.Net.SQLiteConnection result = null;
-                    result = new SQLite.Net.SQLiteConnection(DBPlatform, FilePath);
-                    return result;
+                    return new SQLite.Net.SQLiteConnection(DBPlatform, FilePath);
                 }
                 catch (SQLiteException)
                 {
@@ -510,13 +508,13 @@ namespace DrugInteractionApp.DAL
                 {                    
                     // The seed is stored in the Severity field of the row with the highest
                     // InteractionMasterId.
-                    InteractionMaster IM = dbConnection.Table<InteractionMaster>().OrderByDescending(x => x.InteractionMasterId).FirstOrDefault();
-                    if(IM == null)
+                    InteractionMaster lastMaster = dbConnection.Table<InteractionMaster>().OrderByDescending(x => x.InteractionMasterId).FirstOrDefault();
+                    if(lastMaster == null)
                     {
                         dbConnection.Close();
                         return seed;
                     }
-                    seed = IM.Severity;
+                    seed = lastMaster.Severity;
                     // Only values longer than 24 characters are decoded, using their first 24
                     // characters. Shorter or null values are returned as they are, and no row at
                     // all gives an empty string.
