@@ -124,10 +124,9 @@ namespace DrugInteractionApp.DAL
 
                 using (SQLite.Net.SQLiteConnection db = Database.DBConnection)
                 {
-                    var exists = (from genID in db.Table<BrandGeneric>()
-                                  where genID.BrandId == brandId 
-                                  select genID.GenericId).Distinct().ToList();
-                    genericIds = exists;
+                    genericIds = (from brandGeneric in db.Table<BrandGeneric>()
+                                  where brandGeneric.BrandId == brandId 
+                                  select brandGeneric.GenericId).Distinct().ToList();
                 }
                 return genericIds;
             }
@@ -159,7 +158,7 @@ namespace DrugInteractionApp.DAL
             {
                 // Unlike the int overload, this loads all rows and filters in memory; the result
                 // is the same set of ids.
-                return GetAllSync().Where(genID => genID.BrandId == brand.CategoryId).Select(genID => genID.GenericId).Distinct().ToList();
+                return GetAllSync().Where(brandGeneric => brandGeneric.BrandId == brand.CategoryId).Select(brandGeneric => brandGeneric.GenericId).Distinct().ToList();
             }
             catch (SQLite.Net.SQLiteException ex)
             {
