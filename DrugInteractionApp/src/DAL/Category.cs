@@ -216,7 +216,7 @@ namespace DrugInteractionApp.DAL
         /// </summary>
         public static List<Category> GetCompanies()
         {
-            List<Category> affectedDrugs = new List<Category>();
+            List<Category> companies = new List<Category>();
             // The using block disposes the connection, so the Close calls inside only shut it
             // sooner.
             using (SQLite.Net.SQLiteConnection db = Database.DBConnection)
@@ -228,7 +228,7 @@ namespace DrugInteractionApp.DAL
                     var exists = db.Table<Category>().Where(x => x.CategoryId > lowerBound && x.CategoryId < upperBound).ToList();
                     if (exists != null)
                     {
-                        affectedDrugs = exists;
+                        companies = exists;
                     }
                 }
                 catch (SQLite.Net.SQLiteException ex)
@@ -243,7 +243,7 @@ namespace DrugInteractionApp.DAL
                 }
                 db.Close();
             }
-            return affectedDrugs;
+            return companies;
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace DrugInteractionApp.DAL
         /// </summary>
         public static List<Category> GetTherapeuticCategories()
         {
-            List<Category> affectedDrugs = new List<Category>();
+            List<Category> therapeuticCategories = new List<Category>();
             using (SQLite.Net.SQLiteConnection db = Database.DBConnection)
             {
                 try
@@ -299,7 +299,7 @@ namespace DrugInteractionApp.DAL
                     var exists = db.Table<Category>().Where(x => x.CategoryId > lowerBound && x.CategoryId < upperBound).ToList();
                     if (exists != null && exists.Count > 0)
                     {
-                        affectedDrugs = exists;
+                        therapeuticCategories = exists;
                     }
                 }
                 catch (SQLite.Net.SQLiteException ex)
@@ -315,7 +315,7 @@ namespace DrugInteractionApp.DAL
 
                 db.Close();
             }
-            return affectedDrugs;
+            return therapeuticCategories;
         }
 
         /// <summary>
@@ -323,7 +323,7 @@ namespace DrugInteractionApp.DAL
         /// </summary>
         public static List<Category> GetContentTitles()
         {
-            List<Category> affectedDrugs = new List<Category>();
+            List<Category> contentTitles = new List<Category>();
             using (SQLite.Net.SQLiteConnection db = Database.DBConnection)
             {
                 try
@@ -333,7 +333,7 @@ namespace DrugInteractionApp.DAL
                     var exists = db.Table<Category>().Where(x => x.CategoryId > lowerBound && x.CategoryId < upperBound).ToList();
                     if (exists != null && exists.Count > 0)
                     {
-                        affectedDrugs = exists;
+                        contentTitles = exists;
                     }
                 }
                 catch (SQLite.Net.SQLiteException ex)
@@ -348,7 +348,7 @@ namespace DrugInteractionApp.DAL
                 }
                 db.Close();
             }
-            return affectedDrugs;
+            return contentTitles;
         }
 
         /// <summary>
@@ -388,7 +388,7 @@ namespace DrugInteractionApp.DAL
                 try
                 {
                     string query = "SELECT * FROM Brand WHERE CategoryId < 1000000 AND DataSubsetId = ?";
-                    BrandList = db.Query<global::DrugInteractionApp.DAL.CategoryInfo>(query, Database.DataSubsetId);
+                    BrandList = db.Query<CategoryInfo>(query, Database.DataSubsetId);
                 }
                 catch (SQLite.Net.SQLiteException ex)
                 {
@@ -417,8 +417,7 @@ namespace DrugInteractionApp.DAL
 
                 try
                 {
-                    var exists = (from x in db.Table<CategoryInfo>() where x.DataSubsetId == Database.DataSubsetId && x.TherapeuticId == therapeuticId select x.CategoryId).ToList();
-                    BrandIds = exists;
+                    BrandIds = (from x in db.Table<CategoryInfo>() where x.DataSubsetId == Database.DataSubsetId && x.TherapeuticId == therapeuticId select x.CategoryId).ToList();
                     db.Close();
                 }
                 catch (SQLite.Net.SQLiteException ex)
