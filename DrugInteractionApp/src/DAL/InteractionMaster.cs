@@ -55,13 +55,13 @@ namespace DrugInteractionApp.DAL
 
             // The ids are joined into the SQL text, so the list must hold ints only; for example
             // [3, 7] gives "IN (3,7)" on both columns.
-            var allReferredGensID = string.Join(",", allReferredGenIDs);
+            var joinedGenericIds = string.Join(",", allReferredGenIDs);
             SQLiteConnection dbConnection = Database.DBConnection;
             try
             {
                 // Both columns use the same list, so only pairs made entirely of selected generics
                 // match; a list of one id matches only rows pairing that generic with itself.
-                string query = string.Format("SELECT * FROM Interaction WHERE FirstGeneric IN ({0}) AND SecondGeneric IN ({0})", allReferredGensID);
+                string query = string.Format("SELECT * FROM Interaction WHERE FirstGeneric IN ({0}) AND SecondGeneric IN ({0})", joinedGenericIds);
 
               List<InteractionModel> allInteractions = dbConnection.Query<InteractionModel>(query);
               if (allInteractions == null ||allInteractions.Count == 0)
@@ -108,29 +108,29 @@ namespace DrugInteractionApp.DAL
             var referreds = new List<int>();
             foreach (var interaction in allInteractions)
             {
-                int temp;
+                int referredId;
                 // Text that does not parse as an int is left as it is; only numeric values count
                 // as references.
-                if (Int32.TryParse(interaction.Severity, out temp) && !referreds.Contains(temp)) 
+                if (Int32.TryParse(interaction.Severity, out referredId) && !referreds.Contains(referredId)) 
                 {
-                    referreds.Add(temp);
+                    referreds.Add(referredId);
                 }
                   
-                if (Int32.TryParse(interaction.Effect, out temp) && !referreds.Contains(temp))
+                if (Int32.TryParse(interaction.Effect, out referredId) && !referreds.Contains(referredId))
                 {
-                    referreds.Add(temp);
+                    referreds.Add(referredId);
                 }
-                if (Int32.TryParse(interaction.Mechanism, out temp) && !referreds.Contains(temp))
+                if (Int32.TryParse(interaction.Mechanism, out referredId) && !referreds.Contains(referredId))
                 {
-                    referreds.Add(temp);
+                    referreds.Add(referredId);
                 }
-                if (Int32.TryParse(interaction.Management, out temp) && !referreds.Contains(temp))
+                if (Int32.TryParse(interaction.Management, out referredId) && !referreds.Contains(referredId))
                 {
-                    referreds.Add(temp);
+                    referreds.Add(referredId);
                 }
-                if (Int32.TryParse(interaction.BookReference, out temp) && !referreds.Contains(temp))
+                if (Int32.TryParse(interaction.BookReference, out referredId) && !referreds.Contains(referredId))
                 {
-                    referreds.Add(temp);
+                    referreds.Add(referredId);
                 }
 
             }
@@ -146,35 +146,35 @@ namespace DrugInteractionApp.DAL
                 {
                     foreach (var interaction in allInteractions)
                     {
-                        int temp;
+                        int referredId;
 
                         // A number with no matching master row becomes an empty string, so a
                         // dangling reference never shows the raw id.
-                        if (Int32.TryParse(interaction.Severity, out temp))
+                        if (Int32.TryParse(interaction.Severity, out referredId))
                         {
-                            var im = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == temp);
-                            interaction.Severity = (im != null) ? im.Severity : "";
+                            var master = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == referredId);
+                            interaction.Severity = (master != null) ? master.Severity : "";
                         }
                             
-                        if (Int32.TryParse(interaction.Effect, out temp))
+                        if (Int32.TryParse(interaction.Effect, out referredId))
                         {
-                            var im = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == temp);
-                            interaction.Effect = (im != null) ? im.Effect : "";
+                            var master = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == referredId);
+                            interaction.Effect = (master != null) ? master.Effect : "";
                         }
-                        if (Int32.TryParse(interaction.Mechanism, out temp))
+                        if (Int32.TryParse(interaction.Mechanism, out referredId))
                         {
-                            var im = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == temp);
-                            interaction.Mechanism = (im != null) ? im.Mechanism : "";
+                            var master = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == referredId);
+                            interaction.Mechanism = (master != null) ? master.Mechanism : "";
                         }
-                        if (Int32.TryParse(interaction.Management, out temp))
+                        if (Int32.TryParse(interaction.Management, out referredId))
                         {
-                            var im = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == temp);
-                            interaction.Management = (im != null) ? im.Management : "";
+                            var master = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == referredId);
+                            interaction.Management = (master != null) ? master.Management : "";
                         }
-                        if (Int32.TryParse(interaction.BookReference, out temp))
+                        if (Int32.TryParse(interaction.BookReference, out referredId))
                         {
-                            var im = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == temp);
-                            interaction.BookReference = (im != null) ? im.BookReference : "";
+                            var master = allInteractionMasters.FirstOrDefault(x => x.InteractionMasterId == referredId);
+                            interaction.BookReference = (master != null) ? master.BookReference : "";
                         }
                     }
                 }
