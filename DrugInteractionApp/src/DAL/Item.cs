@@ -182,8 +182,8 @@ namespace DrugInteractionApp.DAL
                 try
                 {
                     var query = string.Format("SELECT BrandExtension, DosageForm, DosageFormExtension, Strength, PackSize, RetailPrice, DataSubsetCurrency AS Currency FROM Price WHERE ItemId in ({0}) AND DataSubsetId = {1} ORDER BY DosageForm;", string.Join(",", itemIds), Database.DataSubsetId);
-                    var allItemsEno = dbConnection.Query<PriceViewModel>(query);
-                    allItems = allItemsEno != null ? allItemsEno.ToList() : allItems;
+                    var queriedPrices = dbConnection.Query<PriceViewModel>(query);
+                    allItems = queriedPrices != null ? queriedPrices.ToList() : allItems;
 
                 }
                 catch (SQLiteException ex)
@@ -213,8 +213,8 @@ namespace DrugInteractionApp.DAL
                 try
                 {
                     var query = string.Format("SELECT BrandExtension, DosageForm, DosageFormExtension, Strength, PackSize, RetailPrice, DataSubsetCurrency AS Currency FROM Price WHERE BrandId = {0} AND CompanyId = {1} AND DataSubsetId = {2};", brandId, companyId, Database.DataSubsetId);
-                    var allItemsEno = dbConnection.Query<PriceViewModel>(query);
-                    allItems = allItemsEno != null ? allItemsEno.ToList() : allItems;
+                    var queriedPrices = dbConnection.Query<PriceViewModel>(query);
+                    allItems = queriedPrices != null ? queriedPrices.ToList() : allItems;
 
 
 
