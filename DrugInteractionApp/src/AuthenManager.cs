@@ -11,8 +11,6 @@ using DrugInteractionApp.WebAPIModel;
 
 namespace DrugInteractionApp
 {
-	using Services = DrugInteractionApp.WebAPIManager.BaseWebAPIManager;
-
 	/// <summary>
 	/// Static calls for the phone-number authentication endpoints; each one returns an
 	/// ActionToPerform telling the UI what to do next.
@@ -71,8 +69,8 @@ namespace DrugInteractionApp
 							responseData = JsonConvert.DeserializeObject<AuthPhNumResponseModel>(responseDataString);
 						}
 						catch(System.Exception) {
-							HttpValidator httpValidator2 = new HttpValidator ();
-							action.SetAction (false, httpValidator2.GetError(LOG_IN_RESPONSE_JSON_ERROR, true), RequiredAction.LogIn);
+							HttpValidator httpValidator = new HttpValidator ();
+							action.SetAction (false, httpValidator.GetError(LOG_IN_RESPONSE_JSON_ERROR, true), RequiredAction.LogIn);
 							return action;
 						}
 
@@ -81,8 +79,7 @@ namespace DrugInteractionApp
 							// The server GUID is stored before the next step is chosen, so later
 							// installation calls can use it.
 							if (responseData.GUID != Guid.Empty) {
-								Guid guid = (Guid)responseData.GUID;
-								AppProfileViewModel.SetGUID (guid.ToString(), false);
+								AppProfileViewModel.SetGUID (responseData.GUID.ToString(), false);
 							}
 							if (responseData.IsInfoVerified == true || responseData.IsScratchCardValid == true) {
 								if (responseData.IsScratchCardValid == true) {
@@ -336,26 +333,21 @@ namespace DrugInteractionApp
 			model.GUID = guid;
 			model.AppId = AppProfileViewModel.ApplicationId;
 
-			HttpClient aClient = new HttpClient()
-			{ BaseAddress = serverRootURL};
-			aClient.DefaultRequestHeaders.Add("Accept", "application/json");
-
-
 			string jsonString = JsonConvert.SerializeObject(model);
 			StringContent requestContent = new StringContent (jsonString);
 			ChangeNumberResponseModel responseData;
 
 			//ref: http://forums.xamarin.com/discussion/24227/httpclient-getasync-with-windows-phone-8-1-windows-8-1
-			HttpClient loginClient = new HttpClient();
+			HttpClient changeNumberClient = new HttpClient();
 
 
 			try
 			{
-				loginClient.BaseAddress = serverRootURL;
-				loginClient.DefaultRequestHeaders.Add("Accept", "application/json");
+				changeNumberClient.BaseAddress = serverRootURL;
+				changeNumberClient.DefaultRequestHeaders.Add("Accept", "application/json");
 				requestContent.Headers.ContentType = new MediaTypeHeaderValue("application/json");
 
-				using (HttpResponseMessage response = await loginClient.PostAsync("changenumber/mergenumber", requestContent))
+				using (HttpResponseMessage response = await changeNumberClient.PostAsync("changenumber/mergenumber", requestContent))
 				{
 
 					if (response.IsSuccessStatusCode == true)
@@ -404,8 +396,8 @@ namespace DrugInteractionApp
 			}
 			finally
 			{
-				loginClient.Dispose();
-				loginClient = null;
+				changeNumberClient.Dispose();
+				changeNumberClient = null;
 				requestContent.Dispose ();
 				requestContent = null;
 			}
