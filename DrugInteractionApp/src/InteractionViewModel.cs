@@ -53,15 +53,15 @@ namespace DrugInteractionApp
         protected static List<InteractionMaster> UpdateInteractions()
         {
             var interactions = new List<InteractionViewModel>();
-            var objInteractionMaster = new List<InteractionMaster>();
+            var interactionMasters = new List<InteractionMaster>();
             var selectedGenerics = GetSelectedGenerics();
 
             if (selectedGenerics != null && selectedGenerics.Count > 0)
             {
-                objInteractionMaster = InteractionMaster.GetInteractionsByGenericsSync(selectedGenerics);
+                interactionMasters = InteractionMaster.GetInteractionsByGenericsSync(selectedGenerics);
             }
 
-            return objInteractionMaster;
+            return interactionMasters;
         }
 
         /// <summary>
