@@ -14,9 +14,9 @@ namespace DrugInteractionApp.ViewModel
         {
             get
             {
-                var e = DrugViewModel.AllDrugs
+                var brands = DrugViewModel.AllDrugs
                     .Where(x => x.ContentTitleId == this.ContentId);
-                return e != null ? e.ToList() : new List<DrugViewModel>();
+                return brands != null ? brands.ToList() : new List<DrugViewModel>();
             }
         }
 
