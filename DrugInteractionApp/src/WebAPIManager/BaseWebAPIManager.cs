@@ -18,12 +18,11 @@ namespace DrugInteractionApp.WebAPIManager
             {
                 // Returns a new handler on every read, with a proxy assigned but turned off by
                 // UseProxy = false.
-                HttpClientHandler handler = new HttpClientHandler()
+                return new HttpClientHandler()
                 {
                     Proxy = WebRequest.DefaultWebProxy,
                     UseProxy = false
                 };
-                return handler;
             }
         }
 
