@@ -335,8 +335,8 @@ namespace DrugInteractionApp.WebAPIManager
 
                 GC.Collect();
                 ConsoleLogger.Output.Info("Garbage collection request made.", "CynoTo");
-                var x = await DataUpdateManager.UpdateDataAsync(model);
-                if (x.IsSuccessful)
+                var updateResult = await DataUpdateManager.UpdateDataAsync(model);
+                if (updateResult.IsSuccessful)
                 {
                     ConsoleLogger.Output.Info("Data Updated Successfully.", "CynoTo");
                     Guid guid = Guid.Empty;
@@ -362,7 +362,7 @@ namespace DrugInteractionApp.WebAPIManager
                 else
                 {
 
-                    ConsoleLogger.Output.Info("Update Data Async Failed: " + x.Reason, "CynoTo");
+                    ConsoleLogger.Output.Info("Update Data Async Failed: " + updateResult.Reason, "CynoTo");
                     HttpValidator validator = new HttpValidator();
                     action.SetAction(false, validator.GetError(@"ERROR OCCURED DURING UPDATING DATABASE", isMainMessage: true), RequiredAction.None);
                 }
@@ -390,17 +390,17 @@ namespace DrugInteractionApp.WebAPIManager
 
             using (GZipStream gzipStream = new GZipStream(stream, CompressionMode.Decompress))
             {
-                byte temp = 0;
+                byte value = 0;
                 do
                 {
-                    Int32 count = gzipStream.ReadByte();
+                    Int32 nextByte = gzipStream.ReadByte();
 
-                    if (count == -1)
+                    if (nextByte == -1)
                         break;
 
-                    temp = (Byte)count;
+                    value = (Byte)nextByte;
 
-                    allBytes.Add(temp);
+                    allBytes.Add(value);
                 } while (true);
 
             }
@@ -420,17 +420,17 @@ namespace DrugInteractionApp.WebAPIManager
                 // An empty input gives a zero-length buffer, so Read returns 0 and the loop ends
                 // at once.
                 int size = b.Length;
-                byte[] temp = new byte[size];
+                byte[] buffer = new byte[size];
 
                 using (MemoryStream memory = new MemoryStream())
                 {
                     int count = 0;
                     do
                     {
-                        count = gzipStream.Read(temp, 0, size);
+                        count = gzipStream.Read(buffer, 0, size);
                         if (count > 0)
                         {
-                            memory.Write(temp, 0, count);
+                            memory.Write(buffer, 0, count);
                         }
                     }
                     while (count > 0);
