@@ -441,7 +441,7 @@ namespace DrugInteractionApp.DAL
         /// </summary>
         public static List<Category> GetDrugCategories()
         {
-            List<Category> affectedCategories = new List<Category>();
+            List<Category> drugCategories = new List<Category>();
             using (SQLite.Net.SQLiteConnection db = Database.DBConnection)
             {
                 try
@@ -452,7 +452,7 @@ namespace DrugInteractionApp.DAL
 
                     if (cats != null && cats.Count > 0)
                     {
-                        affectedCategories = cats;
+                        drugCategories = cats;
                     }
                 }
                 catch (SQLite.Net.SQLiteException ex)
@@ -467,7 +467,7 @@ namespace DrugInteractionApp.DAL
                 }
                 db.Close();
             }
-            return affectedCategories;
+            return drugCategories;
         }
 
         /// <summary>
