@@ -2,7 +2,7 @@
 """Makes Resources/Resource.designer.cs (class DrugInteractionApp.Droid.Resource) from the app's resources, as the
 Xamarin.Android build does: the resource files are copied with lower-case names for Debian's aapt, aapt writes
 R.java, and its fields become C# constants under the names the files carry here.
-Run from anywhere: python3 002_DrugInteractionAppDroid/tools/generate_resource_designer.py"""
+Run from anywhere: python3 DrugInteractionApp.Droid/tools/generate_resource_designer.py"""
 import os, re, shutil, subprocess, tempfile
 
 project = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
