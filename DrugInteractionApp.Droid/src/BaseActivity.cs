@@ -51,7 +51,7 @@ namespace DrugInteractionApp.Droid
             get
             {
                 var filePath = "";
-                if ((int)Build.VERSION.SdkInt >= 29)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                     filePath = Path.Combine(global::Android.App.Application.Context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath, DOWNLOAD_FILE_NAME);
                 else
                     filePath = Path.Combine(global::Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath, DOWNLOAD_FILE_NAME);
@@ -579,7 +579,7 @@ namespace DrugInteractionApp.Droid
             downloadUri = Android.Net.Uri.Parse($"{WebAPIManager.BaseWebAPIManager.serverRootURL}ads/adsDownload/{phoneNumber}");
 
             string filePath = "";
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 filePath = Path.Combine(global::Android.App.Application.Context.GetExternalFilesDir(Android.OS.Environment.DirectoryDownloads).AbsolutePath, ADS_FILE_NAME);
             else
                 filePath = Path.Combine(global::Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryDownloads).AbsolutePath, ADS_FILE_NAME);
@@ -592,7 +592,7 @@ namespace DrugInteractionApp.Droid
             }
 
             DownloadManager.Request request = new DownloadManager.Request(downloadUri);
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 request.SetAllowedNetworkTypes(DownloadNetwork.Wifi | DownloadNetwork.Mobile)
                     .SetAllowedOverRoaming(true)
                     .SetTitle(GetString(Resource.String.app_update_title))
@@ -631,7 +631,7 @@ namespace DrugInteractionApp.Droid
 
             DownloadMgr = (DownloadManager)GetSystemService(DownloadService);
             DownloadManager.Request request = new DownloadManager.Request(downloadUri);
-            if ((int)Build.VERSION.SdkInt >= 29)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Q)
                 request.SetAllowedNetworkTypes(DownloadNetwork.Wifi | DownloadNetwork.Mobile)
                     .SetAllowedOverRoaming(true)
                     .SetTitle(GetString(Resource.String.app_update_title))
@@ -698,7 +698,7 @@ namespace DrugInteractionApp.Droid
             Log.Info("Phone Number:", $"Phone Number : {phoneNumber}");
 
             // Request code 2 identifies the verification result in OnActivityResult.
-            StartActivityForResult(intent, 2);
+            StartActivityForResult(intent, (int)ActivityResult.VerifyPhone);
 
         }
 
@@ -877,8 +877,8 @@ namespace DrugInteractionApp.Droid
         //forNetworkStatus
         public bool isOnline()
         {
-            var activity = GetSystemService(Context.ConnectivityService) as global::Android.Net.ConnectivityManager;
-            var networkInfo = activity.ActiveNetworkInfo;
+            var connectivityManager = GetSystemService(Context.ConnectivityService) as global::Android.Net.ConnectivityManager;
+            var networkInfo = connectivityManager.ActiveNetworkInfo;
             if (networkInfo != null && networkInfo.IsConnectedOrConnecting)
             {
                 return true;
@@ -1122,7 +1122,7 @@ namespace DrugInteractionApp.Droid
                         {
                             if (cursor != null && cursor.MoveToFirst())
                             {
-                                reason = (DownloadPausedReason)0;
+                                reason = 0;
 
                                 //  pause reason
                                 status = (DownloadStatus)cursor.GetInt(cursor.GetColumnIndex("status"));
@@ -1381,8 +1381,7 @@ namespace DrugInteractionApp.Droid
             DownloadStatus? currentStatus = 0;
             // With DownloadMgr null, both results stay null and only IsDataProcessingInProgress
             // decides.
-            var result = DownloadMgr?.GetDownloadStatus(AdsDownloadId, out string localFilePathUri);
-            currentStatus = result;
+            currentStatus = DownloadMgr?.GetDownloadStatus(AdsDownloadId, out string localFilePathUri);
 
             if (currentStatus == DownloadStatus.Pending ||
                 currentStatus == DownloadStatus.Paused ||
@@ -1391,8 +1390,7 @@ namespace DrugInteractionApp.Droid
 
             if (!isDownloadInProgress)
             {
-                result = DownloadMgr?.GetDownloadStatus(DownloadId, out string filePath);
-                currentStatus = result;
+                currentStatus = DownloadMgr?.GetDownloadStatus(DownloadId, out string filePath);
                 if (currentStatus == DownloadStatus.Pending ||
                     currentStatus == DownloadStatus.Paused ||
                     currentStatus == DownloadStatus.Running)
