@@ -68,27 +68,27 @@ namespace DrugInteractionApp.Droid
                 headerfirstgeneric.SetText(s, TextView.BufferType.Normal);
                 headersecondgeneric.SetText(s, TextView.BufferType.Normal);
 
-                List<DrugViewModel> gg1 = (InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands);
+                List<DrugViewModel> firstBrands = InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands;
                 // This is the last index that still gets a trailing line break, so the brands are
                 // separated without a blank line after the last one. With 3 brands it is 1, so
                 // items 0 and 1 end with "\n" and item 2 does not. With 1 brand it is -1 and no
                 // break is added. With 0 brands the loop does not run.
-                int gg1cnt = gg1.Count - 2;
-                for (int gg11count = 0; gg11count < gg1.Count; gg11count++)
+                int lastIndexWithBreak = firstBrands.Count - 2;
+                for (int brandIndex = 0; brandIndex < firstBrands.Count; brandIndex++)
                 {
-                    SpannableString content1 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].ExtractBrandName());
+                    SpannableString content1 = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[brandIndex].ExtractBrandName());
                     // Relative sizes rank the parts of each entry: the brand name at 1.0, the
                     // company at 0.8 and the generic names at 0.6.
                     content1.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
                     content1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
                     content1.SetSpan(new RelativeSizeSpan(1.0f), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
 
-                    SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].CompanyName);
+                    SpannableString content2 = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[brandIndex].CompanyName);
                     content2.SetSpan(new ForegroundColorSpan(Color.Black), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                     content2.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                     content2.SetSpan(new RelativeSizeSpan(0.8f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
 
-                    SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[gg11count].GenericNames);
+                    SpannableString content = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[brandIndex].GenericNames);
                     content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                     content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                     content.SetSpan(new RelativeSizeSpan(0.6f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
@@ -100,7 +100,7 @@ namespace DrugInteractionApp.Droid
                     // Each brand takes two lines: "brand company" on the first line and the
                     // generic names below it.
                     headerfirst.Append(content);                 
-                    if(gg11count <= gg1cnt && gg1cnt != -1)
+                    if(brandIndex <= lastIndexWithBreak && lastIndexWithBreak != -1)
                     {
                         headerfirst.Append("\n");
                     }
@@ -115,7 +115,7 @@ namespace DrugInteractionApp.Droid
                     // Drug names are separated by a line break, with none after the last one.
                     for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands.Count; DrugInteractCount1++)
                     {
-                        SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[DrugInteractCount1].DrugName);
+                        SpannableString content = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].FirstBrands[DrugInteractCount1].DrugName);
                         content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                         content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                         content.SetSpan(new RelativeSizeSpan(1.0f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
@@ -136,17 +136,17 @@ namespace DrugInteractionApp.Droid
                 // one.
                 for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count; DrugInteractCount1++)
                 {
-                    SpannableString content1 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].ExtractBrandName());
+                    SpannableString content1 = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].ExtractBrandName());
                     content1.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
                     content1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
                     content1.SetSpan(new RelativeSizeSpan(1.0f), 0, content1.Length(), SpanTypes.ExclusiveExclusive);
 
-                    SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].CompanyName);
+                    SpannableString content2 = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].CompanyName);
                     content2.SetSpan(new ForegroundColorSpan(Color.Black), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                     content2.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                     content2.SetSpan(new RelativeSizeSpan(0.8f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
 
-                    SpannableString content = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].GenericNames);
+                    SpannableString content = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].GenericNames);
                     content.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                     content.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content.Length(), SpanTypes.ExclusiveExclusive);
                     content.SetSpan(new RelativeSizeSpan(0.6f), 0, content.Length(), SpanTypes.ExclusiveExclusive);
@@ -169,7 +169,7 @@ namespace DrugInteractionApp.Droid
                 {
                     for (int DrugInteractCount1 = 0; DrugInteractCount1 < InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands.Count; DrugInteractCount1++)
                     {
-                        SpannableString content2 = new SpannableString((string)InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].DrugName);
+                        SpannableString content2 = new SpannableString(InteractionViewModel.FilteredInteractions[groupPosition].SecondBrands[DrugInteractCount1].DrugName);
                         content2.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                         content2.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
                         content2.SetSpan(new RelativeSizeSpan(1.0f), 0, content2.Length(), SpanTypes.ExclusiveExclusive);
@@ -235,18 +235,18 @@ namespace DrugInteractionApp.Droid
             // The child row goes through the same inflate-or-reuse path as the group row. The
             // ViewHolder is created only when a new row is inflated.
             row = convertView;
-            string s = "Severity: ";
-            string e = "Effect: ";
-            string m = "Management: ";
-            string me = "Mechanism: ";
-            SpannableString str;
-            SpannableString str1;
-            SpannableString str2;
-            SpannableString str3;
-            str = new SpannableString(s);
-            str1 = new SpannableString(e);
-            str2 = new SpannableString(m);
-            str3 = new SpannableString(me);
+            string severityLabelText = "Severity: ";
+            string effectLabelText = "Effect: ";
+            string managementLabelText = "Management: ";
+            string mechanismLabelText = "Mechanism: ";
+            SpannableString severityLabel;
+            SpannableString effectLabel;
+            SpannableString managementLabel;
+            SpannableString mechanismLabel;
+            severityLabel = new SpannableString(severityLabelText);
+            effectLabel = new SpannableString(effectLabelText);
+            managementLabel = new SpannableString(managementLabelText);
+            mechanismLabel = new SpannableString(mechanismLabelText);
             string severity, effect, management, mech, references;
          
             
@@ -268,21 +268,21 @@ namespace DrugInteractionApp.Droid
 
             // Spans cover only the label prefix. The value appended after it keeps the text view's
             // default style.
-            str.SetSpan(new ForegroundColorSpan(Color.Black), 0, s.Length, SpanTypes.ExclusiveExclusive);
-            str.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, s.Length, SpanTypes.ExclusiveExclusive);
-            str.SetSpan(new RelativeSizeSpan(1.0f), 0, s.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new ForegroundColorSpan(Color.Black), 0, severityLabelText.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, severityLabelText.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new RelativeSizeSpan(1.0f), 0, severityLabelText.Length, SpanTypes.ExclusiveExclusive);
 
-            str1.SetSpan(new ForegroundColorSpan(Color.Black), 0, e.Length, SpanTypes.ExclusiveExclusive);
-            str1.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, e.Length, SpanTypes.ExclusiveExclusive);
-            str1.SetSpan(new RelativeSizeSpan(1.0f), 0, e.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new ForegroundColorSpan(Color.Black), 0, effectLabelText.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, effectLabelText.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new RelativeSizeSpan(1.0f), 0, effectLabelText.Length, SpanTypes.ExclusiveExclusive);
 
-            str2.SetSpan(new ForegroundColorSpan(Color.Black), 0, m.Length, SpanTypes.ExclusiveExclusive);
-            str2.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, m.Length, SpanTypes.ExclusiveExclusive);
-            str2.SetSpan(new RelativeSizeSpan(1.0f), 0, m.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new ForegroundColorSpan(Color.Black), 0, managementLabelText.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, managementLabelText.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new RelativeSizeSpan(1.0f), 0, managementLabelText.Length, SpanTypes.ExclusiveExclusive);
 
-            str3.SetSpan(new ForegroundColorSpan(Color.Black), 0, me.Length, SpanTypes.ExclusiveExclusive);
-            str3.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, me.Length, SpanTypes.ExclusiveExclusive);
-            str3.SetSpan(new RelativeSizeSpan(1.0f), 0, me.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new ForegroundColorSpan(Color.Black), 0, mechanismLabelText.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, mechanismLabelText.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new RelativeSizeSpan(1.0f), 0, mechanismLabelText.Length, SpanTypes.ExclusiveExclusive);
             
             txtSeverity = row.FindViewById<TextView>(Resource.Id.txtContSeverity);
             txtEffect = row.FindViewById<TextView>(Resource.Id.txtContEffect);
@@ -297,22 +297,22 @@ namespace DrugInteractionApp.Droid
             if (severity != null)
             {
 
-                txtSeverity.SetText(str, TextView.BufferType.Normal);
+                txtSeverity.SetText(severityLabel, TextView.BufferType.Normal);
                 txtSeverity.Append(severity);
             }
             if (effect != null)
             {
-                txtEffect.SetText(str1, TextView.BufferType.Normal);
+                txtEffect.SetText(effectLabel, TextView.BufferType.Normal);
                 txtEffect.Append(effect);
             }
             if (management != null)
             {
-                txtManagemnt.SetText(str2, TextView.BufferType.Normal);
+                txtManagemnt.SetText(managementLabel, TextView.BufferType.Normal);
                 txtManagemnt.Append(management);
             }
             if (mech != null)
             {
-                txtMechanism.SetText(str3, TextView.BufferType.Normal);
+                txtMechanism.SetText(mechanismLabel, TextView.BufferType.Normal);
                 txtMechanism.Append(mech);
             }
             txtSeverity.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
@@ -336,7 +336,7 @@ namespace DrugInteractionApp.Droid
             public void Initialize(View view)
             {
               
-                   References = References = view.FindViewById<Button>(Resource.Id.btnReferences);
+                   References = view.FindViewById<Button>(Resource.Id.btnReferences);
                    txtReference = view.FindViewById<TextView>(Resource.Id.txtReference);
                     References.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
                     // The reference starts hidden and is shown only after a tap on the button.
@@ -359,7 +359,7 @@ namespace DrugInteractionApp.Droid
                 // The group position is stored under the button's Id so the click handler can find
                 // the group.
                 References.SetTag(References.Id, position);
-                SpannableString references = new SpannableString((string)refrences);
+                SpannableString references = new SpannableString(refrences);
                 references.SetSpan(new ForegroundColorSpan(Color.Black), 0, references.Length(), SpanTypes.ExclusiveExclusive);
                 references.SetSpan(new StyleSpan(TypefaceStyle.Italic), 0, references.Length(), SpanTypes.ExclusiveExclusive);
                 // At 0.5 relative size, the reference is the smallest text in the row.
@@ -393,7 +393,7 @@ namespace DrugInteractionApp.Droid
             if (view != null)
             {
                 InputMethodManager imm = (InputMethodManager)activity.GetSystemService(Android.Content.Context.InputMethodService);
-                imm.HideSoftInputFromWindow(view.WindowToken, 0);
+                imm.HideSoftInputFromWindow(view.WindowToken, HideSoftInputFlags.None);
             }
         }
 
