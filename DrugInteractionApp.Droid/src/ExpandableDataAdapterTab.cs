@@ -38,11 +38,11 @@ namespace DrugInteractionApp.Droid
             Context = newContext;
         }
         /// <summary>
-        /// j and k start at 1 and are only ever incremented, so each adapter instance handles at
+        /// groupClickCount and childClickCount start at 1 and are only ever incremented, so each adapter instance handles at
         /// most one parent click and one child click. Every handled click swaps in a fresh adapter
         /// with these counters reset.
         /// </summary>
-        int j = 1,k=1;
+        int groupClickCount = 1,childClickCount=1;
         /// <summary>
         /// Builds a group row showing a tick box, the brand name in bold pink, the maker in small
         /// bold italics, and the interaction count in brackets.
@@ -78,8 +78,8 @@ namespace DrugInteractionApp.Droid
 
                 counts.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, counts.Length(), SpanTypes.ExclusiveExclusive);
                 counts.SetSpan(new RelativeSizeSpan(0.8f), 0, counts.Length(), SpanTypes.ExclusiveExclusive);
-                var chks = view.FindViewById<TextView>(Resource.Id.count_mylist_items);
-                chks.SetText(counts, TextView.BufferType.Normal);
+                var countTextView = view.FindViewById<TextView>(Resource.Id.count_mylist_items);
+                countTextView.SetText(counts, TextView.BufferType.Normal);
                 
                 SpannableString brandname = new SpannableString(drugname);
                 brandname.SetSpan(new ForegroundColorSpan(Color.ParseColor("#ff0066")), 0, brandname.Length(), SpanTypes.ExclusiveExclusive);
@@ -134,9 +134,8 @@ namespace DrugInteractionApp.Droid
             {
                 CheckBox cb = sender as CheckBox;
                 int pos = (int)cb.GetTag(cb.Id);
-                if (j == 1)
+                if (groupClickCount == 1)
                     {
-                    _ = cb.Checked;
                     DrugViewModel.SetIsChecked(DrugViewModel.SelectedDrugs[pos]);
                     expandabledataadaptertab = new ExpandableDataAdapterTab(Context);
                     MainActivity.exdablelistviewDrugAndGeneric.SetAdapter(expandabledataadaptertab);
@@ -144,15 +143,15 @@ namespace DrugInteractionApp.Droid
                     expandataadapter = new ExpandableDataAdapter(Context);
                     MainActivity.exlistview.SetAdapter(expandataadapter);
 
-                    j++;
-                    var context = Context as MainActivity;
+                    groupClickCount++;
+                    var mainActivity = Context as MainActivity;
                     // If no drugs remain selected, the "select all" box on MainActivity is
                     // cleared.
                     if (Context != null && DrugViewModel.SelectedDrugs.Count == 0)
                     {
-                        if (context.chkboxSelectAll != null)
+                        if (mainActivity.chkboxSelectAll != null)
                         {
-                            context.chkboxSelectAll.Checked = false;
+                            mainActivity.chkboxSelectAll.Checked = false;
                         }
                     }
                 }
@@ -210,7 +209,7 @@ namespace DrugInteractionApp.Droid
           
         }
 
-        private int childposition1;
+        private int tagChildPosition;
         /// <summary>
         /// Parses the "group||child" tag, toggles that generic, then rebuilds both lists in the
         /// same way as a group click.
@@ -219,21 +218,21 @@ namespace DrugInteractionApp.Droid
         {
             try
             {
-                string str = (string)(sender as CheckBox).GetTag((sender as CheckBox).Id);
-                string[] strarr = str.Split(new[] { "||", "\n" }, StringSplitOptions.None);
-                int parentpos = Int32.Parse(strarr[0]);
-                childposition1 = Int32.Parse(strarr[1]);
+                string positionTag = (string)(sender as CheckBox).GetTag((sender as CheckBox).Id);
+                string[] positions = positionTag.Split(new[] { "||", "\n" }, StringSplitOptions.None);
+                int groupPosition = Int32.Parse(positions[0]);
+                tagChildPosition = Int32.Parse(positions[1]);
 
-                var generics = DrugViewModel.SelectedDrugs[parentpos].Generics;
-                if (generics != null && generics.Count > 0 && k==1)
+                var generics = DrugViewModel.SelectedDrugs[groupPosition].Generics;
+                if (generics != null && generics.Count > 0 && childClickCount==1)
                 {
-                    DrugViewModel.SetIsChecked(generics[childposition1]);
+                    DrugViewModel.SetIsChecked(generics[tagChildPosition]);
                     expandabledataadaptertab = new ExpandableDataAdapterTab(Context);
                     MainActivity.exdablelistviewDrugAndGeneric.SetAdapter(expandabledataadaptertab);
 
                     expandataadapter = new ExpandableDataAdapter(Context);
                     MainActivity.exlistview.SetAdapter(expandataadapter);
-                    k++;
+                    childClickCount++;
                 }
           
             }
@@ -251,16 +250,16 @@ namespace DrugInteractionApp.Droid
         /// Reads the checked state and label of a child from generiChildList. If that list is
         /// empty, it falls back to false and "".
         /// </summary>
-        private void GetChildViewHelper(int groupPosition, int childPosition, out bool Id, out string Value)
+        private void GetChildViewHelper(int groupPosition, int childPosition, out bool isChecked, out string Value)
         {
-            var tempId = false;
+            var tempIsChecked = false;
             var tempValue = "";
             if (generiChildList.Count != 0)
             {
-                tempId = generiChildList[childPosition].isCheckChildGeneric;
+                tempIsChecked = generiChildList[childPosition].isCheckChildGeneric;
                 tempValue = generiChildList[childPosition].tabChildGeneric;
             }
-            Id = tempId;
+            isChecked = tempIsChecked;
             Value = tempValue;
         }
         public override Java.Lang.Object GetChild(int groupPosition, int childPosition)
