@@ -73,8 +73,8 @@ namespace DrugInteractionApp.Droid
 
         List<DrugViewModel> filterdListOfBrands;
         private DrugInteractionApp.ViewModel.CategoryViewModel CurrentItem;
-        private TextView tv;
-        private TextView _tv1;
+        private TextView headerTextView;
+        private TextView detailTextView;
         private List<DrugViewModel> listOfBrands;
         public static DetailViewModel detailInfo;
         public static BrandInfoViewModel prescribingInfo;
@@ -332,7 +332,7 @@ namespace DrugInteractionApp.Droid
                 string _txtMessageString = "Interaction for this drug cannot be checked in the Drug Interaction Checker. Advised to refer to INTERACTIONS in the prescribing information.";
                 _txtMessage.SetTextColor(Color.Black);
                 _txtMessage.SetText(_txtMessageString, TextView.BufferType.Normal);
-                _txtMessage.SetTextSize(ComplexUnitType.Px, (float)cbxStopMessage.TextSize);
+                _txtMessage.SetTextSize(ComplexUnitType.Px, cbxStopMessage.TextSize);
 
                 var alertDialog = new AlertDialog.Builder(this.Activity).Create();
 
@@ -406,8 +406,7 @@ namespace DrugInteractionApp.Droid
             using (var sharedReference = Android.App.Application.Context.GetSharedPreferences(prefName, FileCreationMode.Private))
             {
 
-                var isStop = sharedReference.GetBoolean(stopMessagesFlag, false);
-                return isStop;
+                return sharedReference.GetBoolean(stopMessagesFlag, false);
             }
         }
 
@@ -554,11 +553,11 @@ namespace DrugInteractionApp.Droid
             // so each needs at least as many entries as the headers.
             for (int i = 0; i <= detailInfo.PrescribedInfoHeaders.Count - 1; i++)
             {
-                tv = new TextView(this.Activity.ApplicationContext);
+                headerTextView = new TextView(this.Activity.ApplicationContext);
                 // The header and its detail both get id i, which is the section index.
                 // GetViewOfRunTimeTextView relies on the header being added just before its
                 // detail.
-                tv.Id = i;
+                headerTextView.Id = i;
                 SpannableString _ss = new SpannableString(detailInfo.PrescribedInfoHeaders[i]);
 
                 // Header colours must be strings that Color.ParseColor accepts, such as "#ff0066".
@@ -568,24 +567,24 @@ namespace DrugInteractionApp.Droid
                 _ss.SetSpan(new StyleSpan(TypefaceStyle.Bold), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
                 _ss.SetSpan(new RelativeSizeSpan(1.2f), 0, _ss.Length(), SpanTypes.ExclusiveExclusive);
                 // -2 is WRAP_CONTENT for both width and height.
-                tv.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-2, -2);
-                tv.SetText(_ss, TextView.BufferType.Normal);
-                tv.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
-                tv.Clickable = true;
+                headerTextView.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-2, -2);
+                headerTextView.SetText(_ss, TextView.BufferType.Normal);
+                headerTextView.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+                headerTextView.Clickable = true;
 
-                _linearLayoutTextView.AddView(tv);
+                _linearLayoutTextView.AddView(headerTextView);
 
-                _tv1 = new TextView(this.Activity.ApplicationContext);
-                _tv1.Id = i;
+                detailTextView = new TextView(this.Activity.ApplicationContext);
+                detailTextView.Id = i;
 
-                _tv1.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-2, -2);
-                    _tv1.SetText(Android.Text.Html.FromHtml(detailInfo.PrescribedInfoDetail[i]), TextView.BufferType.Normal);
-                _tv1.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
-                _tv1.SetTextColor(Color.Black);
+                detailTextView.LayoutParameters = new Android.Views.ViewGroup.LayoutParams(-2, -2);
+                    detailTextView.SetText(Android.Text.Html.FromHtml(detailInfo.PrescribedInfoDetail[i]), TextView.BufferType.Normal);
+                detailTextView.SetTextSize(ComplexUnitType.Sp, MainActivity.fontsiz);
+                detailTextView.SetTextColor(Color.Black);
 
-                _linearLayoutTextView.AddView(_tv1);
+                _linearLayoutTextView.AddView(detailTextView);
 
-                tv.Click += Tv_Click;
+                headerTextView.Click += Tv_Click;
                 
             }
 
@@ -759,20 +758,20 @@ namespace DrugInteractionApp.Droid
         private void Tv_Click(object sender, EventArgs e)
         {
                      
-            var dynamicID = (sender as TextView).Id;
+            var headerId = (sender as TextView).Id;
 
-            var TV1 = GetViewOfRunTimeTextView(dynamicID);
+            var detailView = GetViewOfRunTimeTextView(headerId);
 
 
             // IsShown is also false when a parent is hidden. In that case a tap makes the detail
             // visible.
-            if (TV1.IsShown)
+            if (detailView.IsShown)
             {
-                TV1.Visibility = ViewStates.Gone;                
+                detailView.Visibility = ViewStates.Gone;                
             }
             else
             {
-                TV1.Visibility = ViewStates.Visible;
+                detailView.Visibility = ViewStates.Visible;
                 
             }
             
@@ -785,9 +784,9 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void _linearLayoutDetail_Click(object sender, EventArgs e)
         {
-            bool flag = true;
-            int count = 0;
-            int count2 = 0;
+            bool showAll = true;
+            int hiddenCount = 0;
+            int shownCount = 0;
 
             // With no sections, both loops are skipped and nothing changes.
             for (int i = 0; i < detailInfo.PrescribedInfoDetail.Count; i++)
@@ -796,27 +795,27 @@ namespace DrugInteractionApp.Droid
 
                 if (!viewOfTextView.IsShown)
                 {
-                    count++;
+                    hiddenCount++;
 
                 }
 
                 if (viewOfTextView.IsShown)
                 {
-                    count2++;
+                    shownCount++;
                     
                 }
 
-                // flag starts true, so a mix of shown and hidden details leads to all of them
+                // showAll starts true, so a mix of shown and hidden details leads to all of them
                 // being shown.
-                if (count2 == detailInfo.PrescribedInfoDetail.Count)
+                if (shownCount == detailInfo.PrescribedInfoDetail.Count)
                 {
-                    flag = false;
+                    showAll = false;
                     
                 }
 
-                if (count == detailInfo.PrescribedInfoDetail.Count)
+                if (hiddenCount == detailInfo.PrescribedInfoDetail.Count)
                 {
-                    flag = true;
+                    showAll = true;
                     
                 }
                
@@ -825,7 +824,7 @@ namespace DrugInteractionApp.Droid
             for (int i = 0; i < detailInfo.PrescribedInfoDetail.Count; i++)
             {
                 var viewOfTextView = GetViewOfRunTimeTextView(i);
-                if (flag)
+                if (showAll)
                 {
                     viewOfTextView.Visibility = ViewStates.Visible;
                 }
@@ -834,8 +833,8 @@ namespace DrugInteractionApp.Droid
                     viewOfTextView.Visibility = ViewStates.Gone;                    
                 }
             }
-            count2 = 0;
-            count = 0;
+            shownCount = 0;
+            hiddenCount = 0;
         }
 
         /// <summary>
@@ -847,9 +846,9 @@ namespace DrugInteractionApp.Droid
 
           // The ids are only unique within one pair, so this lookup depends on headers and details
           // being added in pairs, in order.
-          var  tv1 = _linearLayoutTextView.FindViewById(i) as TextView;
+          var  headerView = _linearLayoutTextView.FindViewById(i) as TextView;
 
-            int index = _linearLayoutTextView.IndexOfChild(tv1);
+            int index = _linearLayoutTextView.IndexOfChild(headerView);
             int viewIndex = index + 1;
 
            return _linearLayoutTextView.GetChildAt(viewIndex);
