@@ -31,7 +31,7 @@ namespace DrugInteractionApp.Droid
     {
         int countToGetText = 1;
         private AlternativeListType listType;
-        string text = "";
+        string savedCountLabel = "";
         private FirebaseAnalytics firebaseAnalytics;
         private Android.OS.Bundle bundles;
         private ListView _listview;
@@ -132,25 +132,25 @@ namespace DrugInteractionApp.Droid
                     string drugCategoryname = PrescribingInfomation.prescribingInfo.DrugCategory;
                     // Category labels are cut to at most 10 characters. Names shorter than 10 lose
                     // their last character: "Statins" becomes "Statin...".
-                    var lendfmyname = drugCategoryname.Length > 10 ? 10 : drugCategoryname.Length - 1;
+                    var drugCategoryLength = drugCategoryname.Length > 10 ? 10 : drugCategoryname.Length - 1;
                     if (drugCategoryname != null && drugCategoryname != "") {
-                        drugCategoryname = drugCategoryname.Substring(0, lendfmyname);
+                        drugCategoryname = drugCategoryname.Substring(0, drugCategoryLength);
                     } else {
                         
                         drugCategoryname = "";
                     }
                     string contentname = PrescribingInfomation.prescribingInfo.Content;
-                    var lencontent = contentname.Length > 10 ? 10 : contentname.Length - 1;
+                    var contentLength = contentname.Length > 10 ? 10 : contentname.Length - 1;
                     if(contentname != null && contentname != "") {
-                        contentname = contentname.Substring(0, lencontent);
+                        contentname = contentname.Substring(0, contentLength);
                     } else {
                         
                         contentname = "";
                     }
                     string therapeuticame = PrescribingInfomation.prescribingInfo.TherapeuticCategory;
-                    var lenTm = therapeuticame.Length > 10 ? 10 : therapeuticame.Length - 1;
+                    var therapeuticCategoryLength = therapeuticame.Length > 10 ? 10 : therapeuticame.Length - 1;
                     if (therapeuticame != null && therapeuticame != "") {
-                        therapeuticame = therapeuticame.Substring(0, lenTm);
+                        therapeuticame = therapeuticame.Substring(0, therapeuticCategoryLength);
                     } else {
                         
                         therapeuticame = "";
@@ -263,7 +263,7 @@ namespace DrugInteractionApp.Droid
             // countToGetText back to 1 so the new label is captured next time.
             if (countToGetText == 1)
             {
-                text = _txtviewCountListOfAlternatives.Text;
+                savedCountLabel = _txtviewCountListOfAlternatives.Text;
                 countToGetText++;
             }
 
@@ -321,11 +321,11 @@ namespace DrugInteractionApp.Droid
 
                     // Scroll offsets are measured against the height of the search bar in
                     // MainActivity, so the list header settles just below that bar.
-                    int barlocation_on_screen_new = mainActivity.atSearchBar.Height; 
+                    int searchBarHeight = mainActivity.atSearchBar.Height; 
 
                     // As an example, a button at screen y 900 with a bar 120 high and a button 60
                     // high gives 900 - 120 - 60 - 10 = 710 px to scroll.
-                    int mainActivityScrolling = location[1] - barlocation_on_screen_new - _alternatives.Height - 10;
+                    int mainActivityScrolling = location[1] - searchBarHeight - _alternatives.Height - 10;
 
                     mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrolling);
                 }
@@ -334,11 +334,11 @@ namespace DrugInteractionApp.Droid
 
                     _brands.GetLocationOnScreen(location);
 
-                    int barlocation_on_screen_new = mainActivity.atSearchBar.Height;
+                    int searchBarHeight = mainActivity.atSearchBar.Height;
 
                     // The brands header uses an 18 px margin instead of the 10 px used for the
                     // alternatives header.
-                    int mainActivityScrolling = location[1] - barlocation_on_screen_new - _brands.Height - 18;
+                    int mainActivityScrolling = location[1] - searchBarHeight - _brands.Height - 18;
 
                     mainActivity._scrollView.SmoothScrollBy(0, mainActivityScrolling);
                 }
@@ -348,7 +348,7 @@ namespace DrugInteractionApp.Droid
             // first page of 25.
             if (_etxtSearch.Text == "" || keyword == "")
             {
-                _txtviewCountListOfAlternatives.Text = text;
+                _txtviewCountListOfAlternatives.Text = savedCountLabel;
                 countToGetText = 1;
                 NextIndexToShow = 25;
             }
@@ -403,11 +403,9 @@ namespace DrugInteractionApp.Droid
                 list = list.Concat(list).ToList();
                 list = list.Concat(list).ToList();
                 list = list.Concat(list).ToList();
-                int Count = list.Count;
-                List<DrugViewModel> subList = list;
 
 
-                _medicineadapter = new MedicineAdapter(MainActivity.ActivityContext, subList);
+                _medicineadapter = new MedicineAdapter(MainActivity.ActivityContext, list);
 
                 Android.Views.View item = null;
                 for (int i = 0; i < _medicineadapter.Count; i++)
@@ -547,9 +545,7 @@ namespace DrugInteractionApp.Droid
 
             mainActivity._scrollView.GetLocationOnScreen(location);
 
-            int mainActivityY = location[1];
-
-            return mainActivityY;   
+            return location[1];   
         }
 
         /// <summary>
@@ -564,16 +560,16 @@ namespace DrugInteractionApp.Droid
             if (sendMedicineBrand is object)
             {
                 try{
-                    var medicineBrandAccount = ((ViewGroup)sendMedicineBrand).GetChildAt(0) as LinearLayout;
-                    var txtMedicineBrand = ((ViewGroup)medicineBrandAccount).GetChildAt(0) as TextView;
-                    var imgdImage = ((ViewGroup)medicineBrandAccount).GetChildAt(1);
+                    var medicineBrandAccount = sendMedicineBrand.GetChildAt(0) as LinearLayout;
+                    var txtMedicineBrand = medicineBrandAccount.GetChildAt(0) as TextView;
+                    var imgdImage = medicineBrandAccount.GetChildAt(1);
 
                     // The tag stores where the brand part ends and the company part begins in the
                     // row text. For example, with the text "Panadol   GSK" and a tag of 10, the
                     // brand is "Panadol" and the company is "GSK", both after trimming.
-                    var companyNameLength = (int)txtMedicineBrand.GetTag(txtMedicineBrand.Id);
-                    var brandname = txtMedicineBrand.Text.Substring(0, companyNameLength).Trim();
-                    var companyname = txtMedicineBrand.Text.Substring(companyNameLength).Trim();
+                    var brandNameLength = (int)txtMedicineBrand.GetTag(txtMedicineBrand.Id);
+                    var brandname = txtMedicineBrand.Text.Substring(0, brandNameLength).Trim();
+                    var companyname = txtMedicineBrand.Text.Substring(brandNameLength).Trim();
                     // The lookup runs against listBrands, so listBrands must be the list the row
                     // came from. Each category click replaces it before it rebuilds the rows,
                     // which keeps the two in step.
