@@ -451,7 +451,7 @@ namespace DrugInteractionApp.Droid
         protected override void OnActivityResult(int requestCode, Result resultCode, Intent data)
         {
             base.OnActivityResult(requestCode, resultCode, data);
-            if (requestCode == 2 && resultCode == Result.Ok)
+            if (requestCode == (int)ActivityResult.VerifyPhone && resultCode == Result.Ok)
             {
                 bool isVerificationChecked = false;
                 string resultValue = data.GetStringExtra("VerifyActionResult");

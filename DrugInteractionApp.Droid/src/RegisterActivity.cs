@@ -366,7 +366,7 @@ namespace DrugInteractionApp.Droid
             base.OnActivityResult(requestCode, resultCode, data);
             // Request code 2 is the verification result; it is passed on without the verification
             // flag, so the navigation always runs.
-            if (requestCode == 2 && resultCode == Result.Ok)
+            if (requestCode == (int)ActivityResult.VerifyPhone && resultCode == Result.Ok)
             {
                 string resultValue = data.GetStringExtra("VerifyActionResult");
                 try

@@ -405,7 +405,7 @@ namespace DrugInteractionApp.Droid
             base.OnActivityResult(requestCode, resultCode, data);
             // Request code 2 is the verification result; other codes and cancelled results are
             // ignored.
-            if (requestCode == 2 && resultCode == Result.Ok)
+            if (requestCode == (int)ActivityResult.VerifyPhone && resultCode == Result.Ok)
             {
                 string strVerifyActionResult = data.GetStringExtra("VerifyActionResult");
                 ActionToPerform loginVerifyActionResult;
