@@ -251,7 +251,7 @@ namespace DrugInteractionApp.Droid
             
             DeviceManager device = new DeviceManager();
 
-            fm.ApplicationId = 1; // ID 1 for Android, 2 for iOS
+            fm.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
             fm.DeviceId = device.GetDeviceId();
 
             // An empty value replaces null so that Email is never null.
@@ -263,7 +263,7 @@ namespace DrugInteractionApp.Droid
             fm.PhoneNumber = phoneNumber;
             fm.Profession = profession;
 
-            fm.ApplicationId = 1; // ID 1 for Android, 2 for iOS
+            fm.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
 
             string deviceId = device.GetDeviceId();
             string email = emailBox.Text;
