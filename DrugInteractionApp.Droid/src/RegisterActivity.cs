@@ -24,9 +24,9 @@ namespace DrugInteractionApp.Droid
     [Activity(Label = "RegisterActivity", Theme = "@android:style/Theme.Holo.Light", ConfigurationChanges = Android.Content.PM.ConfigChanges.ScreenSize | Android.Content.PM.ConfigChanges.Orientation, Exported = false)]
     public class RegisterActivity : BaseActivity
     {
-        public string profession1 = "";
+        public string selectedProfession = "";
 
-        public string specialization1 = "";
+        public string selectedSpecialization = "";
 
         private ListView ProfessionList;
 
@@ -111,15 +111,15 @@ namespace DrugInteractionApp.Droid
             cancelBtn = (Button)FindViewById(Resource.Id.btnCancel);
           SpecializationLayout = (LinearLayout)FindViewById(Resource.Id.SpecializationLayout);
 
-            TextView firstFirstname = FindViewById<TextView>(Resource.Id.firstName);
-            TextView textView2 = FindViewById<TextView>(Resource.Id.textView2);
+            TextView firstNameLabel = FindViewById<TextView>(Resource.Id.firstName);
+            TextView lastNameLabel = FindViewById<TextView>(Resource.Id.textView2);
             // Labels are sized in pixels to match the input field text, so they look the same on
             // any density.
-            if (txtProfession != null && firstFirstname != null && firstBox != null && textView2 != null && txtSpecialization != null)
+            if (txtProfession != null && firstNameLabel != null && firstBox != null && lastNameLabel != null && txtSpecialization != null)
             {
-                firstFirstname.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
+                firstNameLabel.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
                 txtProfession.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
-                textView2.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
+                lastNameLabel.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
                 txtSpecialization.SetTextSize(Android.Util.ComplexUnitType.Px, firstBox.TextSize);
             }
             txtProfession.Click += Profession_Click;
@@ -129,18 +129,18 @@ namespace DrugInteractionApp.Droid
         }
         private void Profession_Click(object sender, System.EventArgs e)
         {
-            RegisterCountryPopUp();
+            ProfessionPopUp();
         }
 
         private void Specialization_Click(object sender, System.EventArgs e)
         {
-            RegisterCountrySpecializationPopUp();
+            SpecializationPopUp();
         }
         /// <summary>
         /// Each opening builds a new dialog and list and hooks the click handler again, so older
         /// handlers do not stay on the new list.
         /// </summary>
-        void RegisterCountryPopUp()
+        void ProfessionPopUp()
         {
             var builder = new AlertDialog.Builder(this);
 
@@ -158,19 +158,19 @@ namespace DrugInteractionApp.Droid
             ProfessionAdapter adapter = new ProfessionAdapter(this, professionT.ToList());
             ProfessionList.Adapter = adapter;
 
-            ProfessionList.ItemClick += _countries_ItemClick;
+            ProfessionList.ItemClick += ProfessionList_ItemClick;
 
             alert.Show();
         }
-        private void _countries_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
+        private void ProfessionList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var c = listofprofession.ElementAt(e.Position);
-            profession1 = c;
-            txtProfession.Text = c;
+            var profession = listofprofession.ElementAt(e.Position);
+            selectedProfession = profession;
+            txtProfession.Text = profession;
             ConsoleLogger.Output.Info("Profession Item Clicked", "CynoTo");
             // Only the exact text "Doctor" shows the specialization field; choosing any other
             // profession hides it, but the earlier specialization value stays set.
-            if (c == "Doctor")
+            if (profession == "Doctor")
             {
                 ConsoleLogger.Output.Info("Profession Item Clicked Dcoitromn", "CynoTo");
                 SpecializationLayout.Visibility = ViewStates.Visible;
@@ -183,7 +183,7 @@ namespace DrugInteractionApp.Droid
             alert.Dismiss();
         }
 
-        void RegisterCountrySpecializationPopUp()
+        void SpecializationPopUp()
         {
             var builder = new AlertDialog.Builder(this);
 
@@ -199,14 +199,14 @@ namespace DrugInteractionApp.Droid
             ProfessionAdapter adapter = new ProfessionAdapter(this, specilizationT.ToList());
             SpecializationList.Adapter = adapter;
 
-            SpecializationList.ItemClick += _countries_ItemClick_Specialization;
+            SpecializationList.ItemClick += SpecializationList_ItemClick;
             alert.Show();
         }
-        private void _countries_ItemClick_Specialization(object sender, AdapterView.ItemClickEventArgs e)
+        private void SpecializationList_ItemClick(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var c = listofspecialization.ElementAt(e.Position);
-            specialization1 = c;
-            txtSpecialization.Text = c;
+            var specialization = listofspecialization.ElementAt(e.Position);
+            selectedSpecialization = specialization;
+            txtSpecialization.Text = specialization;
             alert.Dismiss();
         }
 
@@ -216,7 +216,7 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private async void registerBtn_Click(System.Object sender, System.EventArgs e)
         {
-            if (profession1 == "")
+            if (selectedProfession == "")
             {
                 Android.App.AlertDialog ab = new Android.App.AlertDialog.Builder(this).Create();
                 ab.SetTitle("Error Message");
@@ -227,10 +227,10 @@ namespace DrugInteractionApp.Droid
                 messageBox.Text = "You must choose a profession";
                 return;
             }
-            string profession = profession1;
-            if (profession1=="Doctor")
+            string profession = selectedProfession;
+            if (selectedProfession=="Doctor")
             {
-                if (specialization1=="")
+                if (selectedSpecialization=="")
                 {
                     Android.App.AlertDialog ab = new Android.App.AlertDialog.Builder(this).Create();
                     ab.SetTitle("Error Message");
@@ -243,27 +243,27 @@ namespace DrugInteractionApp.Droid
                 }
                 // Combined into the local value only, so a press after a failed request sends the
                 // specialization chosen then.
-                profession = profession1 + "|" + specialization1;
+                profession = selectedProfession + "|" + selectedSpecialization;
             }
 
-            CreateAccountRequestModel fm = new CreateAccountRequestModel();
+            CreateAccountRequestModel request = new CreateAccountRequestModel();
 
             
             DeviceManager device = new DeviceManager();
 
-            fm.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
-            fm.DeviceId = device.GetDeviceId();
+            request.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
+            request.DeviceId = device.GetDeviceId();
 
             // An empty value replaces null so that Email is never null.
             emailBox.Text = emailBox.Text != null ? emailBox.Text.ToString() : "";
 
-            fm.Email = emailBox.Text;
-            fm.FirstName = firstBox.Text;
-            fm.LastName = lastBox.Text;
-            fm.PhoneNumber = phoneNumber;
-            fm.Profession = profession;
+            request.Email = emailBox.Text;
+            request.FirstName = firstBox.Text;
+            request.LastName = lastBox.Text;
+            request.PhoneNumber = phoneNumber;
+            request.Profession = profession;
 
-            fm.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
+            request.ApplicationId = AppProfileViewModel.ApplicationId; // ID 1 for Android, 2 for iOS
 
             string deviceId = device.GetDeviceId();
             string email = emailBox.Text;
@@ -319,7 +319,7 @@ namespace DrugInteractionApp.Droid
             }
             if (ProfessionList != null)
             {
-                ProfessionList.ItemClick -= _countries_ItemClick;
+                ProfessionList.ItemClick -= ProfessionList_ItemClick;
             }
             if (txtProfession != null)
             {
