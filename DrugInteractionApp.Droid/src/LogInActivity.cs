@@ -190,11 +190,11 @@ namespace DrugInteractionApp.Droid
                 logInBtn.Click -= logInBtn_Click;
                 logInBtn.Click += logInBtn_Click;
             }
-            TextView btnForgotPassword = FindViewById<TextView>(Resource.Id.txtTerms);
-            if (btnForgotPassword != null)
+            TextView txtTerms = FindViewById<TextView>(Resource.Id.txtTerms);
+            if (txtTerms != null)
             {
                 // Needed so links in the terms text respond to taps.
-                btnForgotPassword.MovementMethod = LinkMovementMethod.Instance;
+                txtTerms.MovementMethod = LinkMovementMethod.Instance;
             }
             CheckBox termsCheck = FindViewById<CheckBox>(Resource.Id.termsCheck);
             if (termsCheck != null)
