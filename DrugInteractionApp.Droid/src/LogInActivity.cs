@@ -384,9 +384,10 @@ namespace DrugInteractionApp.Droid
              {
                  Dictionary<string, string> keyValuePairs = new Dictionary<string, string>();
                  result.Success();
-                 // The outcome depends on what the download-token call returns: some values go
-                 // back to login, registration or feedback, SwitchAccount starts the native
-                 // download, and None and Verification do nothing more here.
+                 // The outcome depends on what the download-token call returns: LogIn goes back to
+                 // login, CreateAccount to registration, EnterScratchCard to the scratch card
+                 // screen, CynoTo starts the native download, and None, Verification and any other
+                 // value do nothing more here.
                  switch (action.ActionDetail)
                  {
                      case RequiredAction.None:
