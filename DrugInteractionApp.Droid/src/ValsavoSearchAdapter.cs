@@ -73,18 +73,18 @@ namespace DrugInteractionApp.Droid
                 // trimmed, is the maker shown in small italics.
                 string[] strsplit = items[position].Split(new[] { "||", "\n" }, StringSplitOptions.None);
                 TextView contentText = convertView.FindViewById<TextView>(Resource.Id.ListItem);
-                string text1 = strsplit[0];
-                text1 = text1.Replace("||", " ");
-                string text2 = "";
+                string brand = strsplit[0];
+                brand = brand.Replace("||", " ");
+                string company = "";
                 if (strsplit.Length > 1)
                 {
-                    text2 = strsplit[1].Trim();
+                    company = strsplit[1].Trim();
                 }
 
-                contentText.SetText(text1, TextView.BufferType.Normal);
-                if (text2 != null && text2 != string.Empty)
+                contentText.SetText(brand, TextView.BufferType.Normal);
+                if (company != null && company != string.Empty)
                 {
-                    SpannableString companyname = new SpannableString(text2);
+                    SpannableString companyname = new SpannableString(company);
                     companyname.SetSpan(new ForegroundColorSpan(Color.Black), 0, companyname.Length(), SpanTypes.ExclusiveExclusive);
                     companyname.SetSpan(new StyleSpan(TypefaceStyle.BoldItalic), 0, companyname.Length(), SpanTypes.ExclusiveExclusive);
                     companyname.SetSpan(new RelativeSizeSpan(0.8f), 0, companyname.Length(), SpanTypes.ExclusiveExclusive);
@@ -93,7 +93,7 @@ namespace DrugInteractionApp.Droid
                 }
                 else
                 {
-                    text2 = "";
+                    company = "";
                 }
                 var fontsiz = MainActivity.fontsiz - 2;
                 contentText.SetTextSize(Android.Util.ComplexUnitType.Sp, fontsiz);
