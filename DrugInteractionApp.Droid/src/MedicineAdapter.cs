@@ -59,8 +59,8 @@ namespace DrugInteractionApp.Droid
                 // The maker styling starts just past the space. For example, with brand "Abc"
                 // (length 3) and maker "Xy", the text is "Abc Xy" and the span covers 4 to 6. With
                 // no maker, the index is 3 and the span is empty, so no brand character is styled.
-                int length1 = drugname.Length;
-                int index = string.IsNullOrEmpty(medicine.CompanyName) ? length1 : length1 + 1;
+                int brandLength = drugname.Length;
+                int index = string.IsNullOrEmpty(medicine.CompanyName) ? brandLength : brandLength + 1;
                 int CompanyNamelength = !string.IsNullOrEmpty(medicine.CompanyName) ? medicine.CompanyName.Length : 0;
                 // The brand length is stored under the view's id, so other code can separate the
                 // brand from the maker.
