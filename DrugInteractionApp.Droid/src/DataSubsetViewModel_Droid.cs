@@ -41,10 +41,10 @@ namespace DrugInteractionApp.Droid
                 {
                     List<DataSubsetViewModel_Droid> tempList = new List<DataSubsetViewModel_Droid>();
 
-                    List<DataSubset> get_DataSubsets = DAL.DataSubset.GetAll();
-                    if (get_DataSubsets != null)
+                    List<DataSubset> dataSubsets = DAL.DataSubset.GetAll();
+                    if (dataSubsets != null)
                     {
-                        foreach (DataSubset localDataSubset in get_DataSubsets)
+                        foreach (DataSubset localDataSubset in dataSubsets)
                         {
 
                             DataSubsetViewModel_Droid dataSubsetViewModel = new DataSubsetViewModel_Droid
