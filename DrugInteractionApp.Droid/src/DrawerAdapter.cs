@@ -131,9 +131,9 @@ namespace DrugInteractionApp.Droid
                     if (previousTextView != null)
                     {
                         int availableHeightForLastRow = MainActivity._drawer.Height - previousTextView.Bottom;
-                        int value = (int)((availableHeightForLastRow) * 0.5 - (txtTitle.LineHeight));
+                        int topPadding = (int)((availableHeightForLastRow) * 0.5 - (txtTitle.LineHeight));
                         txtTitle.SetPadding(0, 0, 0, 0);
-                        view.SetPadding(0, value, 0, 0);
+                        view.SetPadding(0, topPadding, 0, 0);
                         view.SetMinimumHeight(availableHeightForLastRow);
                     }
                 }
