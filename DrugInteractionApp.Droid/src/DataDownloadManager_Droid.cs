@@ -202,8 +202,7 @@ namespace DrugInteractionApp.Droid
             {
                 using (StreamReader jsonReader = new StreamReader(jsonFile))
                 {
-                    var jsonString = await jsonReader.ReadToEndAsync();
-                    string json = jsonString;
+                    string json = await jsonReader.ReadToEndAsync();
                     JsonDataModel model = await Task.Run(() => { return JsonConvert.DeserializeObject<JsonDataModel>(json); });
                     json = null;
                     var updateModel = await DataUpdateManager.UpdateDataAsync(model);

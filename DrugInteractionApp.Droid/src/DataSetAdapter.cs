@@ -37,8 +37,7 @@ namespace DrugInteractionApp.Droid
                 DatasetViewModel item = _items[position];
                 TextView txtName = view.FindViewById<TextView>(Resource.Id.lblListItem);
 
-                var data = item.DatasetName;
-                txtName.SetText(data, TextView.BufferType.Normal);
+                txtName.SetText(item.DatasetName, TextView.BufferType.Normal);
             }
             catch (Exception ex)
             {

@@ -102,11 +102,7 @@ namespace DrugInteractionApp.Droid
         }
         private void GetChildViewHelper(int groupPosition, int childPosition, out string Value)
         {
-            string childView = "";
-
-            childView = listOfCountries[groupPosition].DataSubsets[childPosition].DatasetName;
-
-            Value = childView;
+            Value = listOfCountries[groupPosition].DataSubsets[childPosition].DatasetName;
         }
         /// <summary>
         /// Items are not exposed as objects; callers read the dataset list by position instead.

@@ -38,8 +38,7 @@ namespace DrugInteractionApp.Droid
                 DataSubsetViewModel_Droid item = _items[position];
                 TextView txtName = view.FindViewById<TextView>(Resource.Id.lblListItem);
 
-                var data = item.DataSubsetName;
-                txtName.SetText(data, TextView.BufferType.Normal);
+                txtName.SetText(item.DataSubsetName, TextView.BufferType.Normal);
 
                 // Selection is switched off first, so a recycled row that was selected does not
                 // stay selected for another item.
