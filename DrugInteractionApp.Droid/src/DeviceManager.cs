@@ -113,7 +113,7 @@ namespace DrugInteractionApp.Droid
 
             // On API 15 and lower, memory figures come from /proc/meminfo; newer versions use
             // ActivityManager.MemoryInfo instead.
-            if ((int)Build.VERSION.SdkInt <= (int)Android.OS.BuildVersionCodes.IceCreamSandwichMr1)
+            if (Build.VERSION.SdkInt <= Android.OS.BuildVersionCodes.IceCreamSandwichMr1)
             {
                 Java.IO.RandomAccessFile reader = null;
                 try

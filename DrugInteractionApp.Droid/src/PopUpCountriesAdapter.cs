@@ -42,11 +42,11 @@ namespace DrugInteractionApp.Droid
 
                 // Selection is switched off first, so a recycled row that was selected does not
                 // stay selected for another item.
-                (txtName as TextView).Selected = false;
+                txtName.Selected = false;
                 view.Selected = false;
                 if (item.DataSubsetId == Database.DataSubsetId)
                 {
-                    (txtName as TextView).Selected = true;
+                    txtName.Selected = true;
                     view.Selected = true;
                 }
             }

@@ -192,7 +192,7 @@ namespace DrugInteractionApp.Droid
         }
         private static bool isValidChar(char chr)
         {
-            int unicode = (int)chr;
+            int unicode = chr;
             if ((unicode > 47 && unicode < 58) || (unicode > 96 && unicode < 123))
             {
                 return true;
