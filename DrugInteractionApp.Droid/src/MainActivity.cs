@@ -2423,16 +2423,16 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void Tv_Click(object sender, EventArgs e)
         {
-            var detailparentLayout = (sender as TextView).GetTag((sender as TextView).Id).ToString().Split(new[] { "||", "\n" }, StringSplitOptions.None);
+            var tagParts = (sender as TextView).GetTag((sender as TextView).Id).ToString().Split(new[] { "||", "\n" }, StringSplitOptions.None);
 
-            var detailLayout = Convert.ToInt32(detailparentLayout[0]);
-            var parentlayout = Convert.ToInt32(detailparentLayout[1]);
+            var drugRowIndex = Convert.ToInt32(tagParts[0]);
+            var drugIndex = Convert.ToInt32(tagParts[1]);
 
-            var innerazin = detailLayout + 1;
-            for (int i = 0; i < DrugViewModel.SelectedDrugs[parentlayout].Generics.Count; i++)
+            var genericRowIndex = drugRowIndex + 1;
+            for (int i = 0; i < DrugViewModel.SelectedDrugs[drugIndex].Generics.Count; i++)
             {
-                View _dynamicparentview = _layoutBrandAndGeneric.GetChildAt(detailLayout);
-                View _dynamicview = _layoutBrandAndGeneric.GetChildAt(innerazin);
+                View _dynamicparentview = _layoutBrandAndGeneric.GetChildAt(drugRowIndex);
+                View _dynamicview = _layoutBrandAndGeneric.GetChildAt(genericRowIndex);
                 if (_dynamicview.Visibility == ViewStates.Visible)
 
                 {
@@ -2447,10 +2447,9 @@ namespace DrugInteractionApp.Droid
                     _dynamicparentview.SetBackgroundResource(0);
                     _dynamicparentview.SetPadding(0, 0, 0, 0);
                 }
-                innerazin = innerazin + 1;
+                genericRowIndex = genericRowIndex + 1;
 
             }
-            innerazin = 0;
         }
 
         /// <summary>
@@ -2458,15 +2457,15 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void _imageviewGeneric_Click(object sender, EventArgs e)
         {
-            var locationValues = Convert.ToString((sender as ImageView).GetTag((sender as ImageView).Id)).Split(new string[] { "||", "\n" }, StringSplitOptions.None);
+            var tagParts = Convert.ToString((sender as ImageView).GetTag((sender as ImageView).Id)).Split(new string[] { "||", "\n" }, StringSplitOptions.None);
 
-            var detailLayout = Convert.ToInt32(locationValues[0]);
-            var layoutId = Convert.ToInt32(locationValues[1]);
+            var drugIndex = Convert.ToInt32(tagParts[0]);
+            var genericIndex = Convert.ToInt32(tagParts[1]);
 
-            var generics = DrugViewModel.SelectedDrugs[detailLayout].Generics;
+            var generics = DrugViewModel.SelectedDrugs[drugIndex].Generics;
             if (generics != null && generics.Count > 0)
             {
-                DrugViewModel.RemoveDrug(generics[layoutId]);
+                DrugViewModel.RemoveDrug(generics[genericIndex]);
                 InteractionViewModel_Droid.UpdateInteractions();
                 _layoutBrandAndGeneric.RemoveAllViews();
                 BrandAndGenericLayout();
@@ -2480,9 +2479,9 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void _imageviewBrand_Click(object sender, EventArgs e)
         {
-            var locationValues = Convert.ToInt32((sender as ImageView).GetTag((sender as ImageView).Id));
+            var drugIndex = Convert.ToInt32((sender as ImageView).GetTag((sender as ImageView).Id));
 
-            DrugViewModel.RemoveDrug(DrugViewModel.SelectedDrugs[locationValues]);
+            DrugViewModel.RemoveDrug(DrugViewModel.SelectedDrugs[drugIndex]);
             InteractionViewModel_Droid.UpdateInteractions();
             _layoutBrandAndGeneric.RemoveAllViews();
             BrandAndGenericLayout();
@@ -3241,16 +3240,16 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void _bookmarkremove_Click(object sender, EventArgs e)
         {
-            var locationValues = Convert.ToInt32((sender as ImageView).GetTag((sender as ImageView).Id));
+            var bookmarkIndex = Convert.ToInt32((sender as ImageView).GetTag((sender as ImageView).Id));
 
-            var removedName = BookmarkList[locationValues].Name;
-            var strtoast = BookmarkList[locationValues].Name + "removed from bookmarks";
+            var removedName = BookmarkList[bookmarkIndex].Name;
+            var strtoast = BookmarkList[bookmarkIndex].Name + "removed from bookmarks";
             Toast.MakeText(this, strtoast, ToastLength.Long).Show();
-            bookmarkModel.BrandId = BookmarkList[locationValues].Id;
+            bookmarkModel.BrandId = BookmarkList[bookmarkIndex].Id;
             // Storage keeps brand ids only: the id stays while another bookmarked brand has it.
-            if (!BookmarkList.Any(x => x != BookmarkList[locationValues] && x.Id == bookmarkModel.BrandId))
+            if (!BookmarkList.Any(x => x != BookmarkList[bookmarkIndex] && x.Id == bookmarkModel.BrandId))
                 bookmarkModel.RemoveBookmark();
-            BookmarkList.RemoveAt(locationValues);
+            BookmarkList.RemoveAt(bookmarkIndex);
 
             _layoutBookmark.RemoveAllViews();
             BookmarkLayout();
@@ -3275,7 +3274,7 @@ namespace DrugInteractionApp.Droid
         public void BookmarkListItemClick(object sender, EventArgs e)
         {
             Android.Util.Log.Info("where", "Hee");
-            var locationValues = Convert.ToInt32((sender as TextView).GetTag((sender as TextView).Id));
+            var bookmarkIndex = Convert.ToInt32((sender as TextView).GetTag((sender as TextView).Id));
             if (IsDisableNavigation())
                 return;
 
@@ -3288,14 +3287,14 @@ namespace DrugInteractionApp.Droid
                 bundles = new Bundle();
                 bundles.PutString("User_Phone_Number", AppProfileViewModel.PhoneNumber); //UserPhoneNumber GA Custom Dimension
                 bundles.PutString("Screen", "Bookmarks");
-                bundles.PutString("Drug_Name", BookmarkList[locationValues].Name);
+                bundles.PutString("Drug_Name", BookmarkList[bookmarkIndex].Name);
                 firebaseAnalytics.LogEvent("bookmarked_drug_viewed", bundles);
 
                 _startLayout.Visibility = ViewStates.Gone;
                 _actvSearchBar.DismissDropDown();
-                AddNewSelectionToHistory(BookmarkList[locationValues]);
+                AddNewSelectionToHistory(BookmarkList[bookmarkIndex]);
 
-                fragmentOfPrescribingInformaiton(BookmarkList[locationValues]);
+                fragmentOfPrescribingInformaiton(BookmarkList[bookmarkIndex]);
                 HideKeyBoard();
                 isCheckStartLayout = false;
 
