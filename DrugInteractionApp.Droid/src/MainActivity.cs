@@ -2734,7 +2734,7 @@ namespace DrugInteractionApp.Droid
 
             var tvseverity = new TextView(this);
             var tvEffect = new TextView(this);
-            var tvmChanism = new TextView(this);
+            var tvMechanism = new TextView(this);
 
             var tvManagement = new TextView(this);
             var tvAdditionalInfo = new TextView(this);
@@ -2753,31 +2753,31 @@ namespace DrugInteractionApp.Droid
             string management = "Management: ";
             string mechanism = "Mechanism: ";
             string reference = "Reference ";
-            SpannableString Big2 = new SpannableString(severity);
-            SpannableString Big3 = new SpannableString(effect);
-            SpannableString Big4 = new SpannableString(management);
-            SpannableString Big6 = new SpannableString(mechanism);
-            SpannableString Big5 = new SpannableString(reference);
+            SpannableString severityLabel = new SpannableString(severity);
+            SpannableString effectLabel = new SpannableString(effect);
+            SpannableString managementLabel = new SpannableString(management);
+            SpannableString mechanismLabel = new SpannableString(mechanism);
+            SpannableString referenceLabel = new SpannableString(reference);
 
 
-            Big2.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, severity.Length, SpanTypes.ExclusiveExclusive);
-            Big2.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, severity.Length, SpanTypes.ExclusiveExclusive);
-            Big2.SetSpan(new RelativeSizeSpan(1f), 0, severity.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, severity.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, severity.Length, SpanTypes.ExclusiveExclusive);
+            severityLabel.SetSpan(new RelativeSizeSpan(1f), 0, severity.Length, SpanTypes.ExclusiveExclusive);
 
-            Big3.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, effect.Length, SpanTypes.ExclusiveExclusive);
-            Big3.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, effect.Length, SpanTypes.ExclusiveExclusive);
-            Big3.SetSpan(new RelativeSizeSpan(1f), 0, effect.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, effect.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, effect.Length, SpanTypes.ExclusiveExclusive);
+            effectLabel.SetSpan(new RelativeSizeSpan(1f), 0, effect.Length, SpanTypes.ExclusiveExclusive);
 
-            Big4.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, management.Length, SpanTypes.ExclusiveExclusive);
-            Big4.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, management.Length, SpanTypes.ExclusiveExclusive);
-            Big4.SetSpan(new RelativeSizeSpan(1f), 0, management.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, management.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, management.Length, SpanTypes.ExclusiveExclusive);
+            managementLabel.SetSpan(new RelativeSizeSpan(1f), 0, management.Length, SpanTypes.ExclusiveExclusive);
 
 
-            Big6.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
-            Big6.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
-            Big6.SetSpan(new RelativeSizeSpan(1f), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
+            mechanismLabel.SetSpan(new RelativeSizeSpan(1f), 0, mechanism.Length, SpanTypes.ExclusiveExclusive);
 
-            Big5.SetSpan(new RelativeSizeSpan(.8f), 0, reference.Length, SpanTypes.ExclusiveExclusive);
+            referenceLabel.SetSpan(new RelativeSizeSpan(.8f), 0, reference.Length, SpanTypes.ExclusiveExclusive);
 
 
             string severityData = "";
@@ -2798,7 +2798,7 @@ namespace DrugInteractionApp.Droid
 
             if (!string.IsNullOrWhiteSpace(severityData))
             {
-                tvseverity.SetText(Big2, TextView.BufferType.Normal);
+                tvseverity.SetText(severityLabel, TextView.BufferType.Normal);
                 tvseverity.Append(Android.Text.Html.FromHtml(severityData));
                 tvseverity.SetTextSize(ComplexUnitType.Sp, fontsiz);
                 //GA Custom event
@@ -2819,7 +2819,7 @@ namespace DrugInteractionApp.Droid
 
             if (!string.IsNullOrWhiteSpace(effectData))
             {
-                tvEffect.SetText(Big3, TextView.BufferType.Normal);
+                tvEffect.SetText(effectLabel, TextView.BufferType.Normal);
                 tvEffect.Append(Android.Text.Html.FromHtml(effectData));
                 tvEffect.SetTextSize(ComplexUnitType.Sp, fontsiz);
                 _layoutChildInteraction.AddView(tvEffect);
@@ -2827,21 +2827,21 @@ namespace DrugInteractionApp.Droid
 
             if (!string.IsNullOrWhiteSpace(mechanismData))
             {
-                tvmChanism.SetText(Big6, TextView.BufferType.Normal);
-                tvmChanism.Append(Android.Text.Html.FromHtml(mechanismData));
-                tvmChanism.SetTextSize(ComplexUnitType.Sp, fontsiz);
-                _layoutChildInteraction.AddView(tvmChanism);
+                tvMechanism.SetText(mechanismLabel, TextView.BufferType.Normal);
+                tvMechanism.Append(Android.Text.Html.FromHtml(mechanismData));
+                tvMechanism.SetTextSize(ComplexUnitType.Sp, fontsiz);
+                _layoutChildInteraction.AddView(tvMechanism);
             }
             if (!string.IsNullOrWhiteSpace(managementData))
             {
-                tvManagement.SetText(Big4, TextView.BufferType.Normal);
+                tvManagement.SetText(managementLabel, TextView.BufferType.Normal);
                 tvManagement.Append(Android.Text.Html.FromHtml(managementData));
                 tvManagement.SetTextSize(ComplexUnitType.Sp, fontsiz);
                 _layoutChildInteraction.AddView(tvManagement);
             }
 
 
-            _btnReference.SetText(Big5, TextView.BufferType.Normal);
+            _btnReference.SetText(referenceLabel, TextView.BufferType.Normal);
             _btnReference.SetTextSize(ComplexUnitType.Sp, fontsiz);
             txtReference.SetTypeface(null, Android.Graphics.TypefaceStyle.Italic);
             txtReference.SetText(Android.Text.Html.FromHtml(referenceData), TextView.BufferType.Normal);
