@@ -215,7 +215,7 @@ namespace DrugInteractionApp.Droid
         /// Runs only while the prescribing-info layout is the one shown (IsCheckLayout), and only
         /// on downward movement (y &gt; oldy).
         /// </summary>
-        public void OnScrollChanged(ScrollViewExt scrollView1, int x, int y, int oldx, int oldy)
+        public void OnScrollChanged(ScrollViewExt scrollView, int x, int y, int oldx, int oldy)
         {
 
             try
@@ -223,7 +223,7 @@ namespace DrugInteractionApp.Droid
 
                 if (IsCheckLayout)
                 {
-                    if (y > oldy && scrollView1 != null)
+                    if (y > oldy && scrollView != null)
                     {
                         if (fragmetOfPrescribingInformation.fragmet != null)
                         {
@@ -235,22 +235,20 @@ namespace DrugInteractionApp.Droid
                             if (lastChildCount != -1)
                             {
                                 
-                                var v = fragmetOfPrescribingInformation.fragmet._list.GetChildAt(lastChildCount);
-                                var lst = fragmetOfPrescribingInformation.fragmet._list;
-                                var lastChildView = fragmetOfPrescribingInformation.fragmet._txtviewCountListOfAlternatives;
+                                var lastRow = fragmetOfPrescribingInformation.fragmet._list.GetChildAt(lastChildCount);
+                                var alternativesList = fragmetOfPrescribingInformation.fragmet._list;
 
-                                var lastchild = (v.FindViewById(Resource.Id.alternativeInfoCountTextView)) as TextView;
-                                int[] lvl = new int[2];
-                                // lvl[1] is the on-screen Y of the last row's count label; paging
+                                var lastRowCountLabel = (lastRow.FindViewById(Resource.Id.alternativeInfoCountTextView)) as TextView;
+                                int[] location = new int[2];
+                                // location[1] is the on-screen Y of the last row's count label; paging
                                 // starts once the scroll offset reaches it.
-                                lastchild.GetLocationOnScreen(lvl);
+                                lastRowCountLabel.GetLocationOnScreen(location);
 
                          
 
-                                var btnalt = fragmetOfPrescribingInformation.fragmet._btnalternative;
 
                                
-                                if (y > lvl[1] || y == lvl[1])
+                                if (y > location[1] || y == location[1])
                                 {
                                     List<DrugViewModel> brands;
                                     // A non-empty filter text pages through the filtered list;
@@ -286,7 +284,7 @@ namespace DrugInteractionApp.Droid
                                             listTodisplay = brands.GetRange(nextIndex, remainingCount);
                                             fragmetOfPrescribingInformation.fragmet.NextIndexToShow = nextIndex + remainingCount;
                                         }
-                                        ScrollingViews(lst, listTodisplay);
+                                        ScrollingViews(alternativesList, listTodisplay);
                                     }
                                 }
                             }
@@ -323,7 +321,7 @@ namespace DrugInteractionApp.Droid
         /// inside the outer scroll view. Each call adds this page to the fragment's adapter, so it
         /// holds every row shown, which the font size handler later redraws from.
         /// </summary>
-        public async void ScrollingViews(LinearLayout viewoftotallayoutposition, List<DrugViewModel> listtoDisplay)
+        public async void ScrollingViews(LinearLayout alternativesLayout, List<DrugViewModel> listtoDisplay)
         {
             fragmetOfPrescribingInformation.fragmet._medicineadapter._items.AddRange(listtoDisplay);
 
@@ -331,12 +329,12 @@ namespace DrugInteractionApp.Droid
 
             for (int i = fragmetOfPrescribingInformation.fragmet._medicineadapter.Count - listtoDisplay.Count; i < fragmetOfPrescribingInformation.fragmet._medicineadapter.Count; i++)
             {
-                itemView = fragmetOfPrescribingInformation.fragmet._medicineadapter.GetView(i, null, viewoftotallayoutposition);
+                itemView = fragmetOfPrescribingInformation.fragmet._medicineadapter.GetView(i, null, alternativesLayout);
                            
-                viewoftotallayoutposition.AddView(itemView);
+                alternativesLayout.AddView(itemView);
                 itemView.Click += fragmetOfPrescribingInformation.fragmet.View_Click;
             }
-            viewoftotallayoutposition.Invalidate();
+            alternativesLayout.Invalidate();
         }
 
 
@@ -1916,14 +1914,14 @@ namespace DrugInteractionApp.Droid
                         // holds that header's content, so both are resized together.
                         for (int i = 0; i < PrescribingInfomation.detailInfo.PrescribedInfoHeaders.Count; i++)
                         {
-                            var parentview = (fragmetOfPrescribingInformation._linearLayoutTextView.FindViewById(i) as TextView);
-                            parentview.SetTextSize(ComplexUnitType.Sp, fontsiz);
+                            var headerView = (fragmetOfPrescribingInformation._linearLayoutTextView.FindViewById(i) as TextView);
+                            headerView.SetTextSize(ComplexUnitType.Sp, fontsiz);
 
-                            int absentchild = fragmetOfPrescribingInformation._linearLayoutTextView.IndexOfChild(parentview);
+                            int headerIndex = fragmetOfPrescribingInformation._linearLayoutTextView.IndexOfChild(headerView);
 
-                            var absentview = fragmetOfPrescribingInformation._linearLayoutTextView.GetChildAt(absentchild + 1) as TextView;
+                            var contentView = fragmetOfPrescribingInformation._linearLayoutTextView.GetChildAt(headerIndex + 1) as TextView;
 
-                            absentview.SetTextSize(ComplexUnitType.Sp, fontsiz);
+                            contentView.SetTextSize(ComplexUnitType.Sp, fontsiz);
                         }
 
                         fragmetOfPrescribingInformation.fragmet._alternatives.SetTextSize(ComplexUnitType.Sp, fontsiz);
@@ -2897,18 +2895,18 @@ namespace DrugInteractionApp.Droid
 
 
 
-            int firstHeaderView = _linearLayoutHeaderInteraction.IndexOfChild(Currentview);
+            int headerIndex = _linearLayoutHeaderInteraction.IndexOfChild(Currentview);
 
-            View currentHeader = _linearLayoutHeaderInteraction.GetChildAt(firstHeaderView);
+            View currentHeader = _linearLayoutHeaderInteraction.GetChildAt(headerIndex);
 
-            var SecondInteractionDetailPosition = _linearLayoutHeaderInteraction.IndexOfChild(Currentview) + 1;
+            var detailIndex = _linearLayoutHeaderInteraction.IndexOfChild(Currentview) + 1;
 
-            View currntView = _linearLayoutHeaderInteraction.GetChildAt(SecondInteractionDetailPosition);
-            currntView.Visibility = currntView.Visibility == ViewStates.Visible ? ViewStates.Gone : ViewStates.Visible;
+            View detailView = _linearLayoutHeaderInteraction.GetChildAt(detailIndex);
+            detailView.Visibility = detailView.Visibility == ViewStates.Visible ? ViewStates.Gone : ViewStates.Visible;
 
 
 
-            if (currntView.Visibility == ViewStates.Gone)
+            if (detailView.Visibility == ViewStates.Gone)
             {
                 IsInteractionshown = false;
                 Currentview.SetBackgroundResource(Resource.Drawable.bordercolor);
@@ -2922,8 +2920,7 @@ namespace DrugInteractionApp.Droid
             if (IsInteractionshown == true)
             {
                 currentHeader.Measure(0, 0);
-                int currentview1height = currentHeader.MeasuredHeight;
-                ScrollingPositionOfScrollView(Currentview, currntView);
+                ScrollingPositionOfScrollView(Currentview, detailView);
             }
         }
 
@@ -2945,13 +2942,13 @@ namespace DrugInteractionApp.Droid
             int locationofparentview = location[1];
             int startingcoordinate = locationofparentview + parentview.Height;
             int remainSpaceBelowHeader = displaymetrics.HeightPixels - startingcoordinate;
-            int currentview1height = childview.Height;
+            int detailHeight = childview.Height;
 
             int[] searchBarLocation = new int[2];
             atSearchBar.GetLocationOnScreen(searchBarLocation);
             var spaceAvailableAboveHeader = locationofparentview - (searchBarLocation[1] + atSearchBar.Height);
 
-            int requiredScroll = currentview1height - remainSpaceBelowHeader;
+            int requiredScroll = detailHeight - remainSpaceBelowHeader;
             if (requiredScroll > 0)
             {
                 if (requiredScroll <= spaceAvailableAboveHeader)
@@ -2996,13 +2993,13 @@ namespace DrugInteractionApp.Droid
         /// <summary>
         /// Converts dp to px, rounded to nearest. Example: 10 at density 2.0 gives 20.
         /// </summary>
-        public int getpixel(float pixel)
+        public int getpixel(float dp)
         {
 
-            float scaledDensity = this.Resources.DisplayMetrics.Density;
+            float density = this.Resources.DisplayMetrics.Density;
 
 
-            return (int)((pixel) * scaledDensity + 0.5f);
+            return (int)((dp) * density + 0.5f);
         }
 
 
