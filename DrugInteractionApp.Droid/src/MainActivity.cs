@@ -69,7 +69,7 @@ namespace DrugInteractionApp.Droid
 
 
         bool isCheckStartLayout = true;
-        public static string[] Arraylist;
+        public static string[] interactionDrugNames;
         SearchAdapter searchAdapter;
 
         ActionBar actionBar;
@@ -101,7 +101,7 @@ namespace DrugInteractionApp.Droid
         AutoCompleteTextView _actvSearchBar;
         ValsavoSearchAdapter _valsavoSearchAdapter;
         ValsavoSearchAdapter _recentvalsavoSearchAdapter;
-        public static string[] _arrayList;
+        public static string[] searchableNames;
         private List<string> recentItemsName = new List<string>();
         public static bool IsSelectedLayout = true;
         public static bool IsSelectedLayoutInteraction = true;
@@ -137,7 +137,7 @@ namespace DrugInteractionApp.Droid
         private List<DataSubsetViewModel_Droid> listOfCountries;
         AlertDialog alert;
         PopUpCountriesAdapter _popUpCountriesAdapter;
-        TextView tv, _tv1, _tvinteractioncounter;
+        TextView nameTextView, genericTextView, _tvinteractioncounter;
         ImageView _imageviewBrand, _removeimageview;
         LinearLayout Dylinearlayout, Dylinearlayoutchildview, Bylinearlayout, Bylinearlayoutchildview, brandAndGeneric, DylinearlayoutInteraction;
         public LinearLayout _layoutChildInteraction;
@@ -590,10 +590,10 @@ namespace DrugInteractionApp.Droid
                         _recentvalsavoSearchAdapter = new ValsavoSearchAdapter(this);
 
                         ConsoleLogger.Output.Info("Assigning Array List");
-                        ConsoleLogger.Output.Info("Array List Count: " + (_arrayList == null ? "NULL" : _arrayList.Length.ToString()));
-                        // _arrayList is filled by listOfDrugs before the pager is set up; it can
+                        ConsoleLogger.Output.Info("Array List Count: " + (searchableNames == null ? "NULL" : searchableNames.Length.ToString()));
+                        // searchableNames is filled by listOfDrugs before the pager is set up; it can
                         // be null if loading produced nothing, which is logged above.
-                        _valsavoSearchAdapter.OriginalItems = _arrayList;
+                        _valsavoSearchAdapter.OriginalItems = searchableNames;
                         _actvSearchBar.BeforeTextChanged += delegate (object y, Android.Text.TextChangedEventArgs d)
                         {
                             // Keeps the text typed before a suggestion is picked so the search
@@ -691,9 +691,9 @@ namespace DrugInteractionApp.Droid
                         atSearchBar.Threshold = 1;
 
                         searchAdapter = new SearchAdapter(this);
-                        // Arraylist holds the drug names from listGetAllDrug, which runs before
+                        // interactionDrugNames holds the drug names from listGetAllDrug, which runs before
                         // this page is built.
-                        searchAdapter.OriginalItems = Arraylist;
+                        searchAdapter.OriginalItems = interactionDrugNames;
                         atSearchBar.Adapter = searchAdapter;
                         btnDelete = null;
 
@@ -1133,7 +1133,7 @@ namespace DrugInteractionApp.Droid
                 // A new adapter is created for later searches and the bar is cleared without
                 // opening the filter drop-down (second SetText argument false).
                 _valsavoSearchAdapter = new ValsavoSearchAdapter(this);
-                _valsavoSearchAdapter.OriginalItems = _arrayList;
+                _valsavoSearchAdapter.OriginalItems = searchableNames;
                 _actvSearchBar.SetText("", false);
 
             }
@@ -2162,7 +2162,7 @@ namespace DrugInteractionApp.Droid
 
                 }
                 searchAdapter = new SearchAdapter(this);
-                searchAdapter.OriginalItems = Arraylist;
+                searchAdapter.OriginalItems = interactionDrugNames;
                 atSearchBar.Text = "";
 
             }
@@ -2228,9 +2228,9 @@ namespace DrugInteractionApp.Droid
 
                 _imageviewBrand = new ImageView(this);
                 int _imageviewBrandLayoutSize = (int)(25 * Resources.DisplayMetrics.Density);
-                LinearLayout.LayoutParams _layoutParamsFordynamicalInteractioncounter1 = new LinearLayout.LayoutParams(_imageviewBrandLayoutSize, _imageviewBrandLayoutSize);
-                _layoutParamsFordynamicalInteractioncounter1.SetMargins(0, 0, 0, 0);
-                _imageviewBrand.LayoutParameters = _layoutParamsFordynamicalInteractioncounter1;
+                LinearLayout.LayoutParams _layoutParamsForBrandImage = new LinearLayout.LayoutParams(_imageviewBrandLayoutSize, _imageviewBrandLayoutSize);
+                _layoutParamsForBrandImage.SetMargins(0, 0, 0, 0);
+                _imageviewBrand.LayoutParameters = _layoutParamsForBrandImage;
                 _imageviewBrand.SetImageResource(Resource.Drawable.sorting);
 
                 // The remove icon's tag is the drug index used by _imageviewBrand_Click.
@@ -2248,13 +2248,13 @@ namespace DrugInteractionApp.Droid
 
 
 
-                tv = new TextView(this);
+                nameTextView = new TextView(this);
                 // Tag "j||i": j is this row's child index in _layoutBrandAndGeneric and i the drug
                 // index. j also counts the generic rows. Example: drug 0 with 2 generics takes
                 // children 0 to 2, so drug 1's row gets j = 3.
-                tv.SetTag(tv.Id, j + "||" + i);
+                nameTextView.SetTag(nameTextView.Id, j + "||" + i);
                 // The drug index again, for the long-press remove of this row and its generics.
-                tv.Tag = i;
+                nameTextView.Tag = i;
                 j++;
                 SpannableString name = new SpannableString(drug);
                 name.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, name.Length(), SpanTypes.ExclusiveExclusive);
@@ -2263,7 +2263,7 @@ namespace DrugInteractionApp.Droid
 
                 LinearLayout.LayoutParams _layoutParamsFordyamicaltextview = new LinearLayout.LayoutParams(0, -2, 0.7f);
                 _layoutParamsFordyamicaltextview.Gravity = GravityFlags.CenterVertical;
-                tv.LayoutParameters = _layoutParamsFordyamicaltextview;
+                nameTextView.LayoutParameters = _layoutParamsFordyamicaltextview;
 
                 if (fontsiz != 0)
                 {
@@ -2272,14 +2272,14 @@ namespace DrugInteractionApp.Droid
                     // Smaller fonts get 4 px of top padding to line up with the icon.
                     if (fontsiz < 15)
                     {
-                        tv.SetPadding(10, 4, 0, 0);
+                        nameTextView.SetPadding(10, 4, 0, 0);
                     }
                     else
                     {
-                        tv.SetPadding(10, 0, 0, 0);
+                        nameTextView.SetPadding(10, 0, 0, 0);
                     }
                 }
-                tv.SetText(name, TextView.BufferType.Normal);
+                nameTextView.SetText(name, TextView.BufferType.Normal);
 
                 if (!string.IsNullOrEmpty(DrugViewModel.SelectedDrugs[i].CompanyName))
                 {
@@ -2287,12 +2287,12 @@ namespace DrugInteractionApp.Droid
                     companyName.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
                     companyName.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.BoldItalic), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
                     companyName.SetSpan(new RelativeSizeSpan(0.8f), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
-                    tv.Append(companyName);
+                    nameTextView.Append(companyName);
                 }
 
-                tv.SetTextSize(ComplexUnitType.Sp, fontsiz);
+                nameTextView.SetTextSize(ComplexUnitType.Sp, fontsiz);
 
-                tv.Click += Tv_Click;
+                nameTextView.Click += Tv_Click;
                 var selectedDrug = DrugViewModel.SelectedDrugs.FirstOrDefault(x => x.ExtractBrandName() == drug);
 
                 if (selectedDrug != null)
@@ -2300,17 +2300,17 @@ namespace DrugInteractionApp.Droid
                     _tvinteractioncounter.SetText("[" + selectedDrug.NumOfInteractions + "]", TextView.BufferType.Normal);
                 }
 
-                tv.Clickable = true;
+                nameTextView.Clickable = true;
 
                 Dylinearlayout.AddView(_imageviewBrand);
 
-                Dylinearlayout.AddView(tv);
+                Dylinearlayout.AddView(nameTextView);
 
                 Dylinearlayout.AddView(_tvinteractioncounter);
 
-                tv.LongClickable = true;
+                nameTextView.LongClickable = true;
 
-                tv.LongClick += SelectedBrandAndGeneric_LongClick;
+                nameTextView.LongClick += SelectedBrandAndGeneric_LongClick;
 
 
                 // A drug without generics draws the bottom border on its own row; otherwise the
@@ -2339,34 +2339,34 @@ namespace DrugInteractionApp.Droid
 
                     Dylinearlayoutchildview.Orientation = Orientation.Horizontal;
                     Dylinearlayoutchildview.LayoutParameters = _layoutParamsFordynamicallayoutchildview;
-                    _tv1 = new TextView(this);
+                    genericTextView = new TextView(this);
 
-                    SpannableString Generic = new SpannableString(DrugViewModel.SelectedDrugs[i].Generics[k].DrugName);
-                    Generic.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, Generic.Length(), SpanTypes.ExclusiveExclusive);
-                    Generic.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, Generic.Length(), SpanTypes.ExclusiveExclusive);
-                    Generic.SetSpan(new RelativeSizeSpan(0.9f), 0, Generic.Length(), SpanTypes.ExclusiveExclusive);
+                    SpannableString genericName = new SpannableString(DrugViewModel.SelectedDrugs[i].Generics[k].DrugName);
+                    genericName.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, genericName.Length(), SpanTypes.ExclusiveExclusive);
+                    genericName.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.Bold), 0, genericName.Length(), SpanTypes.ExclusiveExclusive);
+                    genericName.SetSpan(new RelativeSizeSpan(0.9f), 0, genericName.Length(), SpanTypes.ExclusiveExclusive);
 
 
 
-                    _tv1.SetPadding(marginimageviewtextview, 0, 0, 0);
-                    _tv1.Id = k;
+                    genericTextView.SetPadding(marginimageviewtextview, 0, 0, 0);
+                    genericTextView.Id = k;
                     LinearLayout.LayoutParams _layoutParamsFordyamicaltextview1 = new LinearLayout.LayoutParams(0, -2, 0.6f);
-                    _tv1.LayoutParameters = _layoutParamsFordyamicaltextview1;
+                    genericTextView.LayoutParameters = _layoutParamsFordyamicaltextview1;
 
-                    _tv1.SetText(Generic, TextView.BufferType.Normal);
+                    genericTextView.SetText(genericName, TextView.BufferType.Normal);
 
-                    _tv1.SetTextSize(ComplexUnitType.Sp, fontsiz);
-                    _tv1.SetTextColor(Android.Graphics.Color.Black);
+                    genericTextView.SetTextSize(ComplexUnitType.Sp, fontsiz);
+                    genericTextView.SetTextColor(Android.Graphics.Color.Black);
 
-                    _tv1.LongClickable = true;
-                    _tv1.Tag = i;
+                    genericTextView.LongClickable = true;
+                    genericTextView.Tag = i;
 
-                    _tv1.LongClick += SelectedBrandAndGeneric_LongClick;
-
-
+                    genericTextView.LongClick += SelectedBrandAndGeneric_LongClick;
 
 
-                    Dylinearlayoutchildview.AddView(_tv1);
+
+
+                    Dylinearlayoutchildview.AddView(genericTextView);
                     string strId = i + "||" + k;
 
 
@@ -3016,14 +3016,14 @@ namespace DrugInteractionApp.Droid
             {
                 ConsoleLogger.Output.Error("All Searchables is null or empty.");
             }
-            _arrayList = await Task.Run(() => CategoryViewModel_Droid.AllSearchables.Select(x => x.Name).ToArray());
+            searchableNames = await Task.Run(() => CategoryViewModel_Droid.AllSearchables.Select(x => x.Name).ToArray());
 
-            if (_arrayList == null || _arrayList.Length == 0)
+            if (searchableNames == null || searchableNames.Length == 0)
             {
                 ConsoleLogger.Output.Error("Array list is null or empty.");
             }
 
-            return _arrayList;
+            return searchableNames;
 
 
         }
@@ -3057,9 +3057,9 @@ namespace DrugInteractionApp.Droid
 
                 if (DrugViewModel.InteractionSearchSource != null)
                 {
-                    Arraylist = new string[DrugViewModel.InteractionSearchSource.Count];
+                    interactionDrugNames = new string[DrugViewModel.InteractionSearchSource.Count];
 
-                    Arraylist = DrugViewModel.InteractionSearchSource.Select(x => x.DrugName).ToArray();
+                    interactionDrugNames = DrugViewModel.InteractionSearchSource.Select(x => x.DrugName).ToArray();
                 }
             }
             catch (Exception ex)
@@ -3153,8 +3153,8 @@ namespace DrugInteractionApp.Droid
 
 
 
-                tv = new TextView(this);
-                tv.SetTag(tv.Id, i);
+                nameTextView = new TextView(this);
+                nameTextView.SetTag(nameTextView.Id, i);
                 j++;
                 SpannableString name = new SpannableString(cvmName);
                 name.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.ParseColor("#ff0066")), 0, name.Length(), SpanTypes.ExclusiveExclusive);
@@ -3164,21 +3164,21 @@ namespace DrugInteractionApp.Droid
 
                 LinearLayout.LayoutParams _layoutParamsFordyamicaltextview = new LinearLayout.LayoutParams(0, -2, 0.7f);
                 _layoutParamsFordyamicaltextview.Gravity = GravityFlags.CenterVertical;
-                tv.LayoutParameters = _layoutParamsFordyamicaltextview;
+                nameTextView.LayoutParameters = _layoutParamsFordyamicaltextview;
 
                 if (fontsiz != 0)
                 {
                     if (fontsiz < 15)
                     {
-                        tv.SetPadding(10, 4, 0, 0);
+                        nameTextView.SetPadding(10, 4, 0, 0);
                     }
                     else
                     {
-                        tv.SetPadding(10, 0, 0, 0);
+                        nameTextView.SetPadding(10, 0, 0, 0);
                     }
                 }
                 Android.Util.Log.Info("Here", "Hello4");
-                tv.SetText(name, TextView.BufferType.Normal);
+                nameTextView.SetText(name, TextView.BufferType.Normal);
 
                 if (nameSplitted.Length > 1)
                 {
@@ -3186,22 +3186,22 @@ namespace DrugInteractionApp.Droid
                     companyName.SetSpan(new ForegroundColorSpan(Android.Graphics.Color.Black), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
                     companyName.SetSpan(new StyleSpan(Android.Graphics.TypefaceStyle.BoldItalic), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
                     companyName.SetSpan(new RelativeSizeSpan(0.8f), 0, companyName.Length(), SpanTypes.ExclusiveExclusive);
-                    tv.Append(companyName);
+                    nameTextView.Append(companyName);
                 }
 
                 // Bookmarks are shown 2 sp larger than the chosen size.
-                tv.SetTextSize(ComplexUnitType.Sp, fontsiz + 2);
+                nameTextView.SetTextSize(ComplexUnitType.Sp, fontsiz + 2);
 
-                tv.Click += BookmarkListItemClick;
+                nameTextView.Click += BookmarkListItemClick;
 
 
-                tv.Clickable = true;
+                nameTextView.Clickable = true;
 
                 Bylinearlayout.AddView(_removeimageview);
 
-                Bylinearlayout.AddView(tv);
+                Bylinearlayout.AddView(nameTextView);
 
-                tv.LongClickable = true;
+                nameTextView.LongClickable = true;
                 Android.Util.Log.Info("Here", "Hello5");
 
                 if (Bylinearlayout == null)
