@@ -402,7 +402,7 @@ namespace DrugInteractionApp.Droid
             ConsoleLogger.Output.Info("Getting Drug Names only");
             var result = await DrugViewModel_Droid.GetDrugNamesAsync();
                    
-            var TE = Task.Run(() =>{
+            var categoriesLoadTask = Task.Run(() =>{
                 return CategoryViewModel_Droid.LoadDataAsync();
             });
 
@@ -661,8 +661,8 @@ namespace DrugInteractionApp.Droid
                         LayoutInflater inflater = GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
                         if (inflater != null)
                         {
-                            View gettingNView = inflater.Inflate(Resource.Layout.NavigateButton, null);
-                            ImageView _btntopAdImageInDrugInteractionCheckerLayout = gettingNView.FindViewById<ImageView>(Resource.Id.imgBtnVideoStart);
+                            View navigateButtonView = inflater.Inflate(Resource.Layout.NavigateButton, null);
+                            ImageView _btntopAdImageInDrugInteractionCheckerLayout = navigateButtonView.FindViewById<ImageView>(Resource.Id.imgBtnVideoStart);
                             if (_btntopAdImageInDrugInteractionCheckerLayout != null)
                             {
                                 _btntopAdImageInDrugInteractionCheckerLayout.SetBottomAd(this);
@@ -672,7 +672,7 @@ namespace DrugInteractionApp.Droid
                                 };
                             }
 
-                            _linearLayoutHeaderInteraction.AddView(gettingNView);
+                            _linearLayoutHeaderInteraction.AddView(navigateButtonView);
                         }
 
                         _linearlayoutBackAndForwardButton = Interactionview.FindViewById<LinearLayout>(Resource.Id.llbackandforwardbuttonslayout);
@@ -998,21 +998,21 @@ namespace DrugInteractionApp.Droid
         /// end instead of being added twice; at the limit the oldest (index 0) is dropped. The
         /// whole list is written back on every call.
         /// </summary>
-        private void SaveRecent(string actv)
+        private void SaveRecent(string itemName)
         {
-            if (recentItemsName.Contains(actv))
+            if (recentItemsName.Contains(itemName))
             {
-                recentItemsName.Remove(actv);
-                recentItemsName.Add(actv);
+                recentItemsName.Remove(itemName);
+                recentItemsName.Add(itemName);
             }
             else if (recentItemsName.Count < _recentLimit)
             {
-                recentItemsName.Add(actv);
+                recentItemsName.Add(itemName);
             }
             else
             {
                 recentItemsName.RemoveAt(0);
-                recentItemsName.Add(actv);
+                recentItemsName.Add(itemName);
             }
 
 
@@ -1072,11 +1072,11 @@ namespace DrugInteractionApp.Droid
                 return;
 
             var actv = sender as AutoCompleteTextView;
-            var cvm = actv.Text;
+            var selectedName = actv.Text;
 
             // The lookup is by display name, so the first searchable with that exact name is used.
             currentItem =
-                CategoryViewModel_Droid.AllSearchables.FirstOrDefault(x => x.Name == cvm) as CategoryViewModel;
+                CategoryViewModel_Droid.AllSearchables.FirstOrDefault(x => x.Name == selectedName) as CategoryViewModel;
 
             firebaseAnalytics = FirebaseAnalytics.GetInstance(this);
 
@@ -1084,7 +1084,7 @@ namespace DrugInteractionApp.Droid
             bundles = new Bundle();
             bundles.PutString("User_Phone_Number", AppProfileViewModel.PhoneNumber);
             bundles.PutString("Search_Text", searchText);
-            bundles.PutString("Selected_Drug", cvm);
+            bundles.PutString("Selected_Drug", selectedName);
 
             // SelectType is Recent when the pick came from the empty bar's recent items.
             if (string.IsNullOrEmpty(searchText))
@@ -1101,7 +1101,7 @@ namespace DrugInteractionApp.Droid
             bundles.PutString("Item_type", currentItem?.Type.ToString());
             firebaseAnalytics.LogEvent("drug_searched", bundles);
 
-            SaveRecent(cvm);
+            SaveRecent(selectedName);
             try
             {
 
@@ -1452,10 +1452,10 @@ namespace DrugInteractionApp.Droid
 
         public void listOfAlternatives()
         {
-            var mainActivity = new SearchBarAndAlternatives();
+            var alternativesFragment = new SearchBarAndAlternatives();
             var ft = FragmentManager.BeginTransaction();
 
-            ft.Add(Resource.Id.layfragoflist, mainActivity);
+            ft.Add(Resource.Id.layfragoflist, alternativesFragment);
 
             ft.Commit();
         }
@@ -1655,20 +1655,20 @@ namespace DrugInteractionApp.Droid
                 Resources.GetString(Resource.String.updateAvailable) :
                 string.Format("Last Checked {0}", lastUpdateCheckDate.ToString("dd/MM/yyyy"));
 
-            var _ListDrawer = new List<string>();
+            var drawerItems = new List<string>();
             listOfCountries = DataSubsetViewModel_Droid.AllSubsets;
 
-            _ListDrawer.Add("");
+            drawerItems.Add("");
             if (listOfCountries.Count > 1)
-                _ListDrawer.Add("Select Country");
-            _ListDrawer.Add(lastUpdateText);
-            _ListDrawer.Add("Font Size");
+                drawerItems.Add("Select Country");
+            drawerItems.Add(lastUpdateText);
+            drawerItems.Add("Font Size");
             if (!AppProfileViewModel.IsFreeData())
-                _ListDrawer.Add("Change Cell Number");
-            _ListDrawer.Add("Help & Usage");
-            _ListDrawer.Add("Reset Application");
-            _ListDrawer.Add("Subscribe to Data");
-            _ListDrawer.Add("Exit");
+                drawerItems.Add("Change Cell Number");
+            drawerItems.Add("Help & Usage");
+            drawerItems.Add("Reset Application");
+            drawerItems.Add("Subscribe to Data");
+            drawerItems.Add("Exit");
 
             var expiryDate = AppProfileViewModel.ExpiryDate;
             var monthName = string.Format("{0} {1}, {2}", expiryDate.ToString("MMM"), expiryDate.Day, expiryDate.Year);
@@ -1687,9 +1687,9 @@ namespace DrugInteractionApp.Droid
                 registeredPhone = registeredPhone.Insert(registeredPhone.IndexOf(AppProfileViewModel.PhoneNumber), System.Environment.NewLine);
             }
 
-            _ListDrawer.Add(registeredPhone);
+            drawerItems.Add(registeredPhone);
 
-            return _ListDrawer;
+            return drawerItems;
         }
 
         /// <summary>
@@ -1706,20 +1706,20 @@ namespace DrugInteractionApp.Droid
             alert.SetTitle("");
             alert.SetCancelable(isCancelable);
 
-            var listOfCountries = view.FindViewById(Resource.Id.lvCountries) as ListView;
+            var countriesListView = view.FindViewById(Resource.Id.lvCountries) as ListView;
             this.listOfCountries = DataSubsetViewModel_Droid.AllSubsets;
             _popUpCountriesAdapter = new PopUpCountriesAdapter(this, this.listOfCountries);
-            listOfCountries.Adapter = _popUpCountriesAdapter;
-            listOfCountries.ChoiceMode = ChoiceMode.Single;
-            var selectedCountry = this.listOfCountries.FindIndex(x => x.DataSubsetId == Database.DataSubsetId);
-            if (selectedCountry != -1)
+            countriesListView.Adapter = _popUpCountriesAdapter;
+            countriesListView.ChoiceMode = ChoiceMode.Single;
+            var selectedCountryIndex = this.listOfCountries.FindIndex(x => x.DataSubsetId == Database.DataSubsetId);
+            if (selectedCountryIndex != -1)
             {
-                listOfCountries.SetSelector(Resource.Drawable.SelectionBgPatternForCountryBorder);
-                listOfCountries.SetSelection(selectedCountry);
+                countriesListView.SetSelector(Resource.Drawable.SelectionBgPatternForCountryBorder);
+                countriesListView.SetSelection(selectedCountryIndex);
             }
 
-            listOfCountries.HapticFeedbackEnabled = true;
-            listOfCountries.ItemClick += _countries_ItemClick;
+            countriesListView.HapticFeedbackEnabled = true;
+            countriesListView.ItemClick += _countries_ItemClick;
             alert.Show();
         }
 
@@ -1746,16 +1746,16 @@ namespace DrugInteractionApp.Droid
                 {
                     var verifyAction = new ActionToPerform();
                     verifyAction.SetAction(true, "", RequiredAction.DownloadData, false);
-                    var check = false;
+                    var isVerificationRequired = false;
                     if (updateAvailableResult.IsVerificationRequired)
                     {
 
-                        check = true;
+                        isVerificationRequired = true;
                         VerifyPhoneNumberVC(null, null, null);
 
                     }
 
-                    SelectRequiredAction(verifyAction, check, false);
+                    SelectRequiredAction(verifyAction, isVerificationRequired, false);
 
                 }
                 else if (isUserForced)
@@ -2556,7 +2556,7 @@ namespace DrugInteractionApp.Droid
 
 
                 secondHeaderTxt.SetText(string.Empty, TextView.BufferType.Normal);
-                int lengthenofBrand = InteractionViewModel.FilteredInteractions[i].FirstBrands.Count;
+                int brandCount = InteractionViewModel.FilteredInteractions[i].FirstBrands.Count;
                 for (int k = 0; k < InteractionViewModel.FilteredInteractions[i].FirstBrands.Count; k++)
                 {
 
@@ -2605,7 +2605,7 @@ namespace DrugInteractionApp.Droid
                             firstHeaderTxt.Append(ss);
                         }
                     // A line break goes between brands but not after the last one.
-                    if (k < lengthenofBrand - 1 && lengthenofBrand > -1)
+                    if (k < brandCount - 1 && brandCount > -1)
                     {
 
                         firstHeaderTxt.Append("\n");
@@ -2621,7 +2621,7 @@ namespace DrugInteractionApp.Droid
 
 
                 DylinearlayoutInteraction.AddView(DyFrstBrndAndGenlayout);
-                lengthenofBrand = InteractionViewModel.FilteredInteractions[i].SecondBrands.Count;
+                brandCount = InteractionViewModel.FilteredInteractions[i].SecondBrands.Count;
                 for (int j = 0; j < InteractionViewModel.FilteredInteractions[i].SecondBrands.Count; j++)
                 {
                     string SecondBrand = InteractionViewModel.FilteredInteractions[i].SecondBrands[j].ExtractBrandName();
@@ -2669,7 +2669,7 @@ namespace DrugInteractionApp.Droid
 
                             secondHeaderTxt.Append(ss);
                         }
-                    if (j < lengthenofBrand - 1 && lengthenofBrand > -1)
+                    if (j < brandCount - 1 && brandCount > -1)
                     {
                         secondHeaderTxt.Append("\n");
                     }
@@ -2702,15 +2702,15 @@ namespace DrugInteractionApp.Droid
             LayoutInflater inflaterAd = GetSystemService(Context.LayoutInflaterService) as LayoutInflater;
             if (inflaterAd != null)
             {
-                View gettingNView = inflaterAd.Inflate(Resource.Layout.NavigateButton, null);
-                ImageView _btntopAdImageInDrugInteractionCheckerLayout = gettingNView.FindViewById<ImageView>(Resource.Id.imgBtnVideoStart);
+                View navigateButtonView = inflaterAd.Inflate(Resource.Layout.NavigateButton, null);
+                ImageView _btntopAdImageInDrugInteractionCheckerLayout = navigateButtonView.FindViewById<ImageView>(Resource.Id.imgBtnVideoStart);
                 if (_btntopAdImageInDrugInteractionCheckerLayout != null)
                 {
                     _btntopAdImageInDrugInteractionCheckerLayout.SetBottomAd(this);
                 }
 
 
-                _linearLayoutHeaderInteraction.AddView(gettingNView);
+                _linearLayoutHeaderInteraction.AddView(navigateButtonView);
             }
         }
 
@@ -3361,10 +3361,10 @@ namespace DrugInteractionApp.Droid
                 {
                     var verifyAction = new ActionToPerform();
                     verifyAction.SetAction(true, "", RequiredAction.DownloadData, false);
-                    var check = false;
+                    var isVerificationRequired = false;
                     if (updateAvailableResult.IsVerificationRequired)
                     {
-                        check = true;
+                        isVerificationRequired = true;
                         VerifyPhoneNumberVC(null, null, null);
                     }
                     var updateConfirmAlert = new AlertDialog.Builder(this);
@@ -3377,7 +3377,7 @@ namespace DrugInteractionApp.Droid
 
                     downloadConfirmAlert.SetButton2("Yes", (s, ev) =>
                     {
-                        SelectRequiredAction(verifyAction, check, false);
+                        SelectRequiredAction(verifyAction, isVerificationRequired, false);
                     });
                     downloadConfirmAlert.SetButton("Cancel", (s, ev) =>
                     {
