@@ -451,7 +451,7 @@ namespace DrugInteractionApp.Droid
 
                 prefs = PreferenceManager.GetDefaultSharedPreferences(this);
                 // Default text size is 14 sp when none has been saved.
-                fontsiz = prefs.GetInt("FontSize", Convert.ToInt32(14));
+                fontsiz = prefs.GetInt("FontSize", 14);
                 cvmHistory = new List<CategoryViewModel>();
 
 
@@ -709,7 +709,6 @@ namespace DrugInteractionApp.Droid
                         _drawerList.ItemClick += OnMenuItemSelected;
 
                         IsSelectedLayoutInteraction = false;
-                        var _device_ScreenSize = this.WindowManager.DefaultDisplay;
                         atSearchBar.ImeOptions = Android.Views.InputMethods.ImeAction.Done;
                         atSearchBar.ItemClick += InteractionItemClicked;
 
@@ -759,7 +758,7 @@ namespace DrugInteractionApp.Droid
                 _drawer.SetDrawerListener(_drawerToggle);
 
                 // Restores the saved interaction selection from the previous session.
-                var restoreResult = await DrugViewModel.RestoreStateAsync();
+                await DrugViewModel.RestoreStateAsync();
                 // The checker page is built at the pager's first layout; the selection is drawn on
                 // it after that.
                 pager.Post(new Action(() =>
@@ -1076,7 +1075,7 @@ namespace DrugInteractionApp.Droid
 
             // The lookup is by display name, so the first searchable with that exact name is used.
             currentItem =
-                CategoryViewModel_Droid.AllSearchables.FirstOrDefault(x => x.Name == selectedName) as CategoryViewModel;
+                CategoryViewModel_Droid.AllSearchables.FirstOrDefault(x => x.Name == selectedName);
 
             firebaseAnalytics = FirebaseAnalytics.GetInstance(this);
 
@@ -1856,8 +1855,7 @@ namespace DrugInteractionApp.Droid
             }
             else
             {
-                var error = tokenActionResult.Error;
-                PopUp("Error", error);
+                PopUp("Error", tokenActionResult.Error);
             }
         }
 
@@ -2092,29 +2090,26 @@ namespace DrugInteractionApp.Droid
         /// </summary>
         private void InteractionItemClicked(object sender, AdapterView.ItemClickEventArgs e)
         {
-            var NotsctvtxtInteractionsDetails = (sender as TextView).Text;
+            var drugName = (sender as TextView).Text;
 
             try
             {
 
-                var drugName = NotsctvtxtInteractionsDetails;
-
-                var brandCount = DrugViewModel.SelectedDrugs.Where(x => x.DrugName == drugName)
-                .Select(x => x.NumOfInteractions).FirstOrDefault();
 
 
-                var brand = DrugViewModel_Droid.GetDrug(NotsctvtxtInteractionsDetails);
+
+                var brand = DrugViewModel_Droid.GetDrug(drugName);
                 var drugData = new DrugViewModel();
 
                 // With an empty selection drugData stays as a new model, whose name does not match
                 // the pick, so the drug is added.
                 if (DrugViewModel.SelectedDrugs.Count > 0)
                 {
-                    drugData = DrugViewModel.SelectedDrugs.FirstOrDefault(x => x.DrugName == NotsctvtxtInteractionsDetails);
+                    drugData = DrugViewModel.SelectedDrugs.FirstOrDefault(x => x.DrugName == drugName);
                 }
                 exlistview.OnSaveInstanceState();
 
-                if (drugData == null || drugData.DrugName != NotsctvtxtInteractionsDetails)
+                if (drugData == null || drugData.DrugName != drugName)
                 {
 
                     DrugViewModel.SelectNewDrug(brand);
@@ -2157,8 +2152,7 @@ namespace DrugInteractionApp.Droid
                 }
                 else
                 {
-                    string strtoast = "Already Selected";
-                    Toast.MakeText(this, strtoast, ToastLength.Short).Show();
+                    Toast.MakeText(this, "Already Selected", ToastLength.Short).Show();
 
                 }
                 searchAdapter = new SearchAdapter(this);
@@ -2367,7 +2361,6 @@ namespace DrugInteractionApp.Droid
 
 
                     Dylinearlayoutchildview.AddView(genericTextView);
-                    string strId = i + "||" + k;
 
 
                     if (k == DrugViewModel.SelectedDrugs[i].Generics.Count - 1)
@@ -3057,7 +3050,6 @@ namespace DrugInteractionApp.Droid
 
                 if (DrugViewModel.InteractionSearchSource != null)
                 {
-                    interactionDrugNames = new string[DrugViewModel.InteractionSearchSource.Count];
 
                     interactionDrugNames = DrugViewModel.InteractionSearchSource.Select(x => x.DrugName).ToArray();
                 }
@@ -3240,8 +3232,7 @@ namespace DrugInteractionApp.Droid
             var bookmarkIndex = Convert.ToInt32((sender as ImageView).GetTag((sender as ImageView).Id));
 
             var removedName = BookmarkList[bookmarkIndex].Name;
-            var strtoast = BookmarkList[bookmarkIndex].Name + "removed from bookmarks";
-            Toast.MakeText(this, strtoast, ToastLength.Long).Show();
+            Toast.MakeText(this, BookmarkList[bookmarkIndex].Name + "removed from bookmarks", ToastLength.Long).Show();
             bookmarkModel.BrandId = BookmarkList[bookmarkIndex].Id;
             // Storage keeps brand ids only: the id stays while another bookmarked brand has it.
             if (!BookmarkList.Any(x => x != BookmarkList[bookmarkIndex] && x.Id == bookmarkModel.BrandId))
