@@ -38,9 +38,9 @@ namespace DrugInteractionApp.Droid
             Context = newContext;
         }
         /// <summary>
-        /// groupClickCount and childClickCount start at 1 and are only ever incremented, so each adapter instance handles at
-        /// most one parent click and one child click. Every handled click swaps in a fresh adapter
-        /// with these counters reset.
+        /// groupClickCount and childClickCount start at 1 and are only ever incremented, so each
+        /// adapter instance handles at most one parent click and one child click. Every handled
+        /// click swaps in a fresh adapter with these counters reset.
         /// </summary>
         int groupClickCount = 1,childClickCount=1;
         /// <summary>

@@ -2095,9 +2095,6 @@ namespace DrugInteractionApp.Droid
             try
             {
 
-
-
-
                 var brand = DrugViewModel_Droid.GetDrug(drugName);
                 var drugData = new DrugViewModel();
 
@@ -3050,7 +3047,6 @@ namespace DrugInteractionApp.Droid
 
                 if (DrugViewModel.InteractionSearchSource != null)
                 {
-
                     interactionDrugNames = DrugViewModel.InteractionSearchSource.Select(x => x.DrugName).ToArray();
                 }
             }
